@@ -15,7 +15,7 @@ namespace QUALAFEN
         public static UInt32[] iColor = { 0xFF00A5FF, 0xFFFF6400, 0xFF7DFF00, 0xFFFF0000 };
         public static string CurLangId = "";
         public static int backgroung = 0;
-        public static LogFile log;
+        public static LogFile log = new LogFile();
         /// <summary>
         /// Returns the exit code when bWait is set. Otherwise it returns 0 if Start reports a new
         /// process and 1 if it does not.

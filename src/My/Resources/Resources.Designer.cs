@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace My.Resources {
+namespace QUALAFEN.Properties {
     
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.

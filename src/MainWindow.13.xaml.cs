@@ -454,7 +454,7 @@ namespace QUALAFEN
             }
         }
        
-        private void DL_UI_Completed_Callback(HTTP_DL_LIB.DL_Status_str Dl_status)
+        private void DL_UI_Completed_Callback(HTTP_LIB.HTTP_DL_LIB.DL_Status_str Dl_status)
         {
             if (Dl_status.DL_Status == 1)
             {
@@ -467,7 +467,7 @@ namespace QUALAFEN
             dl_arEvent.Set();
         }
 
-        private void DL_UI_Callback(HTTP_DL_LIB.DL_Status_str Dl_status)
+        private void DL_UI_Callback(HTTP_LIB.HTTP_DL_LIB.DL_Status_str Dl_status)
         {
 
 

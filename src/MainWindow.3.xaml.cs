@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Threading;
 using System.Windows.Interop;
-using _HTTP_Lib_;
 using Microsoft.Win32;
 using HTTP_LIB;
 using System.Xml.Serialization;

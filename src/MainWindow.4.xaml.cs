@@ -432,7 +432,7 @@ namespace QUALAFEN
             {
                 try
                 {
-                    Icon myIcon = Icon.ExtractAssociatedIcon(full_path);
+                    Icon myIcon = System.Drawing.Icon.ExtractAssociatedIcon(full_path);
                     ImageSource temp_imageSource =
                                          Imaging.CreateBitmapSourceFromHIcon(
                                              myIcon.Handle,
@@ -893,7 +893,7 @@ namespace QUALAFEN
             RealTimeSave("CrosshairIndex");
         }
 
-        private bool CusMsgBox(string msg, IconType icnType, BtnType btnType, string ok, string cancel, string left_right)
+        private bool CusMsgBox(string msg, IconType icnType, BtnType btnType, string ok, string cancel, string left_right = "-1")
         {
             MessageWnd popup = new MessageWnd(icnType, msg, btnType, ok, cancel, left_right);
             bool result = false;

@@ -12,11 +12,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Threading;
-using WindowsFormsApp1;
-using winfomApplication2;
 using QUALAFEN.Helper;
-using QUALAFEN.System6th;
-using Wen_Common_gIO;
 
 
 namespace QUALAFEN

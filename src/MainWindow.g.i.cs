@@ -37,7 +37,7 @@ namespace QUALAFEN {
 
             GetCurrentGameTimer_On_show(GetUIValue.CurrentGameTimer_On);
 
-            GetCurrentAorusLocation_show(GetUIValue.CurrentAorusLocation);
+            GetCurrentSelteviaLocation_show(GetUIValue.CurrentSelteviaLocation);
 
             GetCurrentAudioInput_show(GetUIValue.CurrentAudioInput);
 
@@ -418,7 +418,7 @@ namespace QUALAFEN {
             Gaming_btn.IsEnabled = false;//set current page off
             Gaming_btn.Focus();
             Gaming_Page.Visibility = Visibility.Visible;
-            AorusKey_Page.Visibility = Visibility.Hidden;
+            SelteviaKey_Page.Visibility = Visibility.Hidden;
             Monitor_Page.Visibility = Visibility.Hidden;
             About_Page.Visibility = Visibility.Hidden;
             KVM_Page.Visibility = Visibility.Hidden;

@@ -8,8 +8,6 @@ using System.Windows.Media;
 using System.Text;
 
 using System.Management;
-using WindowsFormsApp2;
-using BsonDesigner.HttpLib;
 
 using System.Drawing;
 using System.Runtime.InteropServices.ComTypes;

@@ -28,6 +28,90 @@ namespace QUALAFEN
 	public partial class MainWindow : Window
 	{
 		/// <summary>
+		/// Finds the monitors on the VIA, Realtek and Genesys links, selects the first one the way
+		/// ChangeMonitorHandle does, and adds the tray icon. Window_Loaded_1 then reads its settings.
+		/// </summary>
+		public MainWindow()
+		{
+			InitializeComponent();
+			Lang_Obj = new Lang();
+			poly_for = Col_Sel.Foreground;
+
+			unsafe
+			{
+				G_usb_init();
+				G_usb_find_busses();
+				G_usb_find_devices();
+				IntPtr via_dev = *G_Check_Device(0x2109, 0x8883);
+				if (via_dev != IntPtr.Zero)
+				{
+					Add_Monitor(0, via_dev, -1, 0);
+				}
+			}
+			int count = Get_mutiHID(0xBDA, 0x1100);
+			for (int i = 0; i < count; i++)
+			{
+				Add_Monitor(1, IntPtr.Zero, i, 0);
+			}
+			count = Gen_init();
+			for (int i = 0; i < count; i++)
+			{
+				Add_Monitor(2, IntPtr.Zero, -1, i);
+			}
+
+			if (MonitorDev.Count > 0)
+			{
+				All_Monitor md = MonitorDev[0];
+				md.Selected = 1;
+				MonitorDev[0] = md;
+				Current_Monitor_Index = 0;
+				dev = md.via_dev_handle;
+				dev_realtek = md.realtek_handle;
+				dev_genesys = md.genesys_handle;
+				VIA_RealTek = md.via_or_realtek;
+				if (VIA_RealTek == 1)
+				{
+					Open_mutiHID(dev_realtek);
+				}
+				Monitor_Model = md.Soc_model;
+				Model_Name.Content = md.Soc_model;
+				Show_Monitor_number();
+			}
+
+			// The audio chip library counts as present when it answers a register read.
+			try
+			{
+				dllexp_GetRegValue(12);
+				cmedia_support = 1;
+			}
+			catch
+			{
+			}
+			AddTrayIcon();
+		}
+
+		/// <summary>
+		/// Adds one monitor: via_or_realtek is 0 (VIA), 1 (Realtek) or 2 (Genesys) with the matching
+		/// handle. Its 1-based place in MonitorDev is its label (tagM) and the number it is given.
+		/// </summary>
+		private void Add_Monitor(int via_or_realtek, IntPtr via_dev, int realtek_handle, int genesys_handle)
+		{
+			All_Monitor md = new All_Monitor();
+			md.via_or_realtek = via_or_realtek;
+			md.via_dev_handle = via_dev;
+			md.realtek_handle = realtek_handle;
+			md.genesys_handle = genesys_handle;
+			md.tagM = (MonitorDev.Count + 1).ToString();
+			md = Set_soc_num(md, (byte)(MonitorDev.Count + 1));
+			if (via_or_realtek == 2)
+			{
+				md.Soc_model = GetSocModel_Genesys(genesys_handle);
+			}
+			md.win_name = md.Soc_model;
+			MonitorDev.Add(md);
+		}
+
+		/// <summary>
 		/// Reads the controller model over the link that matches via_or_realtek and then queries
 		/// the value for setting 0xe0 0x64 with value as its argument. It also sets the shared dev
 		/// and VIA_RealTek fields, which all later GetOSD calls depend on. The device is returned

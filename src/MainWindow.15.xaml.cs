@@ -105,7 +105,7 @@ namespace QUALAFEN
             if (Monitor_5.Foreground == System.Windows.Media.Brushes.White)
             {
                 Resset_Current_Monitor_Index();
-                Current_Monitor_Index = Convert.ToInt16(Monitor_5.Tag);
+                Current_Monitor_Index = Convert.ToInt16(Monitor_5.Tag) - 1;
                 Monitor_5.Foreground = Col_Sel.Foreground;
                 Monitor_Show5.Source = Monitor2_click_img;
                 All_Monitor all_Monitor2 = default(All_Monitor);
@@ -151,13 +151,14 @@ namespace QUALAFEN
             if (Monitor_6.Foreground == System.Windows.Media.Brushes.White)
             {
                 Resset_Current_Monitor_Index();
-                Current_Monitor_Index = Convert.ToInt16(Monitor_6.Tag);
+                Current_Monitor_Index = Convert.ToInt16(Monitor_6.Tag) - 1;
                 Monitor_6.Foreground = Col_Sel.Foreground;
                 Monitor_Show6.Source = Monitor2_click_img;
                 All_Monitor all_Monitor2 = default(All_Monitor);
                 all_Monitor2 = MonitorDev[(int)Current_Monitor_Index];
                 all_Monitor2.Selected = 1;
                 MonitorDev[(int)Current_Monitor_Index] = all_Monitor2;
+                ChangeMonitorHandle();
             }
         }
 

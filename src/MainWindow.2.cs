@@ -120,6 +120,9 @@ namespace QUALAFEN
                 case "\\":
                     enhot = "Oem5";
                     break;
+                case "PrtScr":
+                    enhot = "Snapshot";
+                    break;
                 // Anything else is passed to Enum.Parse as is. The match is case-sensitive, and
                 // empty or unknown text throws.
                 default:

@@ -41,10 +41,10 @@ namespace QUALAFEN
 					result = NovaFlash(dev, am, 5, 2);
 					break;
 				case "IXTELIO270B":
-					result = Gen_NovaFlash(0, am, 7, 0);
+					result = Gen_NovaFlash(dev_genesys, am, 7, 0);
 					break;
 				case "IXTELIO270A":
-					result = Gen_NovaFlash(0, am, 7, 1);
+					result = Gen_NovaFlash(dev_genesys, am, 7, 1);
 					break;
 			}
 

@@ -319,11 +319,11 @@ namespace QUALAFEN
 					Marshal.Copy(Realtek_BUF_out, 0, buffer1, bufsize);
 
 					// Looks up the HID device by vendor ID 0xBDA and product ID 0x1100, then opens
-					// index 0 when the lookup returns nonzero.
+					// real_dev when the lookup returns nonzero.
 					dev_realtek = Get_mutiHID(0xBDA, 0x1100);
 					if (dev_realtek != 0)
 					{
-						Open_mutiHID(0);
+						Open_mutiHID(real_dev);
 					}
 
 					// Contact slave and write
@@ -333,7 +333,7 @@ namespace QUALAFEN
 						dev_realtek = Get_mutiHID(0xBDA, 0x1100);
 						if (dev_realtek != 0)
 						{
-							Open_mutiHID(0);
+							Open_mutiHID(real_dev);
 						}
 						ret = HID_i2cwrite(buffer1, Convert.ToByte(bufsize), 0x6E, 0x00);
 					}

@@ -237,6 +237,8 @@ namespace QUALAFEN
             this.Cursor = Cursors.Arrow;
         }
 
+        public List<Freq_Resoultion_UI> FreqUI = new List<Freq_Resoultion_UI>();
+
         /// <summary>
         /// Applies the selected refresh rate and resolution to the current monitor through the
         /// Win32 display API. Both Freq_Selection and Resolution must have a selection, and the

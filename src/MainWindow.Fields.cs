@@ -126,7 +126,6 @@ namespace QUALAFEN
         public int dev_genesys;
         public int VIA_RealTek;
         public UIValue GetUIValue = new UIValue();
-        public List<Freq_Resoultion_UI> FreqUI = new List<Freq_Resoultion_UI>();
         public int Novatek_run_flag;
         public int lock_flag;
         public int HDR_Flag;

@@ -101,7 +101,7 @@ namespace QUALAFEN
 			md.via_dev_handle = via_dev;
 			md.realtek_handle = realtek_handle;
 			md.genesys_handle = genesys_handle;
-			md.tagM = (MonitorDev.Count + 1).ToString();
+			md.tagM = MonitorDev.Count + 1;
 			md = Set_soc_num(md, (byte)(MonitorDev.Count + 1));
 			if (via_or_realtek == 2)
 			{

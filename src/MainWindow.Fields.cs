@@ -125,7 +125,7 @@ namespace QUALAFEN
         public int dev_realtek = -1;
         public int dev_genesys;
         public int VIA_RealTek;
-        public UIValue GetUIValue = new UIValue();
+        public UIValue_Struct GetUIValue = new UIValue_Struct();
         public int Novatek_run_flag;
         public int lock_flag;
         public int HDR_Flag;

@@ -505,7 +505,7 @@ namespace QUALAFEN
                     style.enable_flag = "true";
                     style.KB_poly = Brushes.Black;
 
-                    XHDList.Items[Current_Press] = style;
+                    XHDList.Items[Current_Press - 6] = style;
                 }
 
                 Current_Press = Convert.ToInt32(Convert.ToInt32(tagg));
@@ -628,8 +628,8 @@ namespace QUALAFEN
             GamingPage currentpage = new GamingPage();
 
             currentpage = GamingProfile[Current_Press];
-            // CurrentPage refers to the same object stored in GamingProfile, so later edits
-            // through CurrentPage change the stored profile as well.
+            // CurrentPage is a copy of the stored profile (GamingPage is a struct); RealTimeSave
+            // writes it back to GamingProfile.
             CurrentPage = currentpage;
 
             currentpage_load_finish = 0;

@@ -797,8 +797,7 @@ namespace QUALAFEN
                     FillCurrentPage();
                     GamingPage temp_page;
                     temp_page = new GamingPage();
-                    // This stores a reference to CurrentPage itself, so the profile list and
-                    // CurrentPage share one object.
+                    // GamingPage is a struct: the list gets a copy of CurrentPage.
                     temp_page = CurrentPage;
                     GamingProfile.Add(temp_page);
                     Save2Xml();

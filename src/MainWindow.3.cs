@@ -240,6 +240,40 @@ namespace QUALAFEN
         public List<Freq_Resoultion_UI> FreqUI = new List<Freq_Resoultion_UI>();
 
         /// <summary>
+        /// Fills FreqUI, Freq_Selection and Resolution with the display modes of the current
+        /// monitor's display device, in the text form ChangeMonitorFreq compares.
+        /// </summary>
+        public void FillMonitorFreq()
+        {
+            DEVMODE EnuMdS1 = new DEVMODE();
+            EnuMdS1.dmSize = (short)System.Runtime.InteropServices.Marshal.SizeOf(typeof(DEVMODE));
+            string name = MonitorDev[Current_Monitor_Index].SELTEVIAMonitorFreq.ddDeviceName;
+            for (int iMode = 0; NativeMethods.EnumDisplaySettings(name, iMode, ref EnuMdS1) != 0; iMode++)
+            {
+                int fqr = EnuMdS1.dmDisplayFrequency;
+                Freq_Resoultion_UI RU = FreqUI.Find(f => f.freq == fqr);
+                if (RU == null)
+                {
+                    RU = new Freq_Resoultion_UI();
+                    RU.freq = fqr;
+                    FreqUI.Add(RU);
+                    Freq_Selection.Items.Add(fqr.ToString());
+                }
+                Resulution_Freq RF = new Resulution_Freq();
+                RF.width = EnuMdS1.dmPelsWidth;
+                RF.height = EnuMdS1.dmPelsHeight;
+                RF.bit = EnuMdS1.dmBitsPerPel;
+                RF.iMode = iMode;
+                RU.Res_Freq.Add(RF);
+                String text = String.Format("{0:d} x {1:d}, {2:d} bits ", RF.width, RF.height, RF.bit);
+                if (!Resolution.Items.Contains(text))
+                {
+                    Resolution.Items.Add(text);
+                }
+            }
+        }
+
+        /// <summary>
         /// Applies the selected refresh rate and resolution to the current monitor through the
         /// Win32 display API. Both Freq_Selection and Resolution must have a selection, and the
         /// frequency text must parse as an integer, or Convert.ToInt32 throws. If no entry matches
@@ -284,6 +318,7 @@ namespace QUALAFEN
                         {
 
                             DEVMODE EnuMdS1 = new DEVMODE();
+                            EnuMdS1.dmSize = (short)System.Runtime.InteropServices.Marshal.SizeOf(typeof(DEVMODE));
 
                             int EnumResult;
 

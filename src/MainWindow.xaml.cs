@@ -76,6 +76,7 @@ namespace QUALAFEN
 				Monitor_Model = md.Soc_model;
 				Model_Name.Content = md.Soc_model;
 				Show_Monitor_number();
+				FillMonitorFreq();
 			}
 
 			// The audio chip library counts as present when it answers a register read.

@@ -1627,7 +1627,7 @@ namespace QUALAFEN {
             Crosshair_ON_OFF(0);
             if (VIA_Realtek == 1)
             {
-                if (dev_realtek != 0)
+                if (dev_realtek != -1)
                 {
                     bmp_ary2bytes_RT();
                 }

@@ -39,8 +39,8 @@ namespace QUALAFEN
             // picture mode value chosen by the case.
             Byte[] osd_DSP_data = new Byte[3];
             osd_DSP_data[0] = 0xE0;
-            // Cleared before every reset; only case 6 sets it back to 1 after its sequence
-            // completes.
+            // Cleared before every reset; cases 5 (sRGB) and 6 set it back to 1 after their
+            // sequence completes.
             sRGB_select = 0;
             switch (Current_Press)
             {
@@ -87,7 +87,9 @@ namespace QUALAFEN
                     PictureReset();
                     Thread.Sleep(300);
                     osd_DSP_data[1] = 0x2C;
-                    osd_DSP_data[2] = 0x05;
+                    // Press 4 maps to mode value 0x00 and press 5 to 0x05 (sRGB), as in
+                    // PictureIndex; presses 0 to 3 map to 0x01 to 0x04 and press 6 to 0x06.
+                    osd_DSP_data[2] = 0x00;
                     SetOSD(3, osd_DSP_data);
                     Thread.Sleep(300);
                     GetResetPictureMode();
@@ -96,12 +98,11 @@ namespace QUALAFEN
                     PictureReset();
                     Thread.Sleep(300);
                     osd_DSP_data[1] = 0x2C;
-                    // Press 5 maps to mode value 0x00, not 0x06; presses 0 to 4 map to 0x01 to
-                    // 0x05 and press 6 to 0x06.
-                    osd_DSP_data[2] = 0x00;
+                    osd_DSP_data[2] = 0x05;
                     SetOSD(3, osd_DSP_data);
                     Thread.Sleep(300);
                     GetResetPictureMode();
+                    sRGB_select = 1;
                     break;
                 case 6:
                     PictureReset();

@@ -234,6 +234,13 @@ namespace QUALAFEN
                 WinAPI.GetPrivateProfileString("Info", "Size", "0", str_wf, 256, VerPath);
                 string temp = str_wf.ToString();
                 Int64.TryParse(temp, out WebSize);
+
+                // The automatic update starts once per run, when the server's version is newer.
+                if (VerLCur == 1 && AutoUpdate_done == 0 && FileAccessSet.GetAutoUpdate("OSDSidekick", "AutoUpdate") == "1")
+                {
+                    AutoUpdate_done = 1;
+                    AP_LiveUpdate_Click(null, null);
+                }
             }
             catch
             { }

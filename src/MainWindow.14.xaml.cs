@@ -801,6 +801,7 @@ namespace QUALAFEN {
                     VIA_RealTek = 2;
                 }
                 Model_Name.Content = MonitorDev[Current_Monitor_Index].Soc_model;
+                Monitor_Model = MonitorDev[Current_Monitor_Index].Soc_model;
             }
 
 

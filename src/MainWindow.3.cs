@@ -271,6 +271,15 @@ namespace QUALAFEN
                     Resolution.Items.Add(text);
                 }
             }
+            Freq_Selection.SelectionChanged -= Freq_Selection_SelectionChanged;
+            Resolution.SelectionChanged -= Resolution_SelectionChanged;
+            if (NativeMethods.EnumDisplaySettings(name, -1, ref EnuMdS1) != 0)
+            {
+                Freq_Selection.SelectedItem = EnuMdS1.dmDisplayFrequency.ToString();
+                Resolution.SelectedItem = String.Format("{0:d} x {1:d}, {2:d} bits ", EnuMdS1.dmPelsWidth, EnuMdS1.dmPelsHeight, EnuMdS1.dmBitsPerPel);
+            }
+            Freq_Selection.SelectionChanged += Freq_Selection_SelectionChanged;
+            Resolution.SelectionChanged += Resolution_SelectionChanged;
         }
 
         /// <summary>

@@ -1067,8 +1067,8 @@ namespace QUALAFEN
 
                             break;
                         case (int)HwdnHotKey.BC:
-                            // Acts only when the current mode reads as B or C. For each of those,
-                            // the method named after that mode is called.
+                            // Acts only when the current mode reads as B or C, and switches to
+                            // the other port (see the BC enum).
                             if (GetCurrentBC() == (int)BC.B)
                             {
                                 SetB();

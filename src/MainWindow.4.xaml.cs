@@ -139,6 +139,7 @@ namespace QUALAFEN
                     ANC_Page.Visibility = Visibility.Hidden;
                     KVM_Page.Visibility = Visibility.Visible;
                     About_Page.Visibility = Visibility.Hidden;
+                    Show_KVM_W();
                     break;
                 case "About_btn":
                     Gaming_Page.Visibility = Visibility.Hidden;
@@ -147,7 +148,7 @@ namespace QUALAFEN
                     ANC_Page.Visibility = Visibility.Hidden;
                     KVM_Page.Visibility = Visibility.Hidden;
                     About_Page.Visibility = Visibility.Visible;
-                    if ((Monitor_Model == "IXTELIO2702") || (Monitor_Model == "IXTELIO2703") || (Monitor_Model == "IXTELIO2704") || (Monitor_Model == "IXTELIO2705") || (Monitor_Model == "IXTELIO2707"))
+                    if ((Monitor_Model == "GBT2702") || (Monitor_Model == "GBT2703") || (Monitor_Model == "GBT2704") || (Monitor_Model == "GBT2705") || (Monitor_Model == "GBT2707"))
                     {
                         ushort orig_data = 0;
                         byte data_b1, data_b2;

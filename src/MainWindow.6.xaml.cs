@@ -92,7 +92,7 @@ namespace QUALAFEN
                     // The handler is detached so that setting SelectedIndex from the monitor's
                     // value does not send a source command back to it.
                     PBPSource.SelectionChanged -= PBPSource_SelectionChanged;
-                    if (Monitor_Model == "IXTELIO270C" || Monitor_Model == "IXTELIO270D")
+                    if (Monitor_Model == "GBT270C" || Monitor_Model == "GBT270D")
                     {
                         // These models have a fourth source (monitor code 4, USB-C). The list
                         // order is DP2, DP1, HDMI, USB-C, so code 0 goes to index 1, 1 to 2, 2 to
@@ -159,7 +159,7 @@ namespace QUALAFEN
             {
                 int aaa = PBPSource.SelectedIndex;
 
-                if (Monitor_Model == "IXTELIO270C" || Monitor_Model == "IXTELIO270D")
+                if (Monitor_Model == "GBT270C" || Monitor_Model == "GBT270D")
                 {
                     switch (aaa)
                     {

@@ -29,21 +29,21 @@ namespace QUALAFEN
 
 			switch (Monitor_Model)
 			{
-				case "IXTELIO3200":
-				case "IXTELIO270D":
+				case "GBT3200":
+				case "GBT270D":
 					result = NovaFlash(dev, am, 5, 0);
 					break;
-				case "IXTELIO270C":
-				case "IXTELIO2708":
+				case "GBT270C":
+				case "GBT2708":
 					result = NovaFlash(dev, am, 5, 1);
 					break;
-				case "IXTELIO2709":
+				case "GBT2709":
 					result = NovaFlash(dev, am, 5, 2);
 					break;
-				case "IXTELIO270B":
+				case "GBT270B":
 					result = Gen_NovaFlash(dev_genesys, am, 7, 0);
 					break;
-				case "IXTELIO270A":
+				case "GBT270A":
 					result = Gen_NovaFlash(dev_genesys, am, 7, 1);
 					break;
 			}

@@ -549,6 +549,7 @@ namespace QUALAFEN
                 if (GetUIValue.CurrentDASHOn == 1)
                 {
                     LogWriter.LogWrite("enter siv title ");
+                    Show_siv_title(null, null);
                     LogWriter.LogWrite("exit siv title ");
 
 

@@ -110,8 +110,9 @@ namespace QUALAFEN
         private const int HOTKEY_ID = 0x1F40;
         private const string APPNAME = "OSDSidekick";
         private const byte CCCMD_NoKey = 0xE0;
-        // GetCurrentBC: 0 is the Type-B port, 1 the Type-C port.
-        private enum BC { B, C }
+        // The KVM hotkey switches to the other port: GetCurrentBC reads 1 while Type-C is active,
+        // so BC.B (1) leads to SetB and BC.C (0) to SetC.
+        private enum BC { C, B }
         // Register 11 (NC level) values, from very weak to very strong (GetCurrentNC_LEVEL_show).
         private readonly UInt32[] NC_LEVEL_VALUE = { 0x8000, 0x287a, 0x72b, 0x40c, 0x3d7 };
 
@@ -216,9 +217,9 @@ namespace QUALAFEN
         public string GPU_fan, GPU_freq, GPU_temp, GPU_usage;
         public string Mouse_DPI;
         public int Mouse_DPI_Support;
-        public int CPU_fan_sel, CPU_freq_sel, CPU_temp_sel, CPU_usage_sel;
-        public int GPU_fan_sel, GPU_freq_sel, GPU_temp_sel, GPU_usage_sel;
-        public int Mouse_DPI_sel;
+        public int CPU_fan_sel = 1, CPU_freq_sel = 1, CPU_temp_sel = 1, CPU_usage_sel = 1;
+        public int GPU_fan_sel = 1, GPU_freq_sel = 1, GPU_temp_sel = 1, GPU_usage_sel = 1;
+        public int Mouse_DPI_sel = 1;
         #endregion
 
         #region update, firmware
@@ -227,6 +228,7 @@ namespace QUALAFEN
         public int web_sec;
         public int webfw_sec;
         public int VerLCur;
+        public int AutoUpdate_done;
         public int FWVerLCur;
         public long WebSize;
         public long FWWebSize;

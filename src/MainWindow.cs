@@ -814,9 +814,11 @@ namespace QUALAFEN
                   
             }
             // add_del set to 0 registers the hotkey and any other value unregisters it. The
-            // modifiers and key are only used when registering.
+            // modifiers and key are only used when registering. Windows keeps an earlier
+            // combination under the same ID, so it is removed before the new one is registered.
             if (add_del == 0)
             {
+                UnregisterHotKey(this._windowHandle, reg_id);
                 RegisterHotKey(this._windowHandle, reg_id, alt_shift_alt, win_key);
             }
             else

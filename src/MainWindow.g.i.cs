@@ -405,7 +405,6 @@ namespace QUALAFEN {
                 AutoUpdate_on.Background = Col_Sel.Foreground;
                 AutoUpdate_off.Background = Col_Sel.Background;
                 FileAccessSet.SetAutoUpdate("OSDSidekick", "AutoUpdate", "1");
-                AP_LiveUpdate_Click(null, null);
             }
             else
             {

@@ -89,6 +89,11 @@ namespace QUALAFEN
 			{
 			}
 			AddTrayIcon();
+			if (MonitorDev.Count == 0)
+			{
+				CusMsgBox(Lang_Obj.Get_Lang_Resource("Cannot_find_device"), IconType.WARNING, BtnType.BTN_OK, Lang_Obj.Get_Lang_Resource("OK"), Lang_Obj.Get_Lang_Resource("Cancel"));
+				Menu_Exit(null, null);
+			}
 		}
 
 		/// <summary>

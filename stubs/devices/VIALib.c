@@ -7,6 +7,7 @@
  * byte; the bytes after it are the value. A reply holds the value's last two bytes in bytes 9
  * and 10; the blocks E0 50 and E0 51 (MainWindow.9.xaml.cs) hold one setting per byte from byte 7;
  * the model (E0 5E) is the string from byte 7. What was never written reads as 0. */
+#include <stdio.h>
 #include <string.h>
 
 #define EXPORT __declspec(dllexport) __cdecl
@@ -17,6 +18,7 @@ static int osd_len[512];
 static int asked = -1;			/* code of the last read request */
 static int monitor;
 static void *handle = &monitor;
+static const char model[] = "GBT270D";	/* last model of the firmware check (MainWindow.cs): KVM, PIP/PBP */
 
 /* Setting codes of the status blocks' bytes 7.. (as the GetCurrent* readers send them). */
 static const short block50[] = { 0x122, 0x128, 0x123, 0x12B, 0x12B, 0x12E, 0x102, 0x010, 0x10A,
@@ -63,6 +65,8 @@ EXPORT int G_usb_control_msg(void *dev, int requesttype, int request, int value,
 			/* E0 2B takes two bytes, high byte first. */
 			for (int i = 0; block[i] && 7 + i < size; i++)
 				bytes[7 + i] = byte_of(block[i], block[i + 1] == block[i]);
+		} else if (asked == 0x15E && size > 7 + (int)strlen(model)) {
+			memcpy(bytes + 7, model, strlen(model));
 		} else if (asked >= 0 && size > 10) {
 			bytes[9] = byte_of(asked, 1);
 			bytes[10] = byte_of(asked, 0);
@@ -72,5 +76,13 @@ EXPORT int G_usb_control_msg(void *dev, int requesttype, int request, int value,
 	return -1;
 }
 
-/* Nothing can be flashed on a stand-in: 3 is the program's "Enter_ISP_Fail". */
-EXPORT int NovaFlash(void *dev, const char *filename, int ISPFlash, int Model) { return 3; }
+/* Flashes nothing: a readable, non-empty file gives 0 (success), any other file 2, the
+ * program's "Open_FW_File_Error". */
+EXPORT int NovaFlash(void *dev, const char *filename, int ISPFlash, int Model)
+{
+	FILE *f = fopen(filename, "rb");
+	int c = f ? fgetc(f) : EOF;
+	if (f)
+		fclose(f);
+	return c == EOF ? 2 : 0;
+}

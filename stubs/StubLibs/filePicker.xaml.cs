@@ -24,6 +24,8 @@ namespace picker
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             NameBox.Text = SelectedFiles;
+            if (!string.IsNullOrEmpty(DefaultPath))
+                Directory.CreateDirectory(DefaultPath);     // the export folders (Profile\, Crosshair\) may not exist yet
             FolderBox.Text = string.IsNullOrEmpty(DefaultPath) ? Directory.GetCurrentDirectory() : DefaultPath;
         }
 

@@ -719,9 +719,7 @@ namespace QUALAFEN
             // moves 8 to 7 and 9 to 8, then the last one is dropped.
             for (i = 0; i < XHDList.Items.Count; i++)
             {
-                // This compares a profile index with a list row, and list rows are 6 lower than
-                // profile indices.
-                if (i > index) // ex: index =7 => 8 to 7...
+                if (i > index - 6) // ex: index =7 => 8 to 7...
                 {
                     KBBtnStyle_Sel temp = new KBBtnStyle_Sel();
                     temp = (KBBtnStyle_Sel)XHDList.Items[i]; //start from index 8,9...

@@ -703,9 +703,7 @@ namespace QUALAFEN
             add_a_node("tag", element, team[14], cur_apge.tag);
             // TxtVis is always saved as "0", whatever the page holds.
             add_a_node("TxtVis", element, team[15], "0");
-            // LinkAP is taken from user_select_file here, but edits later write
-            // CurrentPage.Link_AP_Name to the same element.
-            add_a_node("LinkAP", element, team[16], user_select_file);
+            add_a_node("LinkAP", element, team[16], cur_apge.Link_AP_Name);
 
             add_a_node("SuperResolution", element, team[17], cur_apge.SuperResolution);
             add_a_node("icon", element, team[17], cur_apge.icon);

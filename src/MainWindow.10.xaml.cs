@@ -575,13 +575,13 @@ namespace QUALAFEN
             int tag_num = Convert.ToInt32(GG.tag.ToString());
             stylee = (KBBtnStyle_Sel)XHDList.Items[tag_num - 6];
 
-            if (Current_Press != -1)
+            if (Current_Press >= 6)
             {
-                style = (KBBtnStyle_Sel)XHDList.Items[Convert.ToInt32(GG.tag) - 6];//The preLastWord be restored title
+                style = (KBBtnStyle_Sel)XHDList.Items[Current_Press - 6];//The preLastWord be restored title
                 style.press = "0";
                 style.enable_flag = "true";
                 style.KB_poly = Brushes.Black;
-                XHDList.Items[Convert.ToInt32(GG.tag) - 6] = style;
+                XHDList.Items[Current_Press - 6] = style;
             }
 
             Current_Press = Convert.ToInt32(GG.tag.ToString());

@@ -511,9 +511,9 @@ namespace QUALAFEN
             Profile_img.IsEnabled = false;
             KB0_text.BorderThickness = new Thickness(0, 0, 0, 0);
             KBBtnStyle_Sel item = new KBBtnStyle_Sel();
-            // With no selection the edit controls are still closed, and only the title restore is
-            // skipped.
-            if (Current_Press == -1)
+            // With no selection or a preset (no list row) the edit controls are still closed, and
+            // only the title restore is skipped.
+            if (Current_Press < 6)
                 return;
             item = (KBBtnStyle_Sel)(XHDList.Items[Current_Press - 6]);
             KB0_text.Text = item.KB_Title;

@@ -591,9 +591,6 @@ namespace QUALAFEN
                     XHDList.Items[Modify_Index - 6] = Modify_Item;
                     XHDList.Items.Refresh();
                     XHDList.UpdateLayout();
-                    // Resets Modify_Index to 0 after a rename, which also means the next confirm
-                    // is treated as an add unless Edit_Click sets it again.
-                    Modify_Index = 0;
                 }
             }
             else

@@ -512,9 +512,9 @@ namespace QUALAFEN
             Profile_img.IsEnabled = false;
             KB0_text.BorderThickness = new Thickness(0, 0, 0, 0);
             KBBtnStyle_Sel item = new KBBtnStyle_Sel();
-            // With no selection the edit controls are still closed, and only the title restore is
-            // skipped.
-            if (Current_Press == -1)
+            // With no selection or a preset (no list row) the edit controls are still closed, and
+            // only the title restore is skipped.
+            if (Current_Press < 6)
                 return;
             item = (KBBtnStyle_Sel)(XHDList.Items[Current_Press - 6]);
             KB0_text.Text = item.KB_Title;
@@ -592,9 +592,6 @@ namespace QUALAFEN
                     XHDList.Items[Modify_Index - 6] = Modify_Item;
                     XHDList.Items.Refresh();
                     XHDList.UpdateLayout();
-                    // Resets Modify_Index to 0 after a rename, which also means the next confirm
-                    // is treated as an add unless Edit_Click sets it again.
-                    Modify_Index = 0;
                 }
             }
             else
@@ -720,9 +717,7 @@ namespace QUALAFEN
             // moves 8 to 7 and 9 to 8, then the last one is dropped.
             for (i = 0; i < XHDList.Items.Count; i++)
             {
-                // This compares a profile index with a list row, and list rows are 6 lower than
-                // profile indices.
-                if (i > index) // ex: index =7 => 8 to 7...
+                if (i > index - 6) // ex: index =7 => 8 to 7...
                 {
                     KBBtnStyle_Sel temp = new KBBtnStyle_Sel();
                     temp = (KBBtnStyle_Sel)XHDList.Items[i]; //start from index 8,9...

@@ -512,6 +512,8 @@ namespace QUALAFEN
             Profile_img.IsEnabled = false;
             KB0_text.BorderThickness = new Thickness(0, 0, 0, 0);
             KBBtnStyle_Sel item = new KBBtnStyle_Sel();
+            // Leave add mode (Modify_Index 0) so that RealTimeSave writes into the selected profile.
+            Modify_Index = Current_Press;
             // With no selection or a preset (no list row) the edit controls are still closed, and
             // only the title restore is skipped.
             if (Current_Press < 6)

@@ -292,9 +292,8 @@ namespace QUALAFEN
         }
 
         /// <summary>
-        /// Rebuilds HotKeyProfile_current from HotKey.xml. On any failure, including a missing file
-        /// or bad entry, the file is overwritten with an empty &lt;body/&gt; root, so a file that
-        /// cannot be parsed loses all stored hotkeys.
+        /// Rebuilds HotKeyProfile_current from HotKey.xml. On any failure with no file there, an
+        /// empty &lt;body/&gt; root is written; a file that cannot be parsed is left as it is.
         /// </summary>
         public void LoadHotKeyXML_current()
         {
@@ -310,6 +309,7 @@ namespace QUALAFEN
             }
             catch
             {
+                if (!System.IO.File.Exists(@"HotKey.xml"))
                 using (XmlWriter writer = XmlWriter.Create(@"HotKey.xml"))
                 {
                     writer.WriteStartElement("body");

@@ -640,8 +640,8 @@ namespace QUALAFEN
             LoadHotKeyProfile2ListView();
         }
         /// <summary>
-        /// If HotKey.xml cannot be read or parsed, or any step of loading throws, it is replaced
-        /// with an empty root so later loads succeed.
+        /// If HotKey.xml is missing, an empty root is written so later loads succeed. A file that
+        /// exists but cannot be read or parsed is left as it is.
         /// </summary>
         public void LoadHotKeyXML()
         {
@@ -656,7 +656,8 @@ namespace QUALAFEN
             catch
             {
                 // The fallback writes to a path relative to the working directory, the same folder
-                // the Load call reads from, and overwrites whatever file was there.
+                // the Load call reads from, and only when no file is there.
+                if (!File.Exists("HotKey.xml"))
                 using (XmlWriter writer = XmlWriter.Create("HotKey.xml"))
                 {
                     writer.WriteStartElement("body");
@@ -754,7 +755,7 @@ namespace QUALAFEN
         /// <summary>
         /// Appends the current page to GProfile.xml as user_N, where N is user_profile_count. The
         /// count only goes up after a successful save, so a failed save reuses the same N next
-        /// time. Any failure is swallowed and nothing is written.
+        /// time. Any failure is shown in a warning box and nothing is written.
         /// </summary>
         public void Save2Xml()
         {
@@ -778,9 +779,9 @@ namespace QUALAFEN
                 doc_page.Save("GProfile.xml");
                 user_profile_count++;
             }
-            catch
+            catch (Exception ex)
             {
-
+                CusMsgBox(ex.Message, IconType.WARNING, BtnType.BTN_OK, Lang_Obj.Get_Lang_Resource("OK"), Lang_Obj.Get_Lang_Resource("Cancel"), "-1");
             }
         }
 
@@ -805,10 +806,10 @@ namespace QUALAFEN
                     string tmpstr = Lang_Obj.Get_Lang_Resource("Profile_name_conflict");
                     string ok_str = Lang_Obj.Get_Lang_Resource("OK");
                     string cancel_str = Lang_Obj.Get_Lang_Resource("Cancel");
-                    if ((CusMsgBox(tmpstr, IconType.WARNING, BtnType.BTN_OK, ok_str, cancel_str, "-1") == true) && (xhdlist_add_edit == 0))
+                    if ((CusMsgBox(tmpstr, IconType.WARNING, BtnType.BTN_OK, ok_str, cancel_str, "-1") == true) && (XHDList.Items.Count + 6 > GamingProfile.Count))
                     {
-                        // Dropping the conflicting entry assumes the newly added row is the last
-                        // one in XHDList; profile_index is decreased to match.
+                        // Only a last row with no profile in GamingProfile is dropped; a
+                        // conflicting save adds none. profile_index is decreased to match.
                         XHDList.Items.Remove(XHDList.Items[XHDList.Items.Count - 1]);
                         XHDList.Items.Refresh();
                         profile_index--;

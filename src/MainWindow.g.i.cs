@@ -344,7 +344,7 @@ namespace QUALAFEN {
             string mykeypath = @"Software\Norrano\AppCenter\Apinfo\" + APPNAME;
             try
             {
-                myKey = myKey.OpenSubKey(mykeypath);
+                myKey = myKey.OpenSubKey(mykeypath, true);
                 if (myKey != null)
                 {
                     myKey.SetValue("dl_Server", @"http://updates.example/FileList/Swhttp/LiveUpdate4/");
@@ -984,6 +984,8 @@ namespace QUALAFEN {
             }
             catch
             {
+                // Only a missing file is created; saved profiles are not overwritten.
+                if (!File.Exists("GProfile.xml"))
                 using (XmlWriter writer = XmlWriter.Create("GProfile.xml"))
                 {
 

@@ -604,9 +604,9 @@ namespace QUALAFEN
                 string cancel = Lang_Obj.Get_Lang_Resource("Cancel");
                 if (CusMsgBox(Cnt_str, IconType.WARNING, BtnType.BTN_OK, ok, cancel, "-1"))
                 {
-                    // xhdlist_add_edit is 0 during an add; on a name conflict the newest row is
-                    // removed and profile_index is stepped back.
-                    if (xhdlist_add_edit == 0) //do not add and press PAGE ok
+                    // A row is removed and profile_index stepped back only if the newest row has
+                    // no profile in GamingProfile; a conflicting add never adds its row.
+                    if (XHDList.Items.Count + 6 > GamingProfile.Count) //do not add and press PAGE ok
                     {
                         XHDList.Items.Remove(XHDList.Items[XHDList.Items.Count - 1]);
                         XHDList.Items.Refresh();
@@ -646,8 +646,8 @@ namespace QUALAFEN
 
         private void Edit_Click(object sender, RoutedEventArgs e)
         {
-            // Presets (indices below 6) cannot be renamed; the rest of the edit setup runs only if
-            // the warning dialog returns false.
+            // Presets (indices below 6) cannot be renamed; the warning is shown and the edit
+            // setup stops, whatever the dialog returns.
             if (Current_Press < 6)
             {
                 string Cnt_str = Lang_Obj.Get_Lang_Resource("Cannot_modify");
@@ -657,6 +657,7 @@ namespace QUALAFEN
                 {
                     return;
                 }
+                return;
             }
 
             border_down.Visibility = Visibility.Hidden;
@@ -680,7 +681,7 @@ namespace QUALAFEN
             }));
 
             KBBtnStyle_Sel item = new KBBtnStyle_Sel();
-            // Nothing is selected yet, so the edit controls are enabled without a row to edit.
+            // -1 (nothing selected) is below 6 and has already returned above.
             if (Current_Press == -1)
                 return;
             xhdlist_add_edit = 1;
@@ -696,7 +697,7 @@ namespace QUALAFEN
         public void Delete_XHDList(int index)
         {
             // Presets below 6 cannot be deleted. -1 is also below 6, so it shows the same warning
-            // before the -1 return below is reached.
+            // and returns, whatever the dialog returns, before the -1 return below.
             if (index < 6)
             {
                 string Cnt_str = Lang_Obj.Get_Lang_Resource("Cannot_delete");
@@ -706,6 +707,7 @@ namespace QUALAFEN
                 {
                     return;
                 }
+                return;
             }
 
             if (index == -1)
@@ -845,13 +847,15 @@ namespace QUALAFEN
         {
             if (File.Exists(cross_edit_now + ".png"))
             {
-                // The stream is not closed after loading, so the PNG file stays open for as long
-                // as the bitmap uses it.
+                // The bitmap is read in full at EndInit, so the stream is closed and the PNG file
+                // is not kept open.
                 var stream = File.Open(cross_edit_now + ".png", FileMode.Open);
                 BitmapImage bitmap = new BitmapImage();
                 bitmap.BeginInit();
+                bitmap.CacheOption = BitmapCacheOption.OnLoad;
                 bitmap.StreamSource = stream;
                 bitmap.EndInit();
+                stream.Close();
                 current_cross.Source = bitmap;
             }
         }

@@ -317,6 +317,7 @@ namespace QUALAFEN
         {
             // Blocks other OSD traffic while the queued profile commands are sent. This runs on
             // the background worker started after a user profile is loaded.
+            OSDSet_Struct[] queued = XML2CurrentPageData.ToArray();
             lock_flag = 1;
 
             byte[] Y_temp = new byte[3];
@@ -332,10 +333,11 @@ namespace QUALAFEN
 
             // XML2CurrentPageData is filled by the change handlers that XML2CurrentPage calls.
             // Commands are sent in queue order, 200 ms apart. With ten queued settings, sending
-            // takes about 1.8 + 10 × 0.2 + 0.3 = 4.1 s.
-            for (int z = 0; z < XML2CurrentPageData.Count; z++)
+            // takes about 1.8 + 10 × 0.2 + 0.3 = 4.1 s. The copy taken above is sent, so a later
+            // load that clears and refills the queue on the UI thread does not change it.
+            for (int z = 0; z < queued.Length; z++)
             {
-                SetOSD(XML2CurrentPageData[z].count, XML2CurrentPageData[z].Y_temp);
+                SetOSD(queued[z].count, queued[z].Y_temp);
                 System.Threading.Thread.Sleep(200);
             }
 
@@ -497,7 +499,8 @@ namespace QUALAFEN
             // only reloads it.
             if (stylee.press == "0" || stylee.press == null)
             {
-                if (Current_Press != -1)
+                // Only a previous user profile (6 or more) has a row in XHDList to restore.
+                if (Current_Press >= 6)
                 {
                     style = (KBBtnStyle_Sel)XHDList.Items[Current_Press - 6];//The preLastWord be restored title
 

@@ -418,6 +418,7 @@ namespace QUALAFEN
                 CurrentPage.GamingCounterOn = GetCounterBuf[2].ToString();
             }
 
+            Novatek_run_flag = 0;
             lock_flag = 0;
         }
 
@@ -433,8 +434,8 @@ namespace QUALAFEN
 
                 int index = SelteviaLocation.SelectedIndex;
                 // Byte 2 equals index / 3 and byte 3 equals index % 3. For example, index 4 gives
-                // (1, 1). Indexes outside 0 to 5, including -1 when nothing is selected, return
-                // without sending or saving.
+                // (1, 1). Indexes outside 0 to 5, including -1 when nothing is selected, release
+                // the lock and return without sending or saving.
                 switch (index)
                 {
                     case 0: GetBuf[2] = 0; GetBuf[3] = 0; break;
@@ -444,6 +445,7 @@ namespace QUALAFEN
                     case 4: GetBuf[2] = 1; GetBuf[3] = 1; break;
                     case 5: GetBuf[2] = 1; GetBuf[3] = 2; break;
                     default:
+                        lock_flag = 0;
                         return;
                 }
 
@@ -543,8 +545,8 @@ namespace QUALAFEN
                 AddHotkey_item.vk_key = HotKey2VK(e.Key);
             }
 
-            // This refreshes left_HotKeyListView although the edited item belongs to HotKeyList.
-            left_HotKeyListView.Items.Refresh();
+            // The edited item belongs to HotKeyList, so that list is redrawn.
+            HotKeyList.Items.Refresh();
         }
 
         /// <summary>HotKey 錄入模式（PrtScr/Snapshot 鍵）：記錄按鍵並更新 UI。</summary>

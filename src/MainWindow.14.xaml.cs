@@ -80,7 +80,8 @@ namespace QUALAFEN {
                     return;
                 }
 
-            } catch {
+            } catch (Exception ex) {
+                CusMsgBox(ex.Message, IconType.WARNING, BtnType.BTN_OK, Lang_Obj.Get_Lang_Resource("OK"), Lang_Obj.Get_Lang_Resource("Cancel"), "-1");
             }
         }
 

@@ -413,7 +413,11 @@ namespace QUALAFEN
             levelOneNode.AppendChild(levelTwoNode2);
 
             // 保存文檔到文件
-            doc.Save(@"D:\document.xml");
+            try
+            {
+                doc.Save(@"D:\document.xml");
+            }
+            catch { }
         }
         public void FillHotkey1FromList()
         {
@@ -856,7 +860,7 @@ namespace QUALAFEN
         private void fw_browse_Click(object sender, RoutedEventArgs e)
         {
             // Any failure here, such as an unreadable file or a picker error, is swallowed
-            // silently and leaves the fields as they were.
+            // silently and clears the firmware path.
             try
             {
                 fpickerX = new picker.filePicker();
@@ -1012,7 +1016,7 @@ namespace QUALAFEN
                     }
                 }
             }
-            catch { }
+            catch { firmware_file.Text = ""; }
         }
     }
 }

@@ -66,7 +66,7 @@ namespace QUALAFEN {
                     SetOSD(3, Bar0_byte);
 
                     Crosshair_on.Background = Col_Sel.Foreground;
-                    Crosshair_off.Foreground = Brushes.White;
+                    Crosshair_off.Background = Col_Sel.Background;
                     crosshair_label.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
 
                     cro2.BorderBrush = Brushes.White;
@@ -252,6 +252,11 @@ namespace QUALAFEN {
                     if (timer1_is_running == 1)
                         timer1.Start();
                 }
+                else
+                {
+                    if (timer1_is_running == 1)
+                        timer1.Start();
+                }
             }
             catch
             {
@@ -284,7 +289,7 @@ namespace QUALAFEN {
                                 {
                                     case "Cross1":
                                         cross_image_temp.Source = null;
-                                        cross_image_temp.Source = LoadImage(cross_hair_select + ".png");
+                                        cross_image_temp.Source = LoadImage(CurrentPath + display_path + "\\" + cross_hair_select + ".png");
 
                                         break;
                                     case "Cross2":
@@ -293,7 +298,7 @@ namespace QUALAFEN {
                                         break;
                                     case "Cross3":
                                         cross_image_temp3.Source = null;
-                                        cross_image_temp3.Source = LoadImage(cross_hair_select + ".png");
+                                        cross_image_temp3.Source = LoadImage(CurrentPath + display_path + "\\" + cross_hair_select + ".png");
 
                                         break;
                                 }
@@ -394,7 +399,7 @@ namespace QUALAFEN {
                     UpdateAPSetp = -6;
                     break;
                 case 1:
-                    UpdateAPSetp = 7;
+                    UpdateAPSetp = (DL_Str.TotalBytesToReceive == WebSize) ? 7 : -5;
                     break;
                 case 3:
                 case 4:
@@ -446,6 +451,10 @@ namespace QUALAFEN {
                 sAddrF = hdl.Get_DL_Server_Addr();
                 sAddrF = sAddrF + "OSDSidekick/UpdPack.exe";
                 hdl.Get_File_By_HTTP_Request(sAddrF, sPFilePath);
+            }
+            else
+            {
+                UpdateAPSetp = 9;
             }
         }
 
@@ -609,6 +618,7 @@ namespace QUALAFEN {
                     arg_id = "1";
 
                 UpdateAPTime.Content = Lang_Obj.Get_Lang_Resource("Connect...");
+                timerAPUpd.Stop();
                 timerAPUpd = new DispatcherTimer();
                 timerAPUpd.Tag = arg_id;
                 timerAPUpd.Interval = TimeSpan.FromMilliseconds(100);

@@ -379,7 +379,7 @@ namespace QUALAFEN
                     break;
                 case (int)(HTTP_LIB.HTTP_DL_LIB.DownloadStatus.StatusDownloadComplete):
 
-                    UpdateFWSetp = 7;
+                    UpdateFWSetp = (DL_Str.TotalBytesToReceive == FWWebSize) ? 7 : -5; //確認size沒問題
                     break;
 
                 case (int)(HTTP_LIB.HTTP_DL_LIB.DownloadStatus.StatusDownloadTimeout):
@@ -458,6 +458,10 @@ namespace QUALAFEN
                 PathTemp = DL.Get_DL_Server_Addr();
                 PathTemp = PathTemp + FWPath;
                 DL.Get_File_By_HTTP_Request(PathTemp, webfwPath);
+            }
+            else
+            {
+                UpdateFWSetp = 9;
             }
         }
        
@@ -694,6 +698,7 @@ namespace QUALAFEN
 
             try
             {
+                timerFWUpd.Stop();
                 timerFWUpd = new DispatcherTimer();
                 timerFWUpd.Interval = TimeSpan.FromMilliseconds(1000);
                 timerFWUpd.Tick += new EventHandler(timerFWUpd_Tick);

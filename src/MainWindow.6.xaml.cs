@@ -139,7 +139,7 @@ namespace QUALAFEN
 
         /// <summary>
         /// The list index maps to a monitor source code, the inverse of the table in
-        /// PIP_OnOff_Click: index 0 sends 2, index 1 sends 0, index 2 sends 1, and index 3 sends 3
+        /// PIP_OnOff_Click: index 0 sends 2, index 1 sends 0, index 2 sends 1, and index 3 sends 4
         /// on the models with four inputs.
         /// </summary>
         private void PBPSource_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -166,7 +166,7 @@ namespace QUALAFEN
                         case 0: writebuffer[2] = 2; break;//DP2
                         case 1: writebuffer[2] = 0; break;  //DP1
                         case 2: writebuffer[2] = 1; break;//HDMI
-                        case 3: writebuffer[2] = 3; break;//USBC
+                        case 3: writebuffer[2] = 4; break;//USBC
                         // An index of -1 (nothing selected) or out of range sends nothing and
                         // leaves the saved setting untouched.
                         default: return;
@@ -699,13 +699,15 @@ namespace QUALAFEN
                     // external entities or DTDs.
                     doc.XmlResolver = null;
                     // The output is written to all_hwm.xml in the current directory, which is read
-                    // just below. RunProcess only waits 100 ms and does not wait for the process
-                    // to exit, so the load may read the file from an earlier poll.
+                    // just below. RunProcess waits for the tool to exit (up to 5 s), so the load
+                    // reads the file this poll wrote.
                     RunProcess("uthardwaremonitorcmd.exe", "-t All -o all_hwm.xml >xx");
 
                     doc.Load(Path.Combine(System.Environment.CurrentDirectory, "all_hwm.xml"));
 
                     XmlNode RootNode = doc.DocumentElement;
+                    // Only this poll's entries are matched below.
+                    hw_siv.Clear();
                     DisplayNodes_HW(RootNode);
 
                     i = 0;
@@ -1017,8 +1019,9 @@ namespace QUALAFEN
         }
 
         /// <summary>
-        /// The process is started and not waited on. The return value is always true, even if the
-        /// tool is still running. A missing executable throws from Start.
+        /// The process is started and waited on for up to 5 s, then its handle is released. The
+        /// return value is always true, even if the tool is still running. A missing executable
+        /// throws from Start.
         /// </summary>
         public static bool RunProcess(string name, string arg)
         {
@@ -1032,7 +1035,8 @@ namespace QUALAFEN
 
             myProcess.StartInfo = startInfo;
             myProcess.Start();
-            Thread.Sleep(100);
+            myProcess.WaitForExit(5000);
+            myProcess.Dispose();
             return true;
         }
 
@@ -1069,7 +1073,7 @@ namespace QUALAFEN
 
         /// <summary>
         /// Only the direct children of the root become entries. Deeper nesting is not walked.
-        /// Entries are appended to hw_siv, which this method does not clear.
+        /// Entries are appended to hw_siv, which this method does not clear (Get_SIV does).
         /// </summary>
         private void DisplayNodes_HW(XmlNode node)
         {

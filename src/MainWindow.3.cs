@@ -29,16 +29,15 @@ namespace QUALAFEN
             // The value read from GetLeft is overwritten below; only the top after the 10-unit
             // step decides what happens on this tick.
             double Canvas_Top = Canvas.GetLeft(canvas);
-            // Each tick moves the preset panel down by 10. The loop ends only when the top is
-            // exactly 0, so the panel must start at a whole multiple of -10 or the timer never
-            // stops.
+            // Each tick moves the preset panel down by 10. The loop ends once the top reaches 0
+            // or passes it (a click while the panel rests at 0, or a handler attached twice), and
+            // the panel is then put back at exactly 0.
             Canvas.SetTop(canvas, Canvas.GetTop(canvas) + 10.0);
 
             Canvas_Top = Canvas.GetTop(canvas);
-            // Exact comparison is intended: 10-unit steps from a multiple of -10 land on 0 without
-            // rounding error.
-            if (Canvas_Top == 0.0)
+            if (Canvas_Top >= 0.0)
             {
+                Canvas.SetTop(canvas, 0.0);
                 // The handler is detached here because back2picture_MouseLeftButtonDown attaches
                 // it again on every click.
                 timer_canvasB.Tick -= new EventHandler(timerB_Tick);

@@ -1054,9 +1054,9 @@ namespace QUALAFEN
                                 RealTimeSave("Dyac");
                                 states = GetCurrentDyacOn();
                                 count = 0;
-                                // This poll waits for a reading of 1 after off was sent. With a
+                                // This poll waits for a reading of 0 after off was sent. With a
                                 // 100 ms interval it gives up after about 1 s.
-                                while ((states != 1) && (count < 10))
+                                while ((states != 0) && (count < 10))
                                 {
                                     Thread.Sleep(100);
                                     states = GetCurrentDyacOn();

@@ -66,6 +66,7 @@ namespace QUALAFEN {
                     SetOSD(3, Bar0_byte);
 
                     Crosshair_on.Background = Col_Sel.Foreground;
+                    Crosshair_off.Foreground = Brushes.White;
                     Crosshair_off.Background = Col_Sel.Background;
                     crosshair_label.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
 

@@ -298,7 +298,7 @@ namespace QUALAFEN
             // D1D0 under 1-10 mode
             byte temp_loc1 = (byte)(wd9a & 0x00ff);
             // D1D0 under 11-4f mode
-            byte temp_loc2 = (byte)((wd9a & 0xff00) >> 4);
+            byte temp_loc2 = (byte)((wd9a & 0xff00) >> 8);
             switch (temp_loc2)
             {
                 case 0x00:
@@ -394,7 +394,7 @@ namespace QUALAFEN
             return result;
         }
         /// <summary>
-        /// Values 1 to 5 are passed on to Trans unchanged. Any other value leaves the transparency
+        /// Values 0 to 4 are passed on to Trans unchanged. Any other value leaves the transparency
         /// images as they are.
         /// </summary>
         public void GetCurrentTrans_show(ushort wd9a)
@@ -416,9 +416,9 @@ namespace QUALAFEN
             {
                 Trans(0x04);
             }
-            else if (wd9a == 0x05)//Transparency index 5
+            else if (wd9a == 0x00)//Transparency index 0
             {
-                Trans(0x05);
+                Trans(0x00);
             }
         }
         public ushort GetCurrentTrans()
@@ -627,11 +627,10 @@ namespace QUALAFEN
             // D1D0 under 1-10 mode
             byte temp_loc1 = (byte)(wd9a & 0x00ff);
             // D1D0 under 11-4f mode
-            byte temp_loc2 = (byte)((wd9a & 0xff00) >> 4);
+            byte temp_loc2 = (byte)((wd9a & 0xff00) >> 8);
 
             Minute.SelectedIndex = temp_loc2;
-            // The cast keeps only the low byte of wd9a.
-            minrtn = (byte)wd9a;
+            minrtn = temp_loc2;
             secrtn = temp_loc1;
 
 

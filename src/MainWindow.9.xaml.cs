@@ -47,8 +47,14 @@ namespace QUALAFEN
                 {
                     byte[] val = new byte[36];
                     int errorflag = 1;
+                    int loop_cnt = 0;
                     while (errorflag == 1)
                     {
+                        // After ten replies that fail the check the block is left unread.
+                        if (loop_cnt++ == 10)
+                        {
+                            return;
+                        }
                         time_val[0] = 0x51; time_val[1] = 0x83; time_val[2] = 0x01; time_val[3] = 0xe0; time_val[4] = 0x51;
                         // The checksum is an XOR over the first five bytes and goes in the sixth
                         // byte, so it must be recomputed whenever bytes 0 to 4 change.
@@ -73,10 +79,11 @@ namespace QUALAFEN
                         // refreshes only the first 12 bytes of val.
                         Thread.Sleep(200);
                         Marshal.Copy(bfArray, val, 0, 12);
+                        Marshal.FreeHGlobal(bfArray);
 
                         // Leave the loop only when the reply's fourth byte is not 0x50 and its
                         // first byte is non-zero. Any other reply rebuilds the request, writes it
-                        // again and reads again, with no retry limit.
+                        // again and reads again, up to the limit above.
                         if ((val[3] != 0x50) && (val[0] != 0x00))
                         {
                             errorflag = 0;
@@ -150,7 +157,9 @@ namespace QUALAFEN
                     Thread.Sleep(150);
 
                     Marshal.Copy(outbf, val, 0, 36);
+                    Marshal.FreeHGlobal(outbf);
                 }
+                Marshal.FreeHGlobal(bfArray2);
 
 
                 GetUIValue.CurrentGameTimer = val[7];
@@ -197,8 +206,14 @@ namespace QUALAFEN
                 {
                     byte[] val = new byte[36];
                     int errorflag = 1;
+                    int loop_cnt = 0;
                     while (errorflag == 1)
                     {
+                        // After ten replies that fail the check the block is left unread.
+                        if (loop_cnt++ == 10)
+                        {
+                            return;
+                        }
                         // This matches the request in GetCurrent_Status_51 except for the last
                         // command byte, 0x50 here and 0x51 there. The two replies carry different
                         // field sets.
@@ -225,6 +240,7 @@ namespace QUALAFEN
                             MessageBox.Show("HID_i2read fail\n");
                         }
                         Marshal.Copy(bfArray, val, 0, 36);
+                        Marshal.FreeHGlobal(bfArray);
                         Thread.Sleep(200);
 
                         if ((val[3] != 0x50) && (val[0] != 0x00))
@@ -239,10 +255,10 @@ namespace QUALAFEN
                     GetUIValue.CurrentRefreshOn = val[7];
                     GetUIValue.CurrentCounter_OnOff = val[8];
                     GetUIValue.CurrentGameTimer_On = val[9];
-                    // The location combines two bytes as (val[10] << 4) + val[11] in a ushort. For
-                    // example, bytes 0x03 and 0x05 give 0x35, which is 53.
+                    // The location combines two bytes as (val[10] << 8) + val[11] in a ushort. For
+                    // example, bytes 0x01 and 0x02 give 0x0102.
                     TmpValue = val[10];
-                    TmpValue <<= 4;
+                    TmpValue <<= 8;
                     TmpValue += val[11];
                     GetUIValue.CurrentSelteviaLocation = TmpValue;
 
@@ -301,7 +317,9 @@ namespace QUALAFEN
                     Thread.Sleep(200);
 
                     Marshal.Copy(outbf, val, 0, 36);
+                    Marshal.FreeHGlobal(outbf);
                 }
+                Marshal.FreeHGlobal(bfArray2);
 
 
 
@@ -309,7 +327,7 @@ namespace QUALAFEN
                 GetUIValue.CurrentCounter_OnOff = val[8];
                 GetUIValue.CurrentGameTimer_On = val[9];
                 TmpValue = val[10];
-                TmpValue <<= 4;
+                TmpValue <<= 8;
                 TmpValue += val[11];
                 GetUIValue.CurrentSelteviaLocation = TmpValue;
 
@@ -431,7 +449,7 @@ namespace QUALAFEN
                 {
                     LogWriter.LogWrite("enter open key ");
 
-                    RootKey = RootKey.OpenSubKey(SubKeyName);
+                    RootKey = RootKey.OpenSubKey(SubKeyName, true);
                     if (RootKey != null)
                     {
                         RootKey.SetValue("dl_Server", "http://download.vendor.example/FileList/Swhttp/LiveUpdate4/");
@@ -569,8 +587,9 @@ namespace QUALAFEN
 
 
             }
-            catch
+            catch (Exception ex)
             {
+                LogWriter.LogWrite("check status fail " + ex.Message);
             }
             LogWriter.LogWrite("check status finish ");
             Novatek_run_flag = 0;

@@ -66,6 +66,7 @@ namespace QUALAFEN
 			{
 				progress_flash.Visibility = Visibility.Hidden;
 				flash_time.Visibility = Visibility.Hidden;
+				warnning.Visibility = Visibility.Hidden;
 				timerISP.Stop();
 			}
 
@@ -339,11 +340,17 @@ namespace QUALAFEN
             int status;
             int read_first = 0;
             int flag;
+            int retry;
             for (byte id = 8; id <= 15; id++)
             {
                 flag = 1;
+                retry = 0;
                 while (flag == 1)
                 {
+                    if (retry++ == 10)
+                    {
+                        return false;
+                    }
                     //CMD
                     TX_1[0] = 0x6e;         RX_2[0] = 0x51;
                     TX_1[1] = RX_2[0];      RX_2[1] = 0x85;
@@ -368,9 +375,14 @@ namespace QUALAFEN
                     status = HID_i2cread(0X51, 1, pointerA, Convert.ToByte(BufferSize), 0x6e, 0x00, 100);
                     System.Threading.Thread.Sleep(150);
                     System.Runtime.InteropServices.Marshal.Copy(pointerA, buffer, 0, 36);
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(pointerA);
                     if (buffer[3] != 0x50)
                     {
                         flag = 0;
+                    }
+                    else
+                    {
+                        continue;
                     }
                     int r = 0;   //the data for EEPROM number
                     for (int r1 = 7; r1 <= 7 + 15; r1++)
@@ -412,11 +424,17 @@ namespace QUALAFEN
             int status;
             int read_first = 0;
             int flag;
+            int retry;
             for (byte id = 8; id <= 15; id++)
             {
                 flag = 1;
+                retry = 0;
                 while (flag == 1)
                 {
+                    if (retry++ == 10)
+                    {
+                        return false;
+                    }
                     //CMD
                     TX_1[0] = 0x6e; RX_2[0] = 0x51;
                     TX_1[1] = RX_2[0]; RX_2[1] = 0x85;
@@ -441,9 +459,14 @@ namespace QUALAFEN
                     status = HID_i2cread(0X51, 1, pointerA, Convert.ToByte(BufferSize), 0x6e, 0x00, 100);
                     System.Threading.Thread.Sleep(150);
                     System.Runtime.InteropServices.Marshal.Copy(pointerA, buffer, 0, 36);
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(pointerA);
                     if (buffer[3] != 0x50)
                     {
                         flag = 0;
+                    }
+                    else
+                    {
+                        continue;
                     }
                     int r = 0;   //the data for EEPROM number
                     for (int r1 = 7; r1 <= 7 + 15; r1++)
@@ -485,11 +508,17 @@ namespace QUALAFEN
             int status;
             int read_first = 0;
             int flag;
+            int retry;
             for (byte id = 8; id <= 15; id++)
             {
                 flag = 1;
+                retry = 0;
                 while (flag == 1)
                 {
+                    if (retry++ == 10)
+                    {
+                        return false;
+                    }
                     //CMD
                     TX_1[0] = 0x6e; RX_2[0] = 0x51;
                     TX_1[1] = RX_2[0]; RX_2[1] = 0x85;
@@ -514,9 +543,14 @@ namespace QUALAFEN
                     status = HID_i2cread(0X51, 1, pointerA, Convert.ToByte(BufferSize), 0x6e, 0x00, 100);
                     System.Threading.Thread.Sleep(150);
                     System.Runtime.InteropServices.Marshal.Copy(pointerA, buffer, 0, 36);
+                    System.Runtime.InteropServices.Marshal.FreeHGlobal(pointerA);
                     if (buffer[3] != 0x50)
                     {
                         flag = 0;
+                    }
+                    else
+                    {
+                        continue;
                     }
                     int r = 0;   //the data for EEPROM number
                     for (int r1 = 7; r1 <= 7 + 15; r1++)
@@ -562,6 +596,7 @@ namespace QUALAFEN
                 TX_1[4] = RX_2[3]; RX_2[4] = 0x0D;
                 TX_1[5] = RX_2[4]; RX_2[5] = Ntime;
                 TX_1[6] = RX_2[5]; RX_2[6] = 0x10;	//length
+                TX_1[7] = RX_2[6];
 
                 for (index = 0; index < 16; ++index)
                 {
@@ -579,6 +614,11 @@ namespace QUALAFEN
                 {
                     Open_mutiHID(dev_realtek);
                     status = HID_i2cwrite(pointerA, BufferSize, 0x6e, 0x00);
+                }
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(pointerA);
+                if (status != 0)
+                {
+                    return false;
                 }
                 System.Threading.Thread.Sleep(150);
 
@@ -609,6 +649,7 @@ namespace QUALAFEN
                 TX_1[4] = RX_2[3]; RX_2[4] = 0x0D;
                 TX_1[5] = RX_2[4]; RX_2[5] = Ntime;
                 TX_1[6] = RX_2[5]; RX_2[6] = 0x10;	//length
+                TX_1[7] = RX_2[6];
                 for (index = 0; index < 16; ++index)
                 {
                     RX_2[7 + index] = HDMI2_correct[loop][index];
@@ -626,6 +667,11 @@ namespace QUALAFEN
                 {
                     Open_mutiHID(dev_realtek);
                     status = HID_i2cwrite(pointerA, BufferSize, 0x6e, 0x00);
+                }
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(pointerA);
+                if (status != 0)
+                {
+                    return false;
                 }
                 System.Threading.Thread.Sleep(150);
 
@@ -656,6 +702,7 @@ namespace QUALAFEN
                 TX_1[4] = RX_2[3]; RX_2[4] = 0x0D;
                 TX_1[5] = RX_2[4]; RX_2[5] = Ntime;
                 TX_1[6] = RX_2[5]; RX_2[6] = 0x10;	//length
+                TX_1[7] = RX_2[6];
                 for (index = 0; index < 16; ++index)
                 {
                     RX_2[7 + index] = HDMI1_correct[loop][index];
@@ -673,6 +720,11 @@ namespace QUALAFEN
                 {
                     Open_mutiHID(dev_realtek);
                     status = HID_i2cwrite(pointerA, BufferSize, 0x6e, 0x00);
+                }
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(pointerA);
+                if (status != 0)
+                {
+                    return false;
                 }
                 System.Threading.Thread.Sleep(150);
 

@@ -106,6 +106,7 @@ namespace QUALAFEN
 
                         WR_ret = HID_i2cwrite(ptrin, SZofin, 0x6E, 0x00);
                     }
+                    Marshal.FreeHGlobal(ptrin);
                 }
             }
             else if (VIA_RealTek == 0 || VIA_RealTek == 2)
@@ -889,11 +890,11 @@ namespace QUALAFEN
                 CurrentPage.Dyac = Dyac_tmp[2].ToString();
                 RealTimeSave("Dyac");
 
-                // This polls for up to about one second. It waits for a value of 1 even though off
-                // was just requested, and the result is not used.
+                // This polls for up to about one second until the monitor reports off; the result
+                // is not used.
                 have_value = GetCurrentDyacOn();
                 loop_cnt = 0;
-                for (; (have_value != 1) && (loop_cnt < 10); have_value = GetCurrentDyacOn(), loop_cnt++)
+                for (; (have_value != 0) && (loop_cnt < 10); have_value = GetCurrentDyacOn(), loop_cnt++)
                 {
                     Thread.Sleep(100);
                 }
@@ -1102,10 +1103,12 @@ namespace QUALAFEN
                 ary_pip_pbp[0] = 0xe0; ary_pip_pbp[1] = 0x0e;
 
 
-                // Switching PBP off here only changes the UI. No command is sent and nothing is
-                // saved.
+                // Switching PBP off sends value 0 on subcommand 0x0e and keeps "0" in the page.
                 if (PBP_OnOff.Background == Col_Sel.Foreground)
                 {
+                    ary_pip_pbp[2] = 0x00;
+                    SetOSD(3, ary_pip_pbp);
+                    CurrentPage.PIP_PBP_On = "0";
                     PBP_OnOff.Background = Col_Sel.Background;
                     PBP_OnOff.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
                     PIP_cover.Visibility = Visibility.Hidden;

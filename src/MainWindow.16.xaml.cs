@@ -184,8 +184,7 @@ namespace QUALAFEN
 
         /// <summary>
         /// The button caption is the state: "Stop" halts timer99 and "Start" starts it. Each start
-        /// adds another Get_KVM_Status handler, so restarting several times makes each tick call it
-        /// more than once.
+        /// first removes the Get_KVM_Status handler it adds, so each tick calls it once.
         /// </summary>
         private void kvm_start_Click(object sender, RoutedEventArgs e)
         {
@@ -203,17 +202,17 @@ namespace QUALAFEN
                 {
                     String kvm_sec_get = kvm_sec.Text;
                     // The interval is given in milliseconds and must fit in a short (up to 32767).
-                    // A value that does not parse is swallowed, but the caption still changes to
-                    // "Stop".
+                    // A value that does not parse starts nothing and leaves the caption "Start".
                     short kvm_sec_int = short.Parse(kvm_sec_get);
 
+                    timer99.Tick -= new EventHandler(Get_KVM_Status);
                     timer99.Tick += new EventHandler(Get_KVM_Status);
                     timer99.Interval = TimeSpan.FromMilliseconds(kvm_sec_int);
                     timer99.Start();
                 }
                 catch
                 {
-                    ;
+                    return;
                 }
                 kvm_start.Content = "Stop";
             }
@@ -428,6 +427,7 @@ namespace QUALAFEN
             KVMB.Items.Add("TYPE C");
 
             KVMC.IsTabStop = false;
+            KVMC.IsEnabled = true;
             KVMC.Items.Add("HDMI 1");
             KVMC.Items.Add("HDMI 2");
             KVMC.Items.Add("DP");
@@ -616,8 +616,9 @@ namespace QUALAFEN
 
                         VIA_RealTek = 0;
                         System.Threading.Thread.Sleep(300);
-                        // Each device-change message adds one more KVM_show handler to timerK.
-                        // Repeated plug events therefore make each tick call it several times.
+                        // The KVM_show handler is removed before it is added, so repeated plug
+                        // events leave timerK with one.
+                        timerK.Tick -= new EventHandler(KVM_show);
                         timerK.Tick += new EventHandler(KVM_show);
                         timerK.Interval = TimeSpan.FromMilliseconds(1000);
                         // KVM_show is armed only when the hub was found. kvm_e = 1 lets its next
@@ -638,6 +639,7 @@ namespace QUALAFEN
                         dev = *VIA_dev;
 
                         VIA_RealTek = 0;
+                        timerK.Tick -= new EventHandler(KVM_show);
                         timerK.Tick += new EventHandler(KVM_show);
                         timerK.Interval = TimeSpan.FromMilliseconds(1000);
                         if (dev != IntPtr.Zero)

@@ -18,7 +18,7 @@ namespace QUALAFEN
         public static LogFile log = new LogFile();
         /// <summary>
         /// Returns the exit code when bWait is set. Otherwise it returns 0 if Start reports a new
-        /// process and 1 if it does not.
+        /// process and 1 if it does not. Returns 1 when the start or the wait throws.
         /// </summary>
         public static int LaunchApp(string Exe, string strCmd, bool bWait = false)  //false: don't wait for exit, true: wait for exit and get exit code
         {
@@ -48,8 +48,9 @@ namespace QUALAFEN
             }
             catch (Exception exp)
             {
-                // The log field must be assigned before this runs; after logging, 0 is returned.
+                // The log field must be assigned before this runs; after logging, 1 is returned.
                 log.wrLog("[ex574]: Launch Launch.exe fail, " + exp.Message, EventLogLevel.Error, 0);
+                res = 1;
 
             }
 

@@ -308,7 +308,8 @@ namespace QUALAFEN
         }
         /// <summary>
         /// count must be at most 31 on the RealTek path (3 + count + 1 &lt;= 36) and at most 31 on
-        /// the other paths, or databuf overflows. Returns 0 when no path applies.
+        /// the other paths, or databuf overflows. Returns 0 when no path applies or the RealTek
+        /// device gives no valid reply in 10 tries.
         /// </summary>
         public ushort GetOSD(int count, Byte[] ary)
         {
@@ -324,10 +325,15 @@ namespace QUALAFEN
                 {
                     Byte[] check_buf = new Byte[12];
                     int flag = 1;
+                    int retry = 0;
                     // The read repeats until the reply is not a 0x50 busy/null reply and its first
-                    // byte is nonzero; if the device never answers properly, this loop never ends.
+                    // byte is nonzero; after 10 tries without such a reply GetOSD returns 0.
                     while (flag == 1)
                     {   
+                        if (retry++ >= 10)
+                        {
+                            return 0;
+                        }
 
                         // The length byte is 0x80 | (count + 1): for count 2 this gives 0x83,
                         // covering the opcode byte plus the two code bytes.
@@ -356,6 +362,7 @@ namespace QUALAFEN
                         re = HID_i2cread(0x51, 1, pnt, Convert.ToByte(size), 0x6E, 0, 100);
                         Thread.Sleep(150);
                         Marshal.Copy(pnt, check_buf, 0, 12);
+                        Marshal.FreeHGlobal(pnt);
 
                         if(check_buf[3] != 0x50 && check_buf[0] !=0)
                         {
@@ -415,7 +422,9 @@ namespace QUALAFEN
                     Thread.Sleep(80);
 
                     Marshal.Copy(tmp_pnt, asd, 0, 12);
+                    Marshal.FreeHGlobal(tmp_pnt);
                 }
+                Marshal.FreeHGlobal(pnt);
 
                 String zxc = BitConverter.ToString(asd);
                 ret = asd[9];
@@ -475,6 +484,7 @@ namespace QUALAFEN
                         re = HID_i2cwrite(pnt, size, 0x6E, 0);
 
                     }
+                    Marshal.FreeHGlobal(pnt);
 
                 }
             }

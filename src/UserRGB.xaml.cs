@@ -133,11 +133,14 @@ namespace QUALAFEN
                 {
                     byte[] ret_ary = new byte[12];
                     int ret_value = 1;
+                    int retry = 0;
 
                     // Repeats the whole write and read until a reply has byte 0 nonzero and byte 3
-                    // not 0x50. No retry count bounds this loop.
+                    // not 0x50. After 10 tries without such a reply, 0 is returned.
                     while (ret_value == 1)
                     {
+                        if (retry++ >= 10)
+                            return (Byte)r;
                         data[0] = 0x51;
                         data[1] = 0x83;
                         data[2] = 0x01;
@@ -166,6 +169,7 @@ namespace QUALAFEN
                         result = HID_i2cread(0x51, 0x01, buffer, Convert.ToByte(size), 0x6e, 0, 100);
                         Thread.Sleep(150);
                         Marshal.Copy(buffer, ret_ary, 0, 12);
+                        Marshal.FreeHGlobal(buffer);
                         if (ret_ary[3] != 0x50 && ret_ary[0] != 0)
                         {
                             ret_value = 0;
@@ -219,6 +223,8 @@ namespace QUALAFEN
                     Thread.Sleep(150);
                     Marshal.Copy(ret_data_buffer, ret_data1, 0, 12);
                 }
+                Marshal.FreeHGlobal(ptr_data);
+                Marshal.FreeHGlobal(ret_data_buffer);
 
                 String hex = BitConverter.ToString(ret_data1);
                 // Computes (ret_data1[9] << 4) + ret_data1[10], and the cast keeps only the low 8
@@ -244,9 +250,12 @@ namespace QUALAFEN
                 {
                     byte[] ret_ary = new byte[12];
                     int ret_value = 1;
+                    int retry = 0;
 
                     while (ret_value == 1)
                     {
+                        if (retry++ >= 10)
+                            return (Byte)g;
                         data[0] = 0x51;
                         data[1] = 0x83;
                         data[2] = 0x01;
@@ -267,6 +276,7 @@ namespace QUALAFEN
                         result = HID_i2cread(0x51, 0x01, buffer, Convert.ToByte(size), 0x6e, 0, 100);
                         Thread.Sleep(150);
                         Marshal.Copy(buffer, ret_ary, 0, 12);
+                        Marshal.FreeHGlobal(buffer);
                         if (ret_ary[3] != 0x50 && ret_ary[0] != 0)
                         {
                             ret_value = 0;
@@ -312,6 +322,8 @@ namespace QUALAFEN
                     Thread.Sleep(150);
                     Marshal.Copy(ret_data_buffer, ret_data1, 0, 12);
                 }
+                Marshal.FreeHGlobal(ptr_data);
+                Marshal.FreeHGlobal(ret_data_buffer);
 
                 String hex = BitConverter.ToString(ret_data1);
                 g = ret_data1[9];
@@ -335,9 +347,12 @@ namespace QUALAFEN
                 {
                     byte[] ret_ary = new byte[12];
                     int ret_value = 1;
+                    int retry = 0;
 
                     while (ret_value == 1)
                     {
+                        if (retry++ >= 10)
+                            return (Byte)b;
                         data[0] = 0x51;
                         data[1] = 0x83;
                         data[2] = 0x01;
@@ -357,6 +372,7 @@ namespace QUALAFEN
                         result = HID_i2cread(0x51, 0x01, buffer, Convert.ToByte(size), 0x6e, 0, 100);
                         Thread.Sleep(150);
                         Marshal.Copy(buffer, ret_ary, 0, 12);
+                        Marshal.FreeHGlobal(buffer);
                         if (ret_ary[3] != 0x50 && ret_ary[0] != 0)
                         {
                             ret_value = 0;
@@ -402,6 +418,8 @@ namespace QUALAFEN
                     Thread.Sleep(150);
                     Marshal.Copy(ret_data_buffer, ret_data1, 0, 12);
                 }
+                Marshal.FreeHGlobal(ptr_data);
+                Marshal.FreeHGlobal(ret_data_buffer);
 
                 String hex = BitConverter.ToString(ret_data1);
                 b = ret_data1[9];
@@ -477,8 +495,10 @@ namespace QUALAFEN
                     {
                         Open_mutiHID(this.dev_realtek);
                         result = HID_i2cwrite(ptr_data, len, 0x6e, 0);
+                        Marshal.FreeHGlobal(ptr_data);
                         return;
                     }
+                    Marshal.FreeHGlobal(ptr_data);
                 }
             }
             else

@@ -992,7 +992,7 @@ namespace QUALAFEN {
         private void Clear_Panel_Click(object sender, RoutedEventArgs e)
         {
             Brush mybrush = (SolidColorBrush)(new BrushConverter().ConvertFrom("#FFfefefe"));
-            if (Crosshair_color == mybrush || Crosshair_color == Brushes.White)
+            if ((Crosshair_color as SolidColorBrush)?.Color == ((SolidColorBrush)mybrush).Color || Crosshair_color == Brushes.White)
             {
                 for (int xx = 0; xx < btnList.Count; xx++)
                 {
@@ -1650,8 +1650,11 @@ namespace QUALAFEN {
             Crosshair_ON_OFF(StyleNum + 2);
             System.Threading.Thread.Sleep(300);
             load_finish = 1;
-            progress_upload.Visibility = Visibility.Hidden;
-            load_time.Visibility = Visibility.Hidden;
+            Dispatcher.Invoke(() =>
+            {
+                progress_upload.Visibility = Visibility.Hidden;
+                load_time.Visibility = Visibility.Hidden;
+            });
             timerLoad.Stop();
             if (timer1_is_running == 1)
             {
@@ -1768,6 +1771,7 @@ namespace QUALAFEN {
                         Open_mutiHID(this.dev_realtek);
                         request = HID_i2cwrite(unmanagedPointer, infSizeInBytes, 0x6E, 0x00);
                     }
+                    Marshal.FreeHGlobal(unmanagedPointer);
                 }
             }
             else
@@ -1827,19 +1831,10 @@ namespace QUALAFEN {
 
         /// <summary>
         /// Sends one of the 24 rows (y) of a 27-byte crosshair bitmap for the given style, with the
-        /// current color_index. It uses the same filter on the second byte as SetOSDCross.
+        /// current color_index. Every row is sent, whatever its data bytes hold.
         /// </summary>
         public void preview_crosshair(byte style_number, byte y, byte[] little_pic)
         {
-            if ((little_pic[1] > 25) && (little_pic[1] < 34))
-            {
-                return;
-            }
-            if (little_pic[1] == 74)
-            {
-                return;
-            }
-
             byte[] preview_num = new byte[40];
             Array.Clear(preview_num, 0, 40);
             int j;
@@ -1877,6 +1872,7 @@ namespace QUALAFEN {
                         Open_mutiHID(this.dev_realtek);
                         request = HID_i2cwrite(unmanagedPointer, infSizeInBytes, 0x6E, 0x00);
                     }
+                    Marshal.FreeHGlobal(unmanagedPointer);
                 }
             }
             else
@@ -2268,6 +2264,7 @@ namespace QUALAFEN {
                             }
                             reader1.Close();
                             inputfile.Close();
+                            load_file_fail = 0;
                         }
                         CreateButton(72, 72);
                         border_xy = bord.Margin;

@@ -44,8 +44,7 @@ namespace QUALAFEN
                 BitmapEncoder enc = new BmpBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(bitmapImage));
                 enc.Save(outStream);
-                System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(outStream);
-                
+                using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(outStream))
                 return new System.Drawing.Bitmap(bitmap);
             }
         }
@@ -161,12 +160,20 @@ namespace QUALAFEN
         /// </summary>
         public void draw_crosshair()
         {
-            BitmapImage bi = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "preview_temp.png"));
+            // Both files are rewritten for every preview, so they are read at once and past the
+            // image cache: a cached image would be stale, and an open one would block the save.
+            BitmapImage bi = new BitmapImage();
+            bi.BeginInit();
+            bi.UriSource = new Uri(AppDomain.CurrentDomain.BaseDirectory + "preview_temp.png");
+            bi.CacheOption = BitmapCacheOption.OnLoad;
+            bi.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+            bi.EndInit();
             Bitmap temp_bitmap = BitmapImage2Bitmap(bi);
             temp_bitmap.MakeTransparent(System.Drawing.Color.White);
             temp_bitmap.Save(AppDomain.CurrentDomain.BaseDirectory + "Preview_test.png", ImageFormat.Png);
+            temp_bitmap.Dispose();
 
-            ImageSource test =  new System.Windows.Media.Imaging.BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Preview_test.png"));
+            ImageSource test =  BitmapFrame.Create(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Preview_test.png"), BitmapCreateOptions.IgnoreImageCache, BitmapCacheOption.OnLoad);
             ShowPreview.Source = CreateResizedImage(test, 72, 72);
         }
 

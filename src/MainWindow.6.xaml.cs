@@ -24,8 +24,9 @@ namespace QUALAFEN
     {
     
         /// <summary>
-        /// This handler only turns picture-in-picture on. The monitor needs FreeSync off first, so
-        /// FreeSync is switched off and polled until it reports 0 before the PIP command goes out.
+        /// This handler turns picture-in-picture on or off (value 0 on 0x0E). The monitor needs
+        /// FreeSync off first, so FreeSync is switched off and polled until it reports 0 before the
+        /// PIP command goes out.
         /// </summary>
         private void PIP_OnOff_Click(object sender, RoutedEventArgs e)
         {
@@ -44,6 +45,9 @@ namespace QUALAFEN
 
                 if (PIP_OnOff.Background == Col_Sel.Foreground) //  off
                 {
+                    writebuffer[2] = 0;
+                    SetOSD(3, writebuffer);
+                    CurrentPage.PIP_PBP_On = "0";
                     PIP_OnOff.Background = Col_Sel.Background;
                     PIP_OnOff.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
                 }

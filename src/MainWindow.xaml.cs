@@ -1191,8 +1191,8 @@ namespace QUALAFEN
 				// device value does not run PBPSource_SelectionChanged. It is attached again
 				// afterwards.
 				PBPSource.SelectionChanged -= PBPSource_SelectionChanged;
-				// For these two models, source code 3 also maps to index 0. For other models, code
-				// 3 leaves the selection unchanged.
+				// For these two models, source code 3 also maps to index 0 and code 4 (USB-C) to
+				// index 3. For other models, codes 3 and 4 leave the selection unchanged.
 				if ((Monitor_Model == "GBT270C") || (Monitor_Model == "GBT270D"))
 				{
 					// The index order differs from the code order: code 0 maps to index 1, code 1
@@ -1213,6 +1213,9 @@ namespace QUALAFEN
 							break;
 						case 0x0003:
 							PBPSource.SelectedIndex = 0;
+							break;
+						case 0x0004:
+							PBPSource.SelectedIndex = 3;
 							break;
 						default:
 							break;

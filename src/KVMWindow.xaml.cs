@@ -163,9 +163,9 @@ namespace QUALAFEN
                     VIA_RealTek = 0;
                     Thread.Sleep(300);
 
-                    // Each device message adds one more UI_show handler to the same timer, so
-                    // after several messages one tick runs UI_show several times, once per added
-                    // handler.
+                    // The UI_show handler is removed before it is added, so repeated device
+                    // messages leave the timer with one.
+                    timer1.Tick -= new EventHandler(UI_show);
                     timer1.Tick += new EventHandler(UI_show);
                     timer1.Interval = TimeSpan.FromMilliseconds(1000);
                     // Polling starts only when the hub was found; UI_show stops the timer after it
@@ -184,6 +184,7 @@ namespace QUALAFEN
                     VIA_RealTek = 0;
 
 
+                    timer1.Tick -= new EventHandler(UI_show);
                     timer1.Tick += new EventHandler(UI_show);
                     timer1.Interval = TimeSpan.FromMilliseconds(1000);
                     if (dev != IntPtr.Zero)

@@ -891,8 +891,9 @@ namespace QUALAFEN
         {
             try
             {
-                // The handler is attached each time this runs, so calling it more than once makes
-                // every event reach startWatch_EventArrived more than once.
+                // The handler is removed before it is attached, so a second call (a profile
+                // import after the load) leaves startWatch_EventArrived attached once.
+                startWatch.EventArrived -= new EventArrivedEventHandler(startWatch_EventArrived);
                 startWatch.EventArrived += new EventArrivedEventHandler(startWatch_EventArrived);
                 startWatch.Start();
             }

@@ -197,6 +197,7 @@ namespace QUALAFEN
             catch (Exception ex)
             {
                 App.log.wrLog("[ex574]: Launch Launch.exe fail, " + ex.Message, EventLogLevel.Error, 0);
+                nExitCode = 1;
             }
             process.Close();
             return nExitCode;

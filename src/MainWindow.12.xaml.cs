@@ -132,7 +132,7 @@ namespace QUALAFEN {
                     break;
             }
 
-            Crosshair_Setting.Closed += new EventHandler(this.FooClosed);
+            Crosshair_Setting.Closed += new EventHandler(this.Crosshair_Setting_Closed);
             Crosshair_Setting.dev = dev;
             Crosshair_Setting.dev_realtek = dev_realtek;
             Crosshair_Setting.dev_genesys = dev_genesys;

@@ -218,7 +218,7 @@ namespace QUALAFEN
         /// replaced from left_tag, so an entry without left_tag keeps a title like "h0". A
         /// non-numeric left_tag or vk_key throws and ends the load in the caller's catch.
         /// </summary>
-        private void DisplayHotKeyNodes_Sub_current(XmlNode node)
+        private void LoadHotKeyNode_current(XmlNode node)
         {
             HotKeyNote one_HotKeyNote = new HotKeyNote();
             XmlNodeList childList = node.ChildNodes;
@@ -263,7 +263,7 @@ namespace QUALAFEN
         /// Dumps the root for console tracing, then turns every child of the root into a HotKeyNote
         /// and refreshes the list view once at the end.
         /// </summary>
-        private void DisplayHotKeyNodes_current(XmlNode node)
+        private void LoadHotKeyNodes_current(XmlNode node)
         {
             if (node.NodeType == XmlNodeType.Text)
             {
@@ -286,9 +286,9 @@ namespace QUALAFEN
             XmlNodeList childList = node.ChildNodes;
             foreach (XmlNode xn in childList)
             {
-                DisplayHotKeyNodes_Sub_current(xn);
+                LoadHotKeyNode_current(xn);
             }
-            LoadHotKeyProfile2ListView();
+            RegisterHotKeyProfile();
         }
 
         /// <summary>
@@ -305,7 +305,7 @@ namespace QUALAFEN
                 xmlDoc.Load(System.IO.Path.Combine(System.Environment.CurrentDirectory, "HotKey.xml"));
                 XmlNode rootNode = xmlDoc.DocumentElement;
 
-                DisplayHotKeyNodes_current(rootNode);
+                LoadHotKeyNodes_current(rootNode);
             }
             catch
             {

@@ -272,7 +272,7 @@ namespace QUALAFEN
             }
             left_HotKeyListView.Items.Refresh();
         }
-        private void LoadHotKeyProfile2ListView()
+        private void RegisterHotKeyProfile()
         {
             int cnt_node_item;
             int iii;
@@ -563,7 +563,7 @@ namespace QUALAFEN
         /// Builds one HotKeyNote from a hotkey element's children and always appends it to
         /// HotKeyProfile, even when some children are missing. Unknown child names are ignored.
         /// </summary>
-        private void DisplayHotKeyNodes_Sub(XmlNode node)
+        private void LoadHotKeyNode(XmlNode node)
         {
             HotKeyNote k;
             k = new HotKeyNote();
@@ -611,7 +611,7 @@ namespace QUALAFEN
         /// Logs the root element to the console, turns each child into a HotKeyNote, and then
         /// registers the whole profile once.
         /// </summary>
-        private void DisplayHotKeyNodes(XmlNode node)
+        private void LoadHotKeyNodes(XmlNode node)
         {
             if (node.NodeType == XmlNodeType.Text)
             {
@@ -633,11 +633,11 @@ namespace QUALAFEN
             XmlNodeList list = node.ChildNodes;
             foreach (XmlNode subnode in list)
             {
-                DisplayHotKeyNodes_Sub(subnode);
+                LoadHotKeyNode(subnode);
             }
             // Runs once after all children are parsed, so any entries already in HotKeyProfile are
             // registered again as well.
-            LoadHotKeyProfile2ListView();
+            RegisterHotKeyProfile();
         }
         /// <summary>
         /// If HotKey.xml is missing, an empty root is written so later loads succeed. A file that
@@ -651,7 +651,7 @@ namespace QUALAFEN
                 doc_page.Load(Path.Combine(Environment.CurrentDirectory, "HotKey.xml"));
                 XmlNode docroot = doc_page.DocumentElement;
 
-                DisplayHotKeyNodes(docroot);
+                LoadHotKeyNodes(docroot);
             }
             catch
             {

@@ -843,7 +843,7 @@ namespace QUALAFEN
         {
         }
 
-        public void FooClosed(object sender, EventArgs e)
+        public void Crosshair_Setting_Closed(object sender, EventArgs e)
         {
             if (File.Exists(cross_edit_now + ".png"))
             {

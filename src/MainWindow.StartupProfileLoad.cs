@@ -719,7 +719,7 @@ namespace QUALAFEN {
         }
 
         // Display the attributes and child nodes of a node.
-        private void DisplayNodes_Sub(XmlNode node)
+        private void LoadProfileNode(XmlNode node)
         {
             GamingPage newprofile = new GamingPage();//load_profile
 
@@ -923,7 +923,7 @@ namespace QUALAFEN {
 
         }
 
-        private void DisplayNodes(XmlNode node)
+        private void LoadProfileNodes(XmlNode node)
         {
             if (node.NodeType == XmlNodeType.Text)
             {
@@ -953,7 +953,7 @@ namespace QUALAFEN {
                 foreach (XmlNode nd in nodeList)
                 {
 
-                    DisplayNodes_Sub(nd);
+                    LoadProfileNode(nd);
 
                     profile_index++;
                     user_profile_count++;
@@ -977,7 +977,7 @@ namespace QUALAFEN {
 
                 XmlNode rootNode = doc.DocumentElement;
 
-                DisplayNodes(rootNode);
+                LoadProfileNodes(rootNode);
 
 
                 WaitForProcess();

@@ -834,11 +834,11 @@ namespace QUALAFEN
         }
 
         /// <summary>根據目前輸入模式更新 HDMI 1 / HDMI 2 / DP 按鈕的高亮狀態。</summary>
-        public void ShowInput(ushort wdrtn)
+        public void ShowInput(ushort value)
         {
             // The codes are 0 for HDMI 1, 1 for HDMI 2 and 2 for DP, the same values sent in byte
             // 2 of command 0x2D. Other values leave the buttons unchanged.
-            switch (wdrtn)
+            switch (value)
             {
                 case 2: // DP
                     DP.Background = Col_Sel.Foreground;

@@ -161,17 +161,17 @@ namespace QUALAFEN
             //Gaming Watch
             if (hook_ap == 0)
             {
-                var at = Convert.ToInt32(a_page.Minute);
-                if (at < 0)
-                    at = 0;
+                var current_Minute_num = Convert.ToInt32(a_page.Minute);
+                if (current_Minute_num < 0)
+                    current_Minute_num = 0;
 
-                Minute.SelectedIndex = at;
+                Minute.SelectedIndex = current_Minute_num;
 
-                var au = Convert.ToInt32(a_page.Second);
-                if (au < 0)
-                    au = 0;
+                var current_Second_num = Convert.ToInt32(a_page.Second);
+                if (current_Second_num < 0)
+                    current_Second_num = 0;
 
-                Second.SelectedIndex = au;
+                Second.SelectedIndex = current_Second_num;
             }
 
             //sRGB
@@ -433,17 +433,17 @@ namespace QUALAFEN
             exe_file_name = LinkAP_EXE.Text.ToString();
 
             //Gaming Watch
-            var at = Convert.ToInt32(XmlPage.Minute);
-            if (at < 0)
-                at = 0;
+            var current_Minute_num = Convert.ToInt32(XmlPage.Minute);
+            if (current_Minute_num < 0)
+                current_Minute_num = 0;
 
-            Minute.SelectedIndex = at;
+            Minute.SelectedIndex = current_Minute_num;
 
-            var au = Convert.ToInt32(XmlPage.Second);
-            if (au < 0)
-                au = 0;
+            var current_Second_num = Convert.ToInt32(XmlPage.Second);
+            if (current_Second_num < 0)
+                current_Second_num = 0;
 
-            Second.SelectedIndex = au;
+            Second.SelectedIndex = current_Second_num;
 
             byte[] Y_temp = new byte[4];
             Y_temp[0] = 0xE0;
@@ -489,36 +489,36 @@ namespace QUALAFEN
             XML2CurrentPageData.Clear();
             Loading.Visibility = System.Windows.Visibility.Visible;
 
-            KBBtnStyle_Sel style = new KBBtnStyle_Sel();
-            KBBtnStyle_Sel stylee = new KBBtnStyle_Sel();
+            KBBtnStyle_Sel pre_item = new KBBtnStyle_Sel();
+            KBBtnStyle_Sel item = new KBBtnStyle_Sel();
 
             int tag_num = Convert.ToInt32(tagg) - 6;
-            stylee = (KBBtnStyle_Sel)XHDList.Items[tag_num];
+            item = (KBBtnStyle_Sel)XHDList.Items[tag_num];
 
             // A profile not yet pressed is made the pressed one. Pressing the current one again
             // only reloads it.
-            if (stylee.press == "0" || stylee.press == null)
+            if (item.press == "0" || item.press == null)
             {
                 // Only a previous user profile (6 or more) has a row in XHDList to restore.
                 if (Current_Press >= 6)
                 {
-                    style = (KBBtnStyle_Sel)XHDList.Items[Current_Press - 6];//The preLastWord be restored title
+                    pre_item = (KBBtnStyle_Sel)XHDList.Items[Current_Press - 6];//The preLastWord be restored title
 
-                    style.press = "0";
-                    style.enable_flag = "true";
-                    style.KB_poly = Brushes.Black;
+                    pre_item.press = "0";
+                    pre_item.enable_flag = "true";
+                    pre_item.KB_poly = Brushes.Black;
 
-                    XHDList.Items[Current_Press - 6] = style;
+                    XHDList.Items[Current_Press - 6] = pre_item;
                 }
 
-                Current_Press = Convert.ToInt32(Convert.ToInt32(tagg));
+                Current_Press = Convert.ToInt32(tagg);
                 Modify_Index = Current_Press;
 
-                stylee.press = "1";
-                stylee.enable_flag = "false";
-                stylee.KB_poly = poly_for;
+                item.press = "1";
+                item.enable_flag = "false";
+                item.KB_poly = poly_for;
 
-                XHDList.Items[tag_num] = stylee;
+                XHDList.Items[tag_num] = item;
                 XHDList.Items.Refresh();
 
                 GamingPage currentpage = new GamingPage();
@@ -567,41 +567,41 @@ namespace QUALAFEN
             }
         }
 
-        public void KB0_Click_AP_Link(GamingPage GG)
+        public void KB0_Click_AP_Link(GamingPage page)
         {
             XML2CurrentPageData.Clear();
             Loading.Visibility = System.Windows.Visibility.Visible;
 
-            KBBtnStyle_Sel style = new KBBtnStyle_Sel();
-            KBBtnStyle_Sel stylee = new KBBtnStyle_Sel();
+            KBBtnStyle_Sel pre_item = new KBBtnStyle_Sel();
+            KBBtnStyle_Sel item = new KBBtnStyle_Sel();
 
-            int tag_num = Convert.ToInt32(GG.tag.ToString());
-            stylee = (KBBtnStyle_Sel)XHDList.Items[tag_num - 6];
+            int tag_num = Convert.ToInt32(page.tag.ToString());
+            item = (KBBtnStyle_Sel)XHDList.Items[tag_num - 6];
 
             if (Current_Press >= 6)
             {
-                style = (KBBtnStyle_Sel)XHDList.Items[Current_Press - 6];//The preLastWord be restored title
-                style.press = "0";
-                style.enable_flag = "true";
-                style.KB_poly = Brushes.Black;
-                XHDList.Items[Current_Press - 6] = style;
+                pre_item = (KBBtnStyle_Sel)XHDList.Items[Current_Press - 6];//The preLastWord be restored title
+                pre_item.press = "0";
+                pre_item.enable_flag = "true";
+                pre_item.KB_poly = Brushes.Black;
+                XHDList.Items[Current_Press - 6] = pre_item;
             }
 
-            Current_Press = Convert.ToInt32(GG.tag.ToString());
+            Current_Press = Convert.ToInt32(page.tag.ToString());
             Modify_Index = Current_Press;
 
-            stylee.press = "1";
-            stylee.enable_flag = "false";
-            stylee.KB_poly = poly_for;
-            XHDList.Items[Current_Press - 6] = stylee;
+            item.press = "1";
+            item.enable_flag = "false";
+            item.KB_poly = poly_for;
+            XHDList.Items[Current_Press - 6] = item;
 
-            KB0_text.Text = stylee.KB_Title;
+            KB0_text.Text = item.KB_Title;
 
             // Resets to the default picture mode before the profile values are applied on top of
             // it.
             PictureMode_Default();
 
-            if (stylee.icon == null)
+            if (item.icon == null)
             {
                 Profile_img.Source = default_imageSource2;
             }
@@ -611,7 +611,7 @@ namespace QUALAFEN
                 // previous image stays.
                 try
                 {
-                    var img = new BitmapImage(new Uri(stylee.icon));
+                    var img = new BitmapImage(new Uri(item.icon));
 
                     if (img != null)
                     {
@@ -669,37 +669,37 @@ namespace QUALAFEN
 
             for (i = 0; i < GamingProfile.Count; i++)
             {
-                GamingPage GG = new GamingPage();
+                GamingPage page = new GamingPage();
 
-                GG = GamingProfile[i];
+                page = GamingProfile[i];
 
                 // The active profile is skipped, so a game that is already linked and active does
                 // not trigger a reload.
-                if (GG.tag.ToString() == Current_Press.ToString())
+                if (page.tag.ToString() == Current_Press.ToString())
                     continue;
 
-                string eexxee = null;
+                string exe_name = null;
 
                 int index_temp = 0;
 
-                if (GG.Link_AP_Name != "" && GG.Link_AP_Name != null)
+                if (page.Link_AP_Name != "" && page.Link_AP_Name != null)
                 {
                     // Reversing, cutting at the first backslash, and reversing back keeps the part
                     // after the last backslash. For example, "C:\Games\x.exe" becomes "x.exe". A
                     // path with no backslash is kept whole.
-                    eexxee = Reverse(GG.Link_AP_Name);
-                    index_temp = eexxee.IndexOf("\\");
+                    exe_name = Reverse(page.Link_AP_Name);
+                    index_temp = exe_name.IndexOf("\\");
                     if (-1 != index_temp)
-                        eexxee = eexxee.Remove(index_temp);
+                        exe_name = exe_name.Remove(index_temp);
 
-                    eexxee = Reverse(eexxee);
+                    exe_name = Reverse(exe_name);
 
                     // The comparison below is exact and case-sensitive against the WMI
                     // ProcessName.
-                    int Current_Press_temp = Convert.ToInt32(GG.tag);
+                    int Current_Press_temp = Convert.ToInt32(page.tag);
 
                     //APP Find
-                    if (eexxee == EXE_FILE_name)
+                    if (exe_name == EXE_FILE_name)
                     {
                         // The flag is cleared before the queued delegate runs, so it is set only
                         // while this check executes.
@@ -711,7 +711,7 @@ namespace QUALAFEN
                             {
                                 lock_flag = 1;
 
-                                Current_Press = Convert.ToInt32(GG.tag);
+                                Current_Press = Convert.ToInt32(page.tag);
                                 PictureMode_Select(Current_Press);
                                 Picture_Index_Multi = Current_Press;
                             }));
@@ -720,7 +720,7 @@ namespace QUALAFEN
                         {
                             this.Dispatcher.BeginInvoke((Action)(delegate
                             {
-                                KB0_Click_AP_Link(GG);
+                                KB0_Click_AP_Link(page);
                             }));
                         }
                         hook_ap_find = 0;

@@ -50,24 +50,24 @@ namespace QUALAFEN
                 {
                     // On success the row leaves edit mode: its border is cleared and its controls
                     // are enabled again.
-                    HotKey_item test2 = new HotKey_item();
-                    test2 = (HotKey_item)this.HotKeyList.Items[HotKeyList_Select];
-                    test2.border_color = null;
-                    test2.hot_key_del_enable = true;
-                    test2.hot_key_add_enable = true;
-                    test2.modify_ok = new BitmapImage(new Uri(@"pack://application:,,,/Images/confirm.png"));
-                    test2.alt_enable = true;
-                    test2.ctrl_enable = true;
-                    test2.shift_enable = true;
-                    test2.hot_enable = true;
+                    HotKey_item item = new HotKey_item();
+                    item = (HotKey_item)this.HotKeyList.Items[HotKeyList_Select];
+                    item.border_color = null;
+                    item.hot_key_del_enable = true;
+                    item.hot_key_add_enable = true;
+                    item.modify_ok = new BitmapImage(new Uri(@"pack://application:,,,/Images/confirm.png"));
+                    item.alt_enable = true;
+                    item.ctrl_enable = true;
+                    item.shift_enable = true;
+                    item.hot_enable = true;
 
                     // Each part of the hotkey is saved on its own, under the row's Hot_key_tag.
-                    RealtimeSaveHotKey(test2.Hot_key_tag, "alt", test2.alt);
-                    RealtimeSaveHotKey(test2.Hot_key_tag, "shift", test2.shift);
-                    RealtimeSaveHotKey(test2.Hot_key_tag, "ctrl", test2.control);
-                    RealtimeSaveHotKey(test2.Hot_key_tag, "key", test2.Hot_key);
-                    RealtimeSaveHotKey(test2.Hot_key_tag, "vk_key", test2.vk_key.ToString());
-                    HotKeyList.Items[HotKeyList_Select] = test2;
+                    RealtimeSaveHotKey(item.Hot_key_tag, "alt", item.alt);
+                    RealtimeSaveHotKey(item.Hot_key_tag, "shift", item.shift);
+                    RealtimeSaveHotKey(item.Hot_key_tag, "ctrl", item.control);
+                    RealtimeSaveHotKey(item.Hot_key_tag, "key", item.Hot_key);
+                    RealtimeSaveHotKey(item.Hot_key_tag, "vk_key", item.vk_key.ToString());
+                    HotKeyList.Items[HotKeyList_Select] = item;
                     this.HotKeyList.Items.Refresh();
                 }
             }
@@ -867,8 +867,8 @@ namespace QUALAFEN
             Clear_CrossImg();
             byte[] buffer = new byte[3];
             System.Windows.Controls.Image img = sender as System.Windows.Controls.Image;
-            string test = img.Name.ToString();
-            switch (test)
+            string img_name = img.Name.ToString();
+            switch (img_name)
             {
                 case "Cross4":
                     buffer[0] = 0xE0;

@@ -326,7 +326,7 @@ namespace QUALAFEN
         {
             left_hotk_add_down = 1;
             int i = 0, j = 0;
-            UInt32 key_value = 0, single_key_value = 0;
+            UInt32 modifiers = 0, vk = 0;
             string have_alt = "0", have_ctrl = "0", have_shift = "0";
 
 
@@ -382,26 +382,26 @@ namespace QUALAFEN
                         if (item2.Hot_key == "")
                             return;
 
-                        single_key_value = item2.vk_key;
-                        key_value = 0;
+                        vk = item2.vk_key;
+                        modifiers = 0;
 
                         // Modifier bits: alt 0x1, ctrl 0x2, shift 0x4. For example, alt and shift
                         // give 0x5 and ctrl and shift give 0x6.
                         if (item2.alt_color == Col_Sel.Foreground)
                         {
-                            key_value = 0x1;
+                            modifiers = 0x1;
                             have_alt = "1";
                         }
 
                         if (item2.shift_color == Col_Sel.Foreground)
                         {
-                            key_value = key_value | 0x4;
+                            modifiers = modifiers | 0x4;
                             have_shift = "1";
                         }
 
                         if (item2.control_color == Col_Sel.Foreground)
                         {
-                            key_value = key_value | 0x2;
+                            modifiers = modifiers | 0x2;
                             have_ctrl = "1";
                         }
 
@@ -418,7 +418,7 @@ namespace QUALAFEN
                             return;
                         }
 
-                        Register_HotKey_add(item2.left_Hot_key_tag, key_value, single_key_value, 0);
+                        Register_HotKey_add(item2.left_Hot_key_tag, modifiers, vk, 0);
                         create_hotkey = 0;
                         // The XML is reloaded after registration so the lookup below sees the
                         // entries as stored on disk.
@@ -632,15 +632,15 @@ namespace QUALAFEN
                 }
                 left_HotKeyListView.Items.Refresh();
 
-                UInt32 key_value2 = 0x0;
-                UInt32 single_key_value2 = 0x0;
+                UInt32 modifiers = 0x0;
+                UInt32 vk = 0x0;
 
 
                 HotKey_item item_remove = new HotKey_item();
                 item_remove = (HotKey_item)HotKeyList.Items[tag_return];
                 // The last argument 1, with zero key values, asks Register_HotKey_add to remove
                 // rather than add.
-                Register_HotKey_add(item_remove.left_Hot_key_tag, key_value2, single_key_value2, 1);
+                Register_HotKey_add(item_remove.left_Hot_key_tag, modifiers, vk, 1);
 
                 int count;
                 // Each row after the deleted one moves down one slot with its Hot_key_tag reduced

@@ -136,7 +136,7 @@ namespace QUALAFEN
         {
             int cnt_node_item;
             int iii;
-            uint HotkeyMask;
+            uint vk;
             uint Flags;
 
             cnt_node_item = 0;
@@ -224,7 +224,7 @@ namespace QUALAFEN
                     HotKeyList.Items.Add(k_item);
                     HotKeyList.Items.Refresh();
 
-                    HotkeyMask = k_item.vk_key;
+                    vk = k_item.vk_key;
 
                     // The modifier flags are rebuilt from the brush set on the item, not from the
                     // "1"/"0" strings: Alt gives 1, Ctrl 2, Shift 4. For example Alt+Shift gives 1
@@ -237,7 +237,7 @@ namespace QUALAFEN
                     // The hotkey is registered under the left tag (the function index from the
                     // file), not under the row index in Hot_Key_tag, so each function keeps its
                     // own registration whatever its position in the list.
-                    Register_HotKey_add(k_item.left_Hot_key_tag, Flags, HotkeyMask, 0);
+                    Register_HotKey_add(k_item.left_Hot_key_tag, Flags, vk, 0);
 
                     for (iii = 0; iii < left_HotKeyListView.Items.Count; iii++)
                     {
@@ -276,7 +276,7 @@ namespace QUALAFEN
         {
             int cnt_node_item;
             int iii;
-            uint HotkeyMask;
+            uint vk;
             uint Flags;
 
             cnt_node_item = 0;
@@ -351,9 +351,7 @@ namespace QUALAFEN
                     k_item.ctrl_enable = true;
                     k_item.shift_enable = true;
 
-                    // vk_key is already a uint from the parser, so this conversion never changes
-                    // the value.
-                    HotkeyMask = Convert.ToUInt32(k_item.vk_key);
+                    vk = k_item.vk_key;
 
 
                     Flags = (uint)((k_item.alt_color == Col_Sel.Foreground) ? 1 : 0);
@@ -362,7 +360,7 @@ namespace QUALAFEN
 
                     // The same flag bits as the display path: Alt 1, Ctrl 2, Shift 4, so Ctrl+Alt
                     // registers as 3.
-                    Register_HotKey_add(k_item.left_Hot_key_tag, Flags, HotkeyMask, 0);
+                    Register_HotKey_add(k_item.left_Hot_key_tag, Flags, vk, 0);
 
                     for (iii = 0; iii < left_HotKeyListView.Items.Count; iii++)
                     {

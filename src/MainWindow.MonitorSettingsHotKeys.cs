@@ -680,15 +680,13 @@ namespace QUALAFEN
             vk_code = (uint)KeyInterop.VirtualKeyFromKey(key_name);
             return vk_code;
         }
-        public void Register_HotKey_add(string index_str, uint alt_shift_alt, uint vk, int add_del)
+        public void Register_HotKey_add(string index_str, uint modifiers, uint vk, int add_del)
         {
             // Each list index maps to a fixed hotkey ID, and the IDs do not follow index order,
             // for example 7 maps to 0x1F61. The same index must give the same ID on both add and
             // delete, or UnregisterHotKey removes nothing. An index with no case keeps the default
             // 0x1F40, which is the same ID as index 0.
             int reg_id = 0x1F40;
-            uint win_key = 0xE0;
-            win_key = (uint)vk;
             // Throws if index_str is not a number.
             int index = System.Convert.ToInt32(index_str);
             switch (index)
@@ -823,7 +821,7 @@ namespace QUALAFEN
             if (add_del == 0)
             {
                 UnregisterHotKey(this._windowHandle, reg_id);
-                RegisterHotKey(this._windowHandle, reg_id, alt_shift_alt, win_key);
+                RegisterHotKey(this._windowHandle, reg_id, modifiers, vk);
             }
             else
             {

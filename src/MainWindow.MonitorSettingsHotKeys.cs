@@ -692,126 +692,126 @@ namespace QUALAFEN
             switch (index)
             {
                 case 0:
-                    reg_id = 0x1F40;
+                    reg_id = (int)HwdnHotKey.DynaminicContrast;
                     break;
                 case 1:
-                    reg_id = 0x1F41;
+                    reg_id = (int)HwdnHotKey.GameTimerCount;
                     break;
                 case 2:
-                    reg_id = 0x1F42;
+                    reg_id = (int)HwdnHotKey.GameTimerPauseContinue;
                     break;
                 case 3:
-                    reg_id = 0x1F43;
+                    reg_id = (int)HwdnHotKey.GameTimerOnOff;
                     break;
                 case 4:
-                    reg_id = 0x1F44;
+                    reg_id = (int)HwdnHotKey.GameCounterOnOff;
                     
                     break;
                 case 5:
-                    reg_id = 0x1F45;
+                    reg_id = (int)HwdnHotKey.GameCounterMinus;
                    
                     break;
                 case 6:
-                    reg_id = 0x1F46;
+                    reg_id = (int)HwdnHotKey.GameCounterReset;
                     
                     break;
                 case 7:
-                    reg_id = 0x1F61;
+                    reg_id = (int)HwdnHotKey.RefreshRate;
                     break;
                 case 8:
-                    reg_id = 0x1F47;
+                    reg_id = (int)HwdnHotKey.Crosshair;
                     break;
                 case 9:
-                    reg_id = 0x1F68;
+                    reg_id = (int)HwdnHotKey.AdaptiveSync;
                     break;
                 case 10:
-                    reg_id = 0x1F48;
+                    reg_id = (int)HwdnHotKey.BlackeqPlus;
                     break;
                 case 11:
-                    reg_id = 0x1F49;
+                    reg_id = (int)HwdnHotKey.BlackeqMinus;
                     break;
                 case 12:
-                    reg_id = 0x1F66;
+                    reg_id = (int)HwdnHotKey.SuperSolutionPlus;
                     break;
                 case 13:
-                    reg_id = 0x1F67;
+                    reg_id = (int)HwdnHotKey.SuperSolutionMinus;
                     break;
                 case 14:
-                    reg_id = 0x1F4B;
+                    reg_id = (int)HwdnHotKey.ImageBoostPower;
                     break;
                 case 15:
-                    reg_id = 0x1F4C;
+                    reg_id = (int)HwdnHotKey.ImageBoostStrom;
                     break;
                 case 16:
-                    reg_id = 0x1F4D;
+                    reg_id = (int)HwdnHotKey.ImageBoostField;
                     break;
                 case 17:
-                    reg_id = 0x1F4F;
+                    reg_id = (int)HwdnHotKey.Fps;
                     break;
                 case 18:
-                    reg_id = 0x1F50;
+                    reg_id = (int)HwdnHotKey.Rts;
                    
                     break;
                 case 19:
-                    reg_id = 0x1F51;//movie
+                    reg_id = (int)HwdnHotKey.Movie;//movie
                    
                     break;
                 case 20:
-                    reg_id = 0x1F52;
+                    reg_id = (int)HwdnHotKey.Reader;
                     break;
                 case 21:
-                    reg_id = 0x1F53;
+                    reg_id = (int)HwdnHotKey.Standard;
                     break;
                 case 22:
-                    reg_id = 0x1F54;
+                    reg_id = (int)HwdnHotKey.Srgb;
                     break;
                 case 23:
-                    reg_id = 0x1F5B;
+                    reg_id = (int)HwdnHotKey.Overdriver;
                     break;
                 case 24:
-                    reg_id = 0x1F55;
+                    reg_id = (int)HwdnHotKey.BrightnessPlus;
                     break;
                 case 25:
-                    reg_id = 0x1F56;
+                    reg_id = (int)HwdnHotKey.BrightnessMinus;
                     break;
                 case 26:
-                    reg_id = 0x1F57;
+                    reg_id = (int)HwdnHotKey.ContrastPlus;
                     break;
                 case 27:
-                    reg_id = 0x1F58;
+                    reg_id = (int)HwdnHotKey.ContrastMinus;
                     break;
                 case 28:
-                    reg_id = 0x1F62;
+                    reg_id = (int)HwdnHotKey.SharpnessPlus;
                     break;
                 case 29:
-                    reg_id = 0x1F63;
+                    reg_id = (int)HwdnHotKey.SharpnessMinus;
                     break;
                 case 30:
-                    reg_id = 0x1F64;
+                    reg_id = (int)HwdnHotKey.ColorPlus;
                     break;
                 case 31:
-                    reg_id = 0x1F65;
+                    reg_id = (int)HwdnHotKey.ColorMinus;
                     break;
                 case 32:
-                    reg_id = 0x1F59;
+                    reg_id = (int)HwdnHotKey.LowBlueLightPlus;
                     break;
                 case 33:
-                    reg_id = 0x1F5A;
+                    reg_id = (int)HwdnHotKey.LowBlueLightMinus;
                     break;
                 case 34:
-                    reg_id = 0x1F5E;
+                    reg_id = (int)HwdnHotKey.VolumePlus;
                     break;
                 case 35:
-                    reg_id = 0x1F5F;
+                    reg_id = (int)HwdnHotKey.VolumeMinus;
                     break;
                 case 36:
-                    reg_id = 0x1F60;
+                    reg_id = (int)HwdnHotKey.VolumeMute;
                     break;
                 case 37:
-                    reg_id = 0x1F5D;
+                    reg_id = (int)HwdnHotKey.Input;
                     break;
                 case 38:
-                    reg_id = 0x1F69;
+                    reg_id = (int)HwdnHotKey.BC;
                     break;
                   
             }

@@ -27,7 +27,7 @@ namespace QUALAFEN {
         {
             CheckAPVer();
             CheckFWVer();
-            UpdateAPTime.Content = "(" + FileAccessSet.GetAutoUpdate("OSDSidekick", "LastCheck") + ")";
+            UpdateAPTime.Content = "(" + FileAccessSet.GetAutoUpdate(APPNAME, "LastCheck") + ")";
 
 
 
@@ -399,18 +399,18 @@ namespace QUALAFEN {
             Button_Click_0(null, null);
 
             //auto_update_boot
-            string autoupdatecheck = FileAccessSet.GetAutoUpdate("OSDSidekick", "AutoUpdate");
+            string autoupdatecheck = FileAccessSet.GetAutoUpdate(APPNAME, "AutoUpdate");
             if (autoupdatecheck == "1")
             {
                 AutoUpdate_on.Background = Col_Sel.Foreground;
                 AutoUpdate_off.Background = Col_Sel.Background;
-                FileAccessSet.SetAutoUpdate("OSDSidekick", "AutoUpdate", "1");
+                FileAccessSet.SetAutoUpdate(APPNAME, "AutoUpdate", "1");
             }
             else
             {
                 AutoUpdate_on.Background = Col_Sel.Background;
                 AutoUpdate_off.Background = Col_Sel.Foreground;
-                FileAccessSet.SetAutoUpdate("OSDSidekick", "AutoUpdate", "0");
+                FileAccessSet.SetAutoUpdate(APPNAME, "AutoUpdate", "0");
             }
             Gaming_btn.Foreground = Brushes.White;
             Gaming_btn.Background = Col_Sel.Foreground;

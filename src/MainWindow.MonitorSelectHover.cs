@@ -205,8 +205,6 @@ namespace QUALAFEN {
                     HKI.ctrl_enable = true;
                     HKI.shift_enable = true;
                     HKI.hot_enable = true;
-                    uint Virtualkey = (HKI.vk_key);
-                    HKI.vk_key = (Virtualkey);
                     HKI.Hot_key_cover = System.Windows.Visibility.Visible;
                     HKI.modify_ok = new BitmapImage(new Uri(@"pack://application:,,,/Images/Cross_Edit.png"));
 

@@ -18,9 +18,7 @@ namespace QUALAFEN {
     /// </summary>
     public partial class MainWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
         
-        #pragma warning disable 1426
 
-        #line 1940 "..\..\..\MainWindow.xaml.cs"
         private void AfterLoadVWork(
         object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
 
@@ -382,11 +380,8 @@ namespace QUALAFEN {
 
         }
 
-        #line default
-        #line hidden
 
         
-        #line 2238 "..\..\..\MainWindow.xaml.cs"
         private void Window_Loaded_1(object sender, System.Windows.RoutedEventArgs e)
         {
             
@@ -484,8 +479,6 @@ namespace QUALAFEN {
 
         }
 
-        #line default
-        #line hidden
 
         /// <summary>
         /// GetEXE - Get AP file name
@@ -1001,8 +994,6 @@ namespace QUALAFEN {
 
         // -------------End of File----------------
 
-        #line default
-        #line hidden
     }
 }
 

@@ -497,7 +497,7 @@ namespace QUALAFEN
         /// Does nothing while edit_OK is enabled. Otherwise it updates the index and tile visuals,
         /// clears the page data, shows Loading, sets CurrentPage from GamingProfile[idx] and starts
         /// a BackgroundWorker that reloads the page. Because the worker is started from the UI
-        /// thread, AfterXML2PageWork2 runs back on that thread. Any exception, such as idx being
+        /// thread, AfterPictureModeWork runs back on that thread. Any exception, such as idx being
         /// outside GamingProfile, is swallowed.
         /// </summary>
         private void PictureMode_Select(int idx)
@@ -527,8 +527,8 @@ namespace QUALAFEN
                 backgroundWorker.WorkerReportsProgress = true;
                 // Set before RunWorkerAsync so that the worker can read which preset is loading.
                 Pic_or_User = idx;
-                backgroundWorker.DoWork += DoXML2PageVWork2;
-                backgroundWorker.RunWorkerCompleted += AfterXML2PageWork2;
+                backgroundWorker.DoWork += DoPictureModeWork;
+                backgroundWorker.RunWorkerCompleted += AfterPictureModeWork;
                 backgroundWorker.RunWorkerAsync();
                 loading_page = 0;
                 currentpage_load_finish = 1;

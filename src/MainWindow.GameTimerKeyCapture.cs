@@ -340,12 +340,12 @@ namespace QUALAFEN
                 try
                 {
                     ComboBox currentComboBox = sender as ComboBox;
-                    String str_first;
+                    String str_minute;
                     String str_second = currentComboBox.SelectedItem.ToString();
-                    str_first = Minute.Text;
+                    str_minute = Minute.Text;
                     // Same idea as Minute_SelectionChanged, except the time goes out once, before
                     // 0x27 with 0 rather than after it.
-                    byte cmd_first = Convert.ToByte(str_first);
+                    byte cmd_minute = Convert.ToByte(str_minute);
                     byte cmd_second = Convert.ToByte(str_second);
 
                     if (2 == GetCurrentGameTimer_On())
@@ -353,7 +353,7 @@ namespace QUALAFEN
                         byte[] GetBuf = new byte[4];
                         GetBuf[0] = 0xe0;
                         GetBuf[1] = 0x26;
-                        GetBuf[2] = cmd_first;
+                        GetBuf[2] = cmd_minute;
                         GetBuf[3] = cmd_second;
                         SetOSD(4, GetBuf);
 

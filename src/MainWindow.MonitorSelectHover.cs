@@ -64,12 +64,12 @@ namespace QUALAFEN {
                 doc_page.Load(Path.Combine(Environment.CurrentDirectory, pro_nmae));
 
                 XmlNode Node = doc_page.DocumentElement;
-                XmlElement EElement = doc_page.CreateElement(String.Empty, "user_0", String.Empty);
+                XmlElement user_element = doc_page.CreateElement(String.Empty, "user_0", String.Empty);
 
 
-                add_a_single_page(EElement, tmp);
+                add_a_single_page(user_element, tmp);
 
-                Node.AppendChild(EElement);
+                Node.AppendChild(user_element);
                 doc_page.Save(pro_nmae);
 
                 string message_save = Lang_Obj.Get_Lang_Resource("Saved");

@@ -208,7 +208,7 @@ namespace QUALAFEN
             }
         }
 
-        private void DoXML2PageVWork2(object sender, DoWorkEventArgs e)
+        private void DoPictureModeWork(object sender, DoWorkEventArgs e)
         {
             // lock_flag is held at 1 for the whole sequence of monitor commands and status reads,
             // and cleared only after the last delay.
@@ -225,7 +225,7 @@ namespace QUALAFEN
             lock_flag = 0;
         }
 
-        private void AfterXML2PageWork2(object sender, RunWorkerCompletedEventArgs e)
+        private void AfterPictureModeWork(object sender, RunWorkerCompletedEventArgs e)
         {
             GamingPage tempPage = new GamingPage();
             // Runs on the UI thread after the worker finishes; the preset index picked before the
@@ -235,7 +235,7 @@ namespace QUALAFEN
             Modify_Index = Picture_Index_Multi;
             GetResetPictureMode_UI(tempPage, 0);
             Loading.Visibility = Visibility.Hidden;
-        }//End of private void AfterXML2PageWork2
+        }//End of private void AfterPictureModeWork
 
 
 
@@ -379,8 +379,8 @@ namespace QUALAFEN
                 worker_1.WorkerSupportsCancellation = true;
                 worker_1.WorkerReportsProgress = true;
                 Pic_or_User = Current_Press;
-                worker_1.DoWork += new DoWorkEventHandler(DoXML2PageVWork2);
-                worker_1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(AfterXML2PageWork2);
+                worker_1.DoWork += new DoWorkEventHandler(DoPictureModeWork);
+                worker_1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(AfterPictureModeWork);
                 worker_1.RunWorkerAsync();
             }
             else

@@ -533,13 +533,13 @@ namespace QUALAFEN
                 {
                     AddHotkey_item.Hot_key = e.SystemKey.ToString();
                     AddHotkey_item.Hot_key_color_fore = Brushes.White;
-                    AddHotkey_item.kk = e.SystemKey;
+                    AddHotkey_item.wpf_key = e.SystemKey;
                     AddHotkey_item.vk_key = HotKey2VK(e.SystemKey);
                 }
             }
             else
             {
-                AddHotkey_item.kk = e.Key;
+                AddHotkey_item.wpf_key = e.Key;
                 AddHotkey_item.Hot_key = Show_Key(e);
                 AddHotkey_item.Hot_key_color_fore = Brushes.White;
                 AddHotkey_item.vk_key = HotKey2VK(e.Key);
@@ -571,7 +571,7 @@ namespace QUALAFEN
             {
                 AddHotkey_item.Hot_key = "PrtScr";
                 AddHotkey_item.Hot_key_color_fore = Brushes.White;
-                AddHotkey_item.kk = e.Key;
+                AddHotkey_item.wpf_key = e.Key;
                 AddHotkey_item.vk_key = HotKey2VK(e.Key);
             }
 
@@ -787,7 +787,7 @@ namespace QUALAFEN
                 HotKey_item oriItem = new HotKey_item();
                 oriItem = HotKeyList.Items[j] as HotKey_item;
 
-                // Two rows conflict when alt, shift, control and Hot_key are all equal. kk and
+                // Two rows conflict when alt, shift, control and Hot_key are all equal. wpf_key and
                 // vk_key are not compared.
                 if (j != HotKeyList_Select &&
                     oriItem.alt == AddItem.alt &&
@@ -814,7 +814,7 @@ namespace QUALAFEN
                     AddItem.Hot_key_color = org_item.Hot_key_color;
                     AddItem.border_color = org_item.border_color;
                     AddItem.Register_id = org_item.Register_id;
-                    AddItem.kk = org_item.kk;
+                    AddItem.wpf_key = org_item.wpf_key;
                     AddItem.Hot_key_tag = org_item.Hot_key_tag;
                     AddItem.hot_key_del_enable = org_item.hot_key_del_enable;
                     AddItem.hot_key_add_enable = org_item.hot_key_add_enable;

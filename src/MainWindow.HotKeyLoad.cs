@@ -199,7 +199,7 @@ namespace QUALAFEN
                     // Enum.Parse throws ArgumentException when the stored key text is neither in
                     // the table below nor a Key member name, so one bad entry stops the whole
                     // load.
-                    k_item.kk = ConvertString2key(k.key);
+                    k_item.wpf_key = ConvertString2key(k.key);
 
                     k_item.vk_key = k.vk_key;
                     k_item.Hot_key_color_fore = Brushes.White;
@@ -333,7 +333,7 @@ namespace QUALAFEN
                     }
                     k_item.Hot_key = k.key;
 
-                    k_item.kk = ConvertString2key(k.key);
+                    k_item.wpf_key = ConvertString2key(k.key);
 
                     k_item.Hot_key_color_fore = Brushes.White;
                     k_item.Hot_key_color = Col_Sel.Background;

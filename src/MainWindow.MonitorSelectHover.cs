@@ -177,7 +177,7 @@ namespace QUALAFEN {
                     org_item.Hot_key_color = HKI.Hot_key_color;
                     org_item.border_color = HKI.border_color;
                     org_item.Register_id = HKI.Register_id;
-                    org_item.kk = HKI.kk;
+                    org_item.wpf_key = HKI.wpf_key;
                     org_item.Hot_key_tag = HKI.Hot_key_tag;
                     org_item.hot_key_del_enable = HKI.hot_key_del_enable;
                     org_item.hot_key_add_enable = HKI.hot_key_add_enable;
@@ -301,7 +301,7 @@ namespace QUALAFEN {
                 before_modify_item.Hot_key_color = HKI_row_select.Hot_key_color;
                 before_modify_item.border_color = HKI_row_select.border_color;
                 before_modify_item.Register_id = HKI_row_select.Register_id;
-                before_modify_item.kk = HKI_row_select.kk;
+                before_modify_item.wpf_key = HKI_row_select.wpf_key;
                 before_modify_item.Hot_key_tag = HKI_row_select.Hot_key_tag;
                 before_modify_item.hot_key_del_enable = HKI_row_select.hot_key_del_enable;
                 before_modify_item.hot_key_add_enable = HKI_row_select.hot_key_add_enable;

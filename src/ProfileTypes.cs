@@ -83,7 +83,7 @@ namespace QUALAFEN
         public bool hot_key_cover_enable { get; set; }
         public Visibility Hot_key_cover { get; set; }
         public ImageSource modify_ok { get; set; }
-        public Key kk { get; set; }
+        public Key wpf_key { get; set; }
         public uint vk_key { get; set; }
         public int Register_id { get; set; }
     }

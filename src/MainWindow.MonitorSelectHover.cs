@@ -354,9 +354,9 @@ namespace QUALAFEN {
         /// An argument of -1 disables every entry in the left list. Any other value disables all
         /// entries except that index, and leaves that one as it was rather than enabling it.
         /// </summary>
-        private void Disable_Left_ListView(int enable) {
+        private void Disable_Left_ListView(int keep_index) {
 
-            if (enable == -1) {
+            if (keep_index == -1) {
 
                 for (int i = 0; i < left_HotKeyListView.Items.Count; i++) {
 
@@ -372,7 +372,7 @@ namespace QUALAFEN {
 
                 for (int i = 0; i < left_HotKeyListView.Items.Count; i++) {
 
-                    if (i != enable) {
+                    if (i != keep_index) {
 
                         Left_HotKey_item left_item = new Left_HotKey_item();
                         left_item = (Left_HotKey_item)left_HotKeyListView.Items.GetItemAt(i);

@@ -862,7 +862,6 @@ namespace QUALAFEN
             try
             {
                 fpickerX = new picker.filePicker();
-                string usb_path = Environment.SystemDirectory;
                 string downloadsPath = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 // Takes the parent of the Documents folder and appends "Downloads". For example,
                 // C:\Users\x\Documents becomes C:\Users\x\Downloads. This assumes both folders

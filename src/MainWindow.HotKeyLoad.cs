@@ -33,103 +33,103 @@ namespace QUALAFEN
                      ' ->OemQuotes	; ; -> Oem1       ; ` -> Oem3
                      ] -> OemCloseBrackets    ;+ ->Add	; * -> Multiply
               */
-            string enhot;
+            string key_name;
 
             switch (key_str)
             {
                 case "0":
-                    enhot = "D0";
+                    key_name = "D0";
                     break;
                 case "1":
-                    enhot = "D1";
+                    key_name = "D1";
                     break;
                 case "2":
-                    enhot = "D2";
+                    key_name = "D2";
                     break;
                 case "3":
-                    enhot = "D3";
+                    key_name = "D3";
                     break;
                 case "4":
-                    enhot = "D4";
+                    key_name = "D4";
                     break;
                 case "5":
-                    enhot = "D5";
+                    key_name = "D5";
                     break;
                 case "6":
-                    enhot = "D6";
+                    key_name = "D6";
                     break;
                 case "7":
-                    enhot = "D7";
+                    key_name = "D7";
                     break;
                 case "8":
-                    enhot = "D8";
+                    key_name = "D8";
                     break;
                 case "9":
-                    enhot = "D9";
+                    key_name = "D9";
                     break;
 
                 case "=":
-                    enhot = "OemPlus";
+                    key_name = "OemPlus";
                     break;
                 case "-":
-                    enhot = "OemMinus";
+                    key_name = "OemMinus";
                     break;
                 case "/":
-                    enhot = "OemQuestion";
+                    key_name = "OemQuestion";
                     break;
                 case ",":
-                    enhot = "OemComma";
+                    key_name = "OemComma";
                     break;
                 case ".":
-                    enhot = "OemPeriod";
+                    key_name = "OemPeriod";
                     break;
                 case "[":
-                    enhot = "OemOpenBrackets";
+                    key_name = "OemOpenBrackets";
                     break;
                 case "'":
-                    enhot = "OemQuotes";
+                    key_name = "OemQuotes";
                     break;
                 case ";":
-                    enhot = "Oem1";
+                    key_name = "Oem1";
                     break;
                 case "`":
-                    enhot = "Oem3";
+                    key_name = "Oem3";
                     break;
                 // "]" maps to Oem6, the same Key value as OemCloseBrackets listed in the note
                 // above.
                 case "]":
-                    enhot = "Oem6";
+                    key_name = "Oem6";
                     break;
                 case "+":
-                    enhot = "Add";
+                    key_name = "Add";
                     break;
                 case "*":
-                    enhot = "Multiply";
+                    key_name = "Multiply";
                     break;
                 // The "Pad(...)" strings stand for numeric keypad keys, which keeps them apart
                 // from the main-keyboard "-", "/" and "." handled above.
                 case "Pad(-)":
-                    enhot = "Subtract";
+                    key_name = "Subtract";
                     break;
                 case "Pad(/)":
-                    enhot = "Divide";
+                    key_name = "Divide";
                     break;
                 case "Pad(.)":
-                    enhot = "Decimal";
+                    key_name = "Decimal";
                     break;
                 case "\\":
-                    enhot = "Oem5";
+                    key_name = "Oem5";
                     break;
                 case "PrtScr":
-                    enhot = "Snapshot";
+                    key_name = "Snapshot";
                     break;
                 // Anything else is passed to Enum.Parse as is. The match is case-sensitive, and
                 // empty or unknown text throws.
                 default:
-                    enhot = key_str;
+                    key_name = key_str;
                     break;
             }
-            ret_key = (System.Windows.Input.Key)Enum.Parse(typeof(System.Windows.Input.Key), enhot);
+            ret_key = (System.Windows.Input.Key)Enum.Parse(typeof(System.Windows.Input.Key), key_name);
             return ret_key;
         }
         private void LoadHotKeyProfile2ListViewfor_show()

@@ -152,13 +152,13 @@ namespace QUALAFEN
                     {
                         ushort orig_data = 0;
                         byte data_b1, data_b2;
-                        string org;
+                        string ver_prefix;
                         string dsp_str;
                         // The status read must run before CurrentFirmwareVer is read, since it
                         // fills the GetUIValue struct that value comes from.
                         GetCurrent_Status_50();
                         orig_data = GetUIValue.CurrentFirmwareVer;
-                        org = "";
+                        ver_prefix = "";
                         dsp_str = "";
                         // The firmware word is split into a high byte (mapped to a letter prefix)
                         // and a low byte (printed as two digits). Example: 0x4507 gives "E" and
@@ -171,16 +171,16 @@ namespace QUALAFEN
                         switch (data_b1)
                         {
                             case 0x44:
-                                org = "D";
+                                ver_prefix = "D";
                                 break;
                             case 0x45:
-                                org = "E";
+                                ver_prefix = "E";
                                 break;
                             case 0x46:
-                                org = "F";
+                                ver_prefix = "F";
                                 break;
                             case 0x50:
-                                org = "P";
+                                ver_prefix = "P";
                                 break;
                             default:
                                 break;
@@ -189,18 +189,18 @@ namespace QUALAFEN
                         // "{0:00}" pads to at least two digits; a low byte of 5 shows as "05", and
                         // 123 stays "123".
                         dsp_str = string.Format("{0:00}", Convert.ToInt32(data_b2));
-                        FirmwareVer.Content = org + dsp_str;
+                        FirmwareVer.Content = ver_prefix + dsp_str;
                     }
                     else
                     {
                         ushort orig_data = 0;
                         GetCurrent_Status_50();
                         orig_data = GetUIValue.CurrentFirmwareVer;
-                        string org = "";
+                        string dsp_str = "";
                         // Other models print the whole 16-bit value after "F", so 0x0102 shows as
                         // "F258", not split into bytes.
-                        org = string.Format("{0:00}", orig_data);
-                        FirmwareVer.Content = "F" + org;
+                        dsp_str = string.Format("{0:00}", orig_data);
+                        FirmwareVer.Content = "F" + dsp_str;
                     }//End of if
                     break;
                 default:

@@ -33,110 +33,110 @@ namespace QUALAFEN
                      ' ->OemQuotes	; ; -> Oem1       ; ` -> Oem3
                      ] -> OemCloseBrackets    ;+ ->Add	; * -> Multiply
               */
-            string enhot;
+            string key_name;
 
             switch (key_str)
             {
                 case "0":
-                    enhot = "D0";
+                    key_name = "D0";
                     break;
                 case "1":
-                    enhot = "D1";
+                    key_name = "D1";
                     break;
                 case "2":
-                    enhot = "D2";
+                    key_name = "D2";
                     break;
                 case "3":
-                    enhot = "D3";
+                    key_name = "D3";
                     break;
                 case "4":
-                    enhot = "D4";
+                    key_name = "D4";
                     break;
                 case "5":
-                    enhot = "D5";
+                    key_name = "D5";
                     break;
                 case "6":
-                    enhot = "D6";
+                    key_name = "D6";
                     break;
                 case "7":
-                    enhot = "D7";
+                    key_name = "D7";
                     break;
                 case "8":
-                    enhot = "D8";
+                    key_name = "D8";
                     break;
                 case "9":
-                    enhot = "D9";
+                    key_name = "D9";
                     break;
 
                 case "=":
-                    enhot = "OemPlus";
+                    key_name = "OemPlus";
                     break;
                 case "-":
-                    enhot = "OemMinus";
+                    key_name = "OemMinus";
                     break;
                 case "/":
-                    enhot = "OemQuestion";
+                    key_name = "OemQuestion";
                     break;
                 case ",":
-                    enhot = "OemComma";
+                    key_name = "OemComma";
                     break;
                 case ".":
-                    enhot = "OemPeriod";
+                    key_name = "OemPeriod";
                     break;
                 case "[":
-                    enhot = "OemOpenBrackets";
+                    key_name = "OemOpenBrackets";
                     break;
                 case "'":
-                    enhot = "OemQuotes";
+                    key_name = "OemQuotes";
                     break;
                 case ";":
-                    enhot = "Oem1";
+                    key_name = "Oem1";
                     break;
                 case "`":
-                    enhot = "Oem3";
+                    key_name = "Oem3";
                     break;
                 // "]" maps to Oem6, the same Key value as OemCloseBrackets listed in the note
                 // above.
                 case "]":
-                    enhot = "Oem6";
+                    key_name = "Oem6";
                     break;
                 case "+":
-                    enhot = "Add";
+                    key_name = "Add";
                     break;
                 case "*":
-                    enhot = "Multiply";
+                    key_name = "Multiply";
                     break;
                 // The "Pad(...)" strings stand for numeric keypad keys, which keeps them apart
                 // from the main-keyboard "-", "/" and "." handled above.
                 case "Pad(-)":
-                    enhot = "Subtract";
+                    key_name = "Subtract";
                     break;
                 case "Pad(/)":
-                    enhot = "Divide";
+                    key_name = "Divide";
                     break;
                 case "Pad(.)":
-                    enhot = "Decimal";
+                    key_name = "Decimal";
                     break;
                 case "\\":
-                    enhot = "Oem5";
+                    key_name = "Oem5";
                     break;
                 case "PrtScr":
-                    enhot = "Snapshot";
+                    key_name = "Snapshot";
                     break;
                 // Anything else is passed to Enum.Parse as is. The match is case-sensitive, and
                 // empty or unknown text throws.
                 default:
-                    enhot = key_str;
+                    key_name = key_str;
                     break;
             }
-            ret_key = (System.Windows.Input.Key)Enum.Parse(typeof(System.Windows.Input.Key), enhot);
+            ret_key = (System.Windows.Input.Key)Enum.Parse(typeof(System.Windows.Input.Key), key_name);
             return ret_key;
         }
         private void LoadHotKeyProfile2ListViewfor_show()
         {
             int cnt_node_item;
             int iii;
-            uint HotkeyMask;
+            uint vk;
             uint Flags;
 
             cnt_node_item = 0;
@@ -199,7 +199,7 @@ namespace QUALAFEN
                     // Enum.Parse throws ArgumentException when the stored key text is neither in
                     // the table below nor a Key member name, so one bad entry stops the whole
                     // load.
-                    k_item.kk = ConvertString2key(k.key);
+                    k_item.wpf_key = ConvertString2key(k.key);
 
                     k_item.vk_key = k.vk_key;
                     k_item.Hot_key_color_fore = Brushes.White;
@@ -224,7 +224,7 @@ namespace QUALAFEN
                     HotKeyList.Items.Add(k_item);
                     HotKeyList.Items.Refresh();
 
-                    HotkeyMask = k_item.vk_key;
+                    vk = k_item.vk_key;
 
                     // The modifier flags are rebuilt from the brush set on the item, not from the
                     // "1"/"0" strings: Alt gives 1, Ctrl 2, Shift 4. For example Alt+Shift gives 1
@@ -237,7 +237,7 @@ namespace QUALAFEN
                     // The hotkey is registered under the left tag (the function index from the
                     // file), not under the row index in Hot_Key_tag, so each function keeps its
                     // own registration whatever its position in the list.
-                    Register_HotKey_add(k_item.left_Hot_key_tag, Flags, HotkeyMask, 0);
+                    Register_HotKey_add(k_item.left_Hot_key_tag, Flags, vk, 0);
 
                     for (iii = 0; iii < left_HotKeyListView.Items.Count; iii++)
                     {
@@ -272,11 +272,11 @@ namespace QUALAFEN
             }
             left_HotKeyListView.Items.Refresh();
         }
-        private void LoadHotKeyProfile2ListView()
+        private void RegisterHotKeyProfile()
         {
             int cnt_node_item;
             int iii;
-            uint HotkeyMask;
+            uint vk;
             uint Flags;
 
             cnt_node_item = 0;
@@ -333,7 +333,7 @@ namespace QUALAFEN
                     }
                     k_item.Hot_key = k.key;
 
-                    k_item.kk = ConvertString2key(k.key);
+                    k_item.wpf_key = ConvertString2key(k.key);
 
                     k_item.Hot_key_color_fore = Brushes.White;
                     k_item.Hot_key_color = Col_Sel.Background;
@@ -351,9 +351,7 @@ namespace QUALAFEN
                     k_item.ctrl_enable = true;
                     k_item.shift_enable = true;
 
-                    // vk_key is already a uint from the parser, so this conversion never changes
-                    // the value.
-                    HotkeyMask = Convert.ToUInt32(k_item.vk_key);
+                    vk = k_item.vk_key;
 
 
                     Flags = (uint)((k_item.alt_color == Col_Sel.Foreground) ? 1 : 0);
@@ -362,7 +360,7 @@ namespace QUALAFEN
 
                     // The same flag bits as the display path: Alt 1, Ctrl 2, Shift 4, so Ctrl+Alt
                     // registers as 3.
-                    Register_HotKey_add(k_item.left_Hot_key_tag, Flags, HotkeyMask, 0);
+                    Register_HotKey_add(k_item.left_Hot_key_tag, Flags, vk, 0);
 
                     for (iii = 0; iii < left_HotKeyListView.Items.Count; iii++)
                     {
@@ -563,7 +561,7 @@ namespace QUALAFEN
         /// Builds one HotKeyNote from a hotkey element's children and always appends it to
         /// HotKeyProfile, even when some children are missing. Unknown child names are ignored.
         /// </summary>
-        private void DisplayHotKeyNodes_Sub(XmlNode node)
+        private void LoadHotKeyNode(XmlNode node)
         {
             HotKeyNote k;
             k = new HotKeyNote();
@@ -611,7 +609,7 @@ namespace QUALAFEN
         /// Logs the root element to the console, turns each child into a HotKeyNote, and then
         /// registers the whole profile once.
         /// </summary>
-        private void DisplayHotKeyNodes(XmlNode node)
+        private void LoadHotKeyNodes(XmlNode node)
         {
             if (node.NodeType == XmlNodeType.Text)
             {
@@ -633,11 +631,11 @@ namespace QUALAFEN
             XmlNodeList list = node.ChildNodes;
             foreach (XmlNode subnode in list)
             {
-                DisplayHotKeyNodes_Sub(subnode);
+                LoadHotKeyNode(subnode);
             }
             // Runs once after all children are parsed, so any entries already in HotKeyProfile are
             // registered again as well.
-            LoadHotKeyProfile2ListView();
+            RegisterHotKeyProfile();
         }
         /// <summary>
         /// If HotKey.xml is missing, an empty root is written so later loads succeed. A file that
@@ -651,7 +649,7 @@ namespace QUALAFEN
                 doc_page.Load(Path.Combine(Environment.CurrentDirectory, "HotKey.xml"));
                 XmlNode docroot = doc_page.DocumentElement;
 
-                DisplayHotKeyNodes(docroot);
+                LoadHotKeyNodes(docroot);
             }
             catch
             {

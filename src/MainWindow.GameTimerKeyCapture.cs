@@ -340,12 +340,12 @@ namespace QUALAFEN
                 try
                 {
                     ComboBox currentComboBox = sender as ComboBox;
-                    String str_first;
+                    String str_minute;
                     String str_second = currentComboBox.SelectedItem.ToString();
-                    str_first = Minute.Text;
+                    str_minute = Minute.Text;
                     // Same idea as Minute_SelectionChanged, except the time goes out once, before
                     // 0x27 with 0 rather than after it.
-                    byte cmd_first = Convert.ToByte(str_first);
+                    byte cmd_minute = Convert.ToByte(str_minute);
                     byte cmd_second = Convert.ToByte(str_second);
 
                     if (2 == GetCurrentGameTimer_On())
@@ -353,7 +353,7 @@ namespace QUALAFEN
                         byte[] GetBuf = new byte[4];
                         GetBuf[0] = 0xe0;
                         GetBuf[1] = 0x26;
-                        GetBuf[2] = cmd_first;
+                        GetBuf[2] = cmd_minute;
                         GetBuf[3] = cmd_second;
                         SetOSD(4, GetBuf);
 
@@ -533,13 +533,13 @@ namespace QUALAFEN
                 {
                     AddHotkey_item.Hot_key = e.SystemKey.ToString();
                     AddHotkey_item.Hot_key_color_fore = Brushes.White;
-                    AddHotkey_item.kk = e.SystemKey;
+                    AddHotkey_item.wpf_key = e.SystemKey;
                     AddHotkey_item.vk_key = HotKey2VK(e.SystemKey);
                 }
             }
             else
             {
-                AddHotkey_item.kk = e.Key;
+                AddHotkey_item.wpf_key = e.Key;
                 AddHotkey_item.Hot_key = Show_Key(e);
                 AddHotkey_item.Hot_key_color_fore = Brushes.White;
                 AddHotkey_item.vk_key = HotKey2VK(e.Key);
@@ -571,7 +571,7 @@ namespace QUALAFEN
             {
                 AddHotkey_item.Hot_key = "PrtScr";
                 AddHotkey_item.Hot_key_color_fore = Brushes.White;
-                AddHotkey_item.kk = e.Key;
+                AddHotkey_item.wpf_key = e.Key;
                 AddHotkey_item.vk_key = HotKey2VK(e.Key);
             }
 
@@ -787,7 +787,7 @@ namespace QUALAFEN
                 HotKey_item oriItem = new HotKey_item();
                 oriItem = HotKeyList.Items[j] as HotKey_item;
 
-                // Two rows conflict when alt, shift, control and Hot_key are all equal. kk and
+                // Two rows conflict when alt, shift, control and Hot_key are all equal. wpf_key and
                 // vk_key are not compared.
                 if (j != HotKeyList_Select &&
                     oriItem.alt == AddItem.alt &&
@@ -814,7 +814,7 @@ namespace QUALAFEN
                     AddItem.Hot_key_color = org_item.Hot_key_color;
                     AddItem.border_color = org_item.border_color;
                     AddItem.Register_id = org_item.Register_id;
-                    AddItem.kk = org_item.kk;
+                    AddItem.wpf_key = org_item.wpf_key;
                     AddItem.Hot_key_tag = org_item.Hot_key_tag;
                     AddItem.hot_key_del_enable = org_item.hot_key_del_enable;
                     AddItem.hot_key_add_enable = org_item.hot_key_add_enable;
@@ -834,11 +834,11 @@ namespace QUALAFEN
         }
 
         /// <summary>根據目前輸入模式更新 HDMI 1 / HDMI 2 / DP 按鈕的高亮狀態。</summary>
-        public void ShowInput(ushort wdrtn)
+        public void ShowInput(ushort value)
         {
             // The codes are 0 for HDMI 1, 1 for HDMI 2 and 2 for DP, the same values sent in byte
             // 2 of command 0x2D. Other values leave the buttons unchanged.
-            switch (wdrtn)
+            switch (value)
             {
                 case 2: // DP
                     DP.Background = Col_Sel.Foreground;

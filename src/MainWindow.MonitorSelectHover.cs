@@ -64,12 +64,12 @@ namespace QUALAFEN {
                 doc_page.Load(Path.Combine(Environment.CurrentDirectory, pro_nmae));
 
                 XmlNode Node = doc_page.DocumentElement;
-                XmlElement EElement = doc_page.CreateElement(String.Empty, "user_0", String.Empty);
+                XmlElement user_element = doc_page.CreateElement(String.Empty, "user_0", String.Empty);
 
 
-                add_a_single_page(EElement, tmp);
+                add_a_single_page(user_element, tmp);
 
-                Node.AppendChild(EElement);
+                Node.AppendChild(user_element);
                 doc_page.Save(pro_nmae);
 
                 string message_save = Lang_Obj.Get_Lang_Resource("Saved");
@@ -177,7 +177,7 @@ namespace QUALAFEN {
                     org_item.Hot_key_color = HKI.Hot_key_color;
                     org_item.border_color = HKI.border_color;
                     org_item.Register_id = HKI.Register_id;
-                    org_item.kk = HKI.kk;
+                    org_item.wpf_key = HKI.wpf_key;
                     org_item.Hot_key_tag = HKI.Hot_key_tag;
                     org_item.hot_key_del_enable = HKI.hot_key_del_enable;
                     org_item.hot_key_add_enable = HKI.hot_key_add_enable;
@@ -205,8 +205,6 @@ namespace QUALAFEN {
                     HKI.ctrl_enable = true;
                     HKI.shift_enable = true;
                     HKI.hot_enable = true;
-                    uint Virtualkey = (HKI.vk_key);
-                    HKI.vk_key = (Virtualkey);
                     HKI.Hot_key_cover = System.Windows.Visibility.Visible;
                     HKI.modify_ok = new BitmapImage(new Uri(@"pack://application:,,,/Images/Cross_Edit.png"));
 
@@ -303,7 +301,7 @@ namespace QUALAFEN {
                 before_modify_item.Hot_key_color = HKI_row_select.Hot_key_color;
                 before_modify_item.border_color = HKI_row_select.border_color;
                 before_modify_item.Register_id = HKI_row_select.Register_id;
-                before_modify_item.kk = HKI_row_select.kk;
+                before_modify_item.wpf_key = HKI_row_select.wpf_key;
                 before_modify_item.Hot_key_tag = HKI_row_select.Hot_key_tag;
                 before_modify_item.hot_key_del_enable = HKI_row_select.hot_key_del_enable;
                 before_modify_item.hot_key_add_enable = HKI_row_select.hot_key_add_enable;
@@ -356,9 +354,9 @@ namespace QUALAFEN {
         /// An argument of -1 disables every entry in the left list. Any other value disables all
         /// entries except that index, and leaves that one as it was rather than enabling it.
         /// </summary>
-        private void Disable_Left_ListView(int enable) {
+        private void Disable_Left_ListView(int keep_index) {
 
-            if (enable == -1) {
+            if (keep_index == -1) {
 
                 for (int i = 0; i < left_HotKeyListView.Items.Count; i++) {
 
@@ -374,7 +372,7 @@ namespace QUALAFEN {
 
                 for (int i = 0; i < left_HotKeyListView.Items.Count; i++) {
 
-                    if (i != enable) {
+                    if (i != keep_index) {
 
                         Left_HotKey_item left_item = new Left_HotKey_item();
                         left_item = (Left_HotKey_item)left_HotKeyListView.Items.GetItemAt(i);

@@ -50,24 +50,24 @@ namespace QUALAFEN
                 {
                     // On success the row leaves edit mode: its border is cleared and its controls
                     // are enabled again.
-                    HotKey_item test2 = new HotKey_item();
-                    test2 = (HotKey_item)this.HotKeyList.Items[HotKeyList_Select];
-                    test2.border_color = null;
-                    test2.hot_key_del_enable = true;
-                    test2.hot_key_add_enable = true;
-                    test2.modify_ok = new BitmapImage(new Uri(@"pack://application:,,,/Images/confirm.png"));
-                    test2.alt_enable = true;
-                    test2.ctrl_enable = true;
-                    test2.shift_enable = true;
-                    test2.hot_enable = true;
+                    HotKey_item item = new HotKey_item();
+                    item = (HotKey_item)this.HotKeyList.Items[HotKeyList_Select];
+                    item.border_color = null;
+                    item.hot_key_del_enable = true;
+                    item.hot_key_add_enable = true;
+                    item.modify_ok = new BitmapImage(new Uri(@"pack://application:,,,/Images/confirm.png"));
+                    item.alt_enable = true;
+                    item.ctrl_enable = true;
+                    item.shift_enable = true;
+                    item.hot_enable = true;
 
                     // Each part of the hotkey is saved on its own, under the row's Hot_key_tag.
-                    RealtimeSaveHotKey(test2.Hot_key_tag, "alt", test2.alt);
-                    RealtimeSaveHotKey(test2.Hot_key_tag, "shift", test2.shift);
-                    RealtimeSaveHotKey(test2.Hot_key_tag, "ctrl", test2.control);
-                    RealtimeSaveHotKey(test2.Hot_key_tag, "key", test2.Hot_key);
-                    RealtimeSaveHotKey(test2.Hot_key_tag, "vk_key", test2.vk_key.ToString());
-                    HotKeyList.Items[HotKeyList_Select] = test2;
+                    RealtimeSaveHotKey(item.Hot_key_tag, "alt", item.alt);
+                    RealtimeSaveHotKey(item.Hot_key_tag, "shift", item.shift);
+                    RealtimeSaveHotKey(item.Hot_key_tag, "ctrl", item.control);
+                    RealtimeSaveHotKey(item.Hot_key_tag, "key", item.Hot_key);
+                    RealtimeSaveHotKey(item.Hot_key_tag, "vk_key", item.vk_key.ToString());
+                    HotKeyList.Items[HotKeyList_Select] = item;
                     this.HotKeyList.Items.Refresh();
                 }
             }
@@ -152,13 +152,13 @@ namespace QUALAFEN
                     {
                         ushort orig_data = 0;
                         byte data_b1, data_b2;
-                        string org;
+                        string ver_prefix;
                         string dsp_str;
                         // The status read must run before CurrentFirmwareVer is read, since it
                         // fills the GetUIValue struct that value comes from.
                         GetCurrent_Status_50();
                         orig_data = GetUIValue.CurrentFirmwareVer;
-                        org = "";
+                        ver_prefix = "";
                         dsp_str = "";
                         // The firmware word is split into a high byte (mapped to a letter prefix)
                         // and a low byte (printed as two digits). Example: 0x4507 gives "E" and
@@ -171,16 +171,16 @@ namespace QUALAFEN
                         switch (data_b1)
                         {
                             case 0x44:
-                                org = "D";
+                                ver_prefix = "D";
                                 break;
                             case 0x45:
-                                org = "E";
+                                ver_prefix = "E";
                                 break;
                             case 0x46:
-                                org = "F";
+                                ver_prefix = "F";
                                 break;
                             case 0x50:
-                                org = "P";
+                                ver_prefix = "P";
                                 break;
                             default:
                                 break;
@@ -189,18 +189,18 @@ namespace QUALAFEN
                         // "{0:00}" pads to at least two digits; a low byte of 5 shows as "05", and
                         // 123 stays "123".
                         dsp_str = string.Format("{0:00}", Convert.ToInt32(data_b2));
-                        FirmwareVer.Content = org + dsp_str;
+                        FirmwareVer.Content = ver_prefix + dsp_str;
                     }
                     else
                     {
                         ushort orig_data = 0;
                         GetCurrent_Status_50();
                         orig_data = GetUIValue.CurrentFirmwareVer;
-                        string org = "";
+                        string dsp_str = "";
                         // Other models print the whole 16-bit value after "F", so 0x0102 shows as
                         // "F258", not split into bytes.
-                        org = string.Format("{0:00}", orig_data);
-                        FirmwareVer.Content = "F" + org;
+                        dsp_str = string.Format("{0:00}", orig_data);
+                        FirmwareVer.Content = "F" + dsp_str;
                     }//End of if
                     break;
                 default:
@@ -208,7 +208,7 @@ namespace QUALAFEN
             }
         }
 
-        private void DoXML2PageVWork2(object sender, DoWorkEventArgs e)
+        private void DoPictureModeWork(object sender, DoWorkEventArgs e)
         {
             // lock_flag is held at 1 for the whole sequence of monitor commands and status reads,
             // and cleared only after the last delay.
@@ -225,7 +225,7 @@ namespace QUALAFEN
             lock_flag = 0;
         }
 
-        private void AfterXML2PageWork2(object sender, RunWorkerCompletedEventArgs e)
+        private void AfterPictureModeWork(object sender, RunWorkerCompletedEventArgs e)
         {
             GamingPage tempPage = new GamingPage();
             // Runs on the UI thread after the worker finishes; the preset index picked before the
@@ -235,7 +235,7 @@ namespace QUALAFEN
             Modify_Index = Picture_Index_Multi;
             GetResetPictureMode_UI(tempPage, 0);
             Loading.Visibility = Visibility.Hidden;
-        }//End of private void AfterXML2PageWork2
+        }//End of private void AfterPictureModeWork
 
 
 
@@ -379,8 +379,8 @@ namespace QUALAFEN
                 worker_1.WorkerSupportsCancellation = true;
                 worker_1.WorkerReportsProgress = true;
                 Pic_or_User = Current_Press;
-                worker_1.DoWork += new DoWorkEventHandler(DoXML2PageVWork2);
-                worker_1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(AfterXML2PageWork2);
+                worker_1.DoWork += new DoWorkEventHandler(DoPictureModeWork);
+                worker_1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(AfterPictureModeWork);
                 worker_1.RunWorkerAsync();
             }
             else
@@ -843,7 +843,7 @@ namespace QUALAFEN
         {
         }
 
-        public void FooClosed(object sender, EventArgs e)
+        public void Crosshair_Setting_Closed(object sender, EventArgs e)
         {
             if (File.Exists(cross_edit_now + ".png"))
             {
@@ -867,8 +867,8 @@ namespace QUALAFEN
             Clear_CrossImg();
             byte[] buffer = new byte[3];
             System.Windows.Controls.Image img = sender as System.Windows.Controls.Image;
-            string test = img.Name.ToString();
-            switch (test)
+            string img_name = img.Name.ToString();
+            switch (img_name)
             {
                 case "Cross4":
                     buffer[0] = 0xE0;

@@ -18,16 +18,14 @@ namespace QUALAFEN {
     /// </summary>
     public partial class MainWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector {
         
-        #pragma warning disable 1426
 
-        #line 1940 "..\..\..\MainWindow.xaml.cs"
         private void AfterLoadVWork(
         object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
 
         {
             CheckAPVer();
             CheckFWVer();
-            UpdateAPTime.Content = "(" + FileAccessSet.GetAutoUpdate("OSDSidekick", "LastCheck") + ")";
+            UpdateAPTime.Content = "(" + FileAccessSet.GetAutoUpdate(APPNAME, "LastCheck") + ")";
 
 
 
@@ -382,11 +380,8 @@ namespace QUALAFEN {
 
         }
 
-        #line default
-        #line hidden
 
         
-        #line 2238 "..\..\..\MainWindow.xaml.cs"
         private void Window_Loaded_1(object sender, System.Windows.RoutedEventArgs e)
         {
             
@@ -399,18 +394,18 @@ namespace QUALAFEN {
             Button_Click_0(null, null);
 
             //auto_update_boot
-            string autoupdatecheck = FileAccessSet.GetAutoUpdate("OSDSidekick", "AutoUpdate");
+            string autoupdatecheck = FileAccessSet.GetAutoUpdate(APPNAME, "AutoUpdate");
             if (autoupdatecheck == "1")
             {
                 AutoUpdate_on.Background = Col_Sel.Foreground;
                 AutoUpdate_off.Background = Col_Sel.Background;
-                FileAccessSet.SetAutoUpdate("OSDSidekick", "AutoUpdate", "1");
+                FileAccessSet.SetAutoUpdate(APPNAME, "AutoUpdate", "1");
             }
             else
             {
                 AutoUpdate_on.Background = Col_Sel.Background;
                 AutoUpdate_off.Background = Col_Sel.Foreground;
-                FileAccessSet.SetAutoUpdate("OSDSidekick", "AutoUpdate", "0");
+                FileAccessSet.SetAutoUpdate(APPNAME, "AutoUpdate", "0");
             }
             Gaming_btn.Foreground = Brushes.White;
             Gaming_btn.Background = Col_Sel.Foreground;
@@ -484,8 +479,6 @@ namespace QUALAFEN {
 
         }
 
-        #line default
-        #line hidden
 
         /// <summary>
         /// GetEXE - Get AP file name
@@ -719,7 +712,7 @@ namespace QUALAFEN {
         }
 
         // Display the attributes and child nodes of a node.
-        private void DisplayNodes_Sub(XmlNode node)
+        private void LoadProfileNode(XmlNode node)
         {
             GamingPage newprofile = new GamingPage();//load_profile
 
@@ -923,7 +916,7 @@ namespace QUALAFEN {
 
         }
 
-        private void DisplayNodes(XmlNode node)
+        private void LoadProfileNodes(XmlNode node)
         {
             if (node.NodeType == XmlNodeType.Text)
             {
@@ -953,7 +946,7 @@ namespace QUALAFEN {
                 foreach (XmlNode nd in nodeList)
                 {
 
-                    DisplayNodes_Sub(nd);
+                    LoadProfileNode(nd);
 
                     profile_index++;
                     user_profile_count++;
@@ -977,7 +970,7 @@ namespace QUALAFEN {
 
                 XmlNode rootNode = doc.DocumentElement;
 
-                DisplayNodes(rootNode);
+                LoadProfileNodes(rootNode);
 
 
                 WaitForProcess();
@@ -1001,8 +994,6 @@ namespace QUALAFEN {
 
         // -------------End of File----------------
 
-        #line default
-        #line hidden
     }
 }
 

@@ -1,12 +1,12 @@
 /* Stand-in for the vendor's VIA USB device library (VIALib.dll). No device is rebuilt here: it
  * only lets the program's own code run. It simulates one monitor on the VIA link that keeps, in
  * memory, the OSD settings the program writes and answers reads from them.
- * Frames (MainWindow.5.xaml.cs SetOSD, MainWindow.xaml.cs GetOSD): the out-transfer (0x40, 0xB2)
- * carries 6E 51 (80 + n + 1) op payload[n]; op 03 writes, op 01 asks for a reply that the
- * in-transfer (0xC0, 0xA2) returns. The payload starts with the setting code: E0 xx, or one VCP
- * byte; the bytes after it are the value. A reply holds the value's last two bytes in bytes 9
- * and 10; the blocks E0 50 and E0 51 (MainWindow.9.xaml.cs) hold one setting per byte from byte 7;
- * the model (E0 5E) is the string from byte 7. What was never written reads as 0. */
+ * Frames (MainWindow.SettingWrites.cs SetOSD, MainWindow.xaml.cs GetOSD): the out-transfer
+ * (0x40, 0xB2) carries 6E 51 (80 + n + 1) op payload[n]; op 03 writes, op 01 asks for a reply
+ * that the in-transfer (0xC0, 0xA2) returns. The payload starts with the setting code: E0 xx, or
+ * one VCP byte; the bytes after it are the value. A reply holds the value's last two bytes in
+ * bytes 9 and 10; the blocks E0 50 and E0 51 (MainWindow.StatusRead.cs) hold one setting per byte
+ * from byte 7; the model (E0 5E) is the string from byte 7. What was never written reads as 0. */
 #include <stdio.h>
 #include <string.h>
 

@@ -22,10 +22,10 @@ namespace QUALAFEN
         /// Both branches stop a running dashboard thread first, so at most one MyBackgroundTask
         /// thread is left running afterwards.
         /// </summary>
-        public void GetCurrentDASHOn_show(ushort wd9a)
+        public void GetCurrentDASHOn_show(ushort value)
         {
 
-            if (wd9a == 0)
+            if (value == 0)
             {
                 DASH_On_off.Background = Col_Sel.Foreground;
                 DASH_On_on.Background = Col_Sel.Background;
@@ -89,9 +89,9 @@ namespace QUALAFEN
         {
             Get_SIV();
         }
-        public void GetCurrentDASHLocation_show(ushort wd9a)
+        public void GetCurrentDASHLocation_show(ushort value)
         {
-            DASH_Location.SelectedIndex = wd9a;
+            DASH_Location.SelectedIndex = value;
         }
         /// <summary>
         /// The raw value is used directly as a combo index by GetCurrentDASHLocation_show.
@@ -108,9 +108,9 @@ namespace QUALAFEN
         /// A value of 0 means off and any other value means on. The unselected label is drawn in
         /// grey (125,125,125).
         /// </summary>
-        public void GetCurrentRefreshOn_show(ushort wd9a)
+        public void GetCurrentRefreshOn_show(ushort value)
         {
-            if (wd9a == 0)
+            if (value == 0)
             {
                 Refresh_On_off.Background = Col_Sel.Foreground;
                 Refresh_On_on.Background = Col_Sel.Background;
@@ -142,9 +142,9 @@ namespace QUALAFEN
         /// A value of 1 selects count-up and 2 selects count-down. Any other value leaves the
         /// controls as they were.
         /// </summary>
-        public void GetCurrentCounter_UP_Dwon_show(ushort wd9a)
+        public void GetCurrentCounter_UP_Dwon_show(ushort value)
         {
-            if (wd9a == 1)
+            if (value == 1)
             {
                 
                 CountUp.Background = Brushes.White;
@@ -155,7 +155,7 @@ namespace QUALAFEN
                 up_label.Foreground = Col_Sel.Foreground;
                 down_label.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
             }
-            else if (wd9a == 2)
+            else if (value == 2)
             {
                 CountDown.Background = Brushes.White;
                 CountDown.Foreground = Brushes.White;
@@ -188,10 +188,10 @@ namespace QUALAFEN
         /// direction. When it is on, 1 and 2 choose the direction the same way as
         /// GetCurrentCounter_UP_Dwon_show.
         /// </summary>
-        public void GetCurrentGameTimer_On_show(ushort wd9a)
+        public void GetCurrentGameTimer_On_show(ushort value)
         {
 
-            if (wd9a == 0)
+            if (value == 0)
             {
                 GameTimer_On_off.Background = Col_Sel.Foreground;
                 GameTimer_On_on.Background = Col_Sel.Background;
@@ -212,7 +212,7 @@ namespace QUALAFEN
                 GameTimer_On_on.Background = Col_Sel.Foreground;
                 GameTimer_On_off.Background = Col_Sel.Background;
                 timer_label.Foreground = Col_Sel.Foreground;
-                if (wd9a == 1)
+                if (value == 1)
                 {
                     CountUp.Foreground = Brushes.White;
                     CountUp.Background = Brushes.White;
@@ -221,7 +221,7 @@ namespace QUALAFEN
                     up_label.Foreground = Col_Sel.Foreground;
                     down_label.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
                 }
-                else if (wd9a == 2)
+                else if (value == 2)
                 {
                     CountDown.Background = Brushes.White;
                     CountDown.Foreground = Brushes.White;
@@ -247,10 +247,10 @@ namespace QUALAFEN
             }
             return result;
         }
-        public void GetCurrentCounter_OnOff_show(ushort wd9a)
+        public void GetCurrentCounter_OnOff_show(ushort value)
         {
 
-            if (wd9a == 0)
+            if (value == 0)
             {
                 Counter_OnOff_off.Background = Col_Sel.Foreground;
                 Counter_OnOff_on.Background = Col_Sel.Background;
@@ -292,23 +292,23 @@ namespace QUALAFEN
         /// Under 1 the low byte is offset by 3; for example, a low byte of 2 gives index 5. Any
         /// other high value leaves the selection unchanged.
         /// </summary>
-        public void GetCurrentSelteviaLocation_show(ushort wd9a)
+        public void GetCurrentSelteviaLocation_show(ushort value)
         {
             byte data2 = 0;
             // D1D0 under 1-10 mode
-            byte temp_loc1 = (byte)(wd9a & 0x00ff);
+            byte temp_loc1 = (byte)(value & 0x00ff);
             // D1D0 under 11-4f mode
-            byte temp_loc2 = (byte)((wd9a & 0xff00) >> 8);
+            byte temp_loc2 = (byte)((value & 0xff00) >> 8);
             switch (temp_loc2)
             {
                 case 0x00:
-                    SelteviaLocation.SelectedIndex = wd9a;
+                    SelteviaLocation.SelectedIndex = value;
                     break;
                 case 0x01:
                     data2 = temp_loc1;
-                    wd9a = data2;
-                    wd9a = (ushort)(wd9a + 3);
-                    SelteviaLocation.SelectedIndex = wd9a;
+                    value = data2;
+                    value = (ushort)(value + 3);
+                    SelteviaLocation.SelectedIndex = value;
                     break;
             }
         }
@@ -324,10 +324,10 @@ namespace QUALAFEN
         /// 0 selects DP, 1 selects HDMI1 and 2 selects HDMI2. Each case resets the other two
         /// buttons, and any other value changes nothing.
         /// </summary>
-        public void GetCurrentBrightnessInput_show(ushort wd9a)
+        public void GetCurrentBrightnessInput_show(ushort value)
         {
 
-            switch (wd9a)
+            switch (value)
             {
 
                 case 0:
@@ -366,20 +366,20 @@ namespace QUALAFEN
         /// Only the matching button is highlighted (0 HDMI/DP, 1 USB, 2 auto). The other buttons
         /// are not reset here.
         /// </summary>
-        public void GetCurrentAudioInput_show(ushort wd9a)
+        public void GetCurrentAudioInput_show(ushort value)
         {
 
-            if (wd9a == 0)
+            if (value == 0)
             {
                 hdmi_DP.Background = Col_Sel.Foreground;
                 hdmi_DP.Foreground = Brushes.White;
             }
-            else if (wd9a == 1)
+            else if (value == 1)
             {
                 usb.Background = Col_Sel.Foreground;
                 usb.Foreground = Brushes.White;
             }
-            else if (wd9a == 2)
+            else if (value == 2)
             {
                 auto_dt.Background = Col_Sel.Foreground;
                 auto_dt.Foreground = Brushes.White;
@@ -397,26 +397,26 @@ namespace QUALAFEN
         /// Values 0 to 4 are passed on to Trans unchanged. Any other value leaves the transparency
         /// images as they are.
         /// </summary>
-        public void GetCurrentTrans_show(ushort wd9a)
+        public void GetCurrentTrans_show(ushort value)
         {
             // Default state when starting, the current state
-            if (wd9a == 0x01)
+            if (value == 0x01)
             {
                 Trans(0x01);
             }
-            else if (wd9a == 0x02)//Transparency index 2
+            else if (value == 0x02)//Transparency index 2
             {
                 Trans(0x02);
             }
-            else if (wd9a == 0x03)//Transparency index 3
+            else if (value == 0x03)//Transparency index 3
             {
                 Trans(0x03);
             }
-            else if (wd9a == 0x04)//Transparency index 4
+            else if (value == 0x04)//Transparency index 4
             {
                 Trans(0x04);
             }
-            else if (wd9a == 0x00)//Transparency index 0
+            else if (value == 0x00)//Transparency index 0
             {
                 Trans(0x00);
             }
@@ -433,11 +433,11 @@ namespace QUALAFEN
         /// 0 maps to medium and 1 maps to off. Every other value, including out-of-range ones, is
         /// shown as high.
         /// </summary>
-        public void GetCurrentLEDIndicator_show(ushort wd9a)
+        public void GetCurrentLEDIndicator_show(ushort value)
         {
 
 
-            if (wd9a == 0)
+            if (value == 0)
             {
                 led_medium.Background = Col_Sel.Foreground;
                 led_medium.Foreground = Brushes.White;
@@ -447,7 +447,7 @@ namespace QUALAFEN
                 led_high.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
 
             }
-            else if (wd9a == 1)
+            else if (value == 1)
             {
                 led_off.Background = Col_Sel.Foreground;
                 led_off.Foreground = Brushes.White;
@@ -474,10 +474,10 @@ namespace QUALAFEN
             ushort result = GetOSD(0x02, data2);
             return result;
         }
-        public void GetCurrentQuickSWUp_show(ushort wd9a)
+        public void GetCurrentQuickSWUp_show(ushort value)
         {
 
-            up_priofile.SelectedIndex = wd9a;
+            up_priofile.SelectedIndex = value;
         }
         public ushort GetCurrentQuickSWUp()
         {
@@ -487,10 +487,10 @@ namespace QUALAFEN
             ushort result = GetOSD(0x02, data2);
             return result;
         }
-        public void GetCurrentQuickSWDown_show(ushort wd9a)
+        public void GetCurrentQuickSWDown_show(ushort value)
         {
 
-            down_priofile.SelectedIndex = wd9a;
+            down_priofile.SelectedIndex = value;
         }
         public ushort GetCurrentQuickSWDown()
         {
@@ -500,10 +500,10 @@ namespace QUALAFEN
             ushort result = GetOSD(0x02, data2);
             return result;
         }
-        public void GetCurrentQuickSWRight_show(ushort wd9a)
+        public void GetCurrentQuickSWRight_show(ushort value)
         {
 
-            right_priofile.SelectedIndex = wd9a;
+            right_priofile.SelectedIndex = value;
         }
         public ushort GetCurrentQuickSWRight()
         {
@@ -513,10 +513,10 @@ namespace QUALAFEN
             ushort result = GetOSD(0x02, data2);
             return result;
         }
-        public void GetCurrentQuickSWLeft_show(ushort wd9a)
+        public void GetCurrentQuickSWLeft_show(ushort value)
         {
 
-            left_priofile.SelectedIndex = wd9a;
+            left_priofile.SelectedIndex = value;
         }
         public ushort GetCurrentQuickSWLeft()
         {
@@ -530,30 +530,30 @@ namespace QUALAFEN
         /// Index n maps to 5*(n+1) seconds; for example, 3 gives 20. Values above 5 leave the
         /// slider unchanged.
         /// </summary>
-        public void GetCurrentOSDDisplayTime_show(ushort wd9a)
+        public void GetCurrentOSDDisplayTime_show(ushort value)
         {
-            if (wd9a == 0x00)
+            if (value == 0x00)
             {
                 display_time.Value = 5;
 
             }
-            else if (wd9a == 0x01)
+            else if (value == 0x01)
             {
                 display_time.Value = 10;
             }
-            else if (wd9a == 0x02)
+            else if (value == 0x02)
             {
                 display_time.Value = 15;
             }
-            else if (wd9a == 0x03)
+            else if (value == 0x03)
             {
                 display_time.Value = 20;
             }
-            else if (wd9a == 0x04)
+            else if (value == 0x04)
             {
                 display_time.Value = 25;
             }
-            else if (wd9a == 0x05)
+            else if (value == 0x05)
             {
                 display_time.Value = 30;
             }
@@ -587,9 +587,9 @@ namespace QUALAFEN
         /// <summary>
         /// The value is padded to at least two digits: 7 shows as "F07", while 123 shows as "F123".
         /// </summary>
-        public void GetCurrentFirmwareVer_show(ushort wd9a)
+        public void GetCurrentFirmwareVer_show(ushort value)
         {
-            String ret = String.Format("{0:00}", wd9a);
+            String ret = String.Format("{0:00}", value);
             FirmwareVer.Content = "F" + ret;
         }
         public ushort GetCurrentFirmwareVer()
@@ -621,13 +621,13 @@ namespace QUALAFEN
         /// <summary>
         /// The value packs two fields, taken from the high byte and the low byte respectively.
         /// </summary>
-        public void GetCurrentGameTimer_show(ushort wd9a)
+        public void GetCurrentGameTimer_show(ushort value)
         {
 
             // D1D0 under 1-10 mode
-            byte temp_loc1 = (byte)(wd9a & 0x00ff);
+            byte temp_loc1 = (byte)(value & 0x00ff);
             // D1D0 under 11-4f mode
-            byte temp_loc2 = (byte)((wd9a & 0xff00) >> 8);
+            byte temp_loc2 = (byte)((value & 0xff00) >> 8);
 
             Minute.SelectedIndex = temp_loc2;
             minrtn = temp_loc2;

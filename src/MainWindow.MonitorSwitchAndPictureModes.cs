@@ -63,9 +63,9 @@ namespace QUALAFEN
                 All_Monitor all_Monitor2 = default(All_Monitor);
                 // The entry is copied out, flagged and stored back so that the Selected flag
                 // persists in the list.
-                all_Monitor2 = MonitorDev[(int)Current_Monitor_Index];
+                all_Monitor2 = MonitorDev[Current_Monitor_Index];
                 all_Monitor2.Selected = 1;
-                MonitorDev[(int)Current_Monitor_Index] = all_Monitor2;
+                MonitorDev[Current_Monitor_Index] = all_Monitor2;
                 ChangeMonitorHandle();
             }
         }
@@ -109,9 +109,9 @@ namespace QUALAFEN
                 Monitor_5.Foreground = Col_Sel.Foreground;
                 Monitor_Show5.Source = Monitor2_click_img;
                 All_Monitor all_Monitor2 = default(All_Monitor);
-                all_Monitor2 = MonitorDev[(int)Current_Monitor_Index];
+                all_Monitor2 = MonitorDev[Current_Monitor_Index];
                 all_Monitor2.Selected = 1;
-                MonitorDev[(int)Current_Monitor_Index] = all_Monitor2;
+                MonitorDev[Current_Monitor_Index] = all_Monitor2;
                 ChangeMonitorHandle();
             }
         }
@@ -155,9 +155,9 @@ namespace QUALAFEN
                 Monitor_6.Foreground = Col_Sel.Foreground;
                 Monitor_Show6.Source = Monitor2_click_img;
                 All_Monitor all_Monitor2 = default(All_Monitor);
-                all_Monitor2 = MonitorDev[(int)Current_Monitor_Index];
+                all_Monitor2 = MonitorDev[Current_Monitor_Index];
                 all_Monitor2.Selected = 1;
-                MonitorDev[(int)Current_Monitor_Index] = all_Monitor2;
+                MonitorDev[Current_Monitor_Index] = all_Monitor2;
                 ChangeMonitorHandle();
             }
         }
@@ -208,7 +208,7 @@ namespace QUALAFEN
             Monitor_6.Tag = "";
             // Slot 1 is filled without a bounds check, so MonitorDev must be non-empty and
             // Show_start_MonitorDev must be a valid index when this runs.
-            if (MonitorDev[(int)Show_start_MonitorDev].Selected == 1)
+            if (MonitorDev[Show_start_MonitorDev].Selected == 1)
             {
                 Monitor_1.Foreground = Col_Sel.Foreground;
                 Monitor_Show1.Source = Monitor2_click_img;
@@ -218,18 +218,18 @@ namespace QUALAFEN
                 Monitor_1.Foreground = System.Windows.Media.Brushes.White;
                 Monitor_Show1.Source = Monitor2_default_img;
             }
-            Monitor_1.Content = MonitorDev[(int)Show_start_MonitorDev].tagM;
-            Monitor_1.Tag = MonitorDev[(int)Show_start_MonitorDev].tagM;
-            all_Monitor2 = MonitorDev[(int)Show_start_MonitorDev];
+            Monitor_1.Content = MonitorDev[Show_start_MonitorDev].tagM;
+            Monitor_1.Tag = MonitorDev[Show_start_MonitorDev].tagM;
+            all_Monitor2 = MonitorDev[Show_start_MonitorDev];
             all_Monitor2.Map2Xaml = 1;
-            MonitorDev[(int)Show_start_MonitorDev] = all_Monitor2;
+            MonitorDev[Show_start_MonitorDev] = all_Monitor2;
             // Stops as soon as the window runs past the last entry. The remaining slots keep the
             // cleared state set above.
-            if (Show_start_MonitorDev + (int)(1) >= MonitorDev.Count)
+            if (Show_start_MonitorDev + 1 >= MonitorDev.Count)
             {
                 return;
             }
-            if (MonitorDev[(int)(Show_start_MonitorDev + (int)(1))].Selected == 1)
+            if (MonitorDev[Show_start_MonitorDev + 1].Selected == 1)
             {
                 Monitor_2.Foreground = Col_Sel.Foreground;
                 Monitor_Show2.Source = Monitor2_click_img;
@@ -239,16 +239,16 @@ namespace QUALAFEN
                 Monitor_2.Foreground = System.Windows.Media.Brushes.White;
                 Monitor_Show2.Source = Monitor2_default_img;
             }
-            Monitor_2.Content = MonitorDev[(int)(Show_start_MonitorDev + (int)(1))].tagM;
-            Monitor_2.Tag = MonitorDev[(int)(Show_start_MonitorDev + (int)(1))].tagM;
-            all_Monitor2 = MonitorDev[(int)(Show_start_MonitorDev + (int)(1))];
+            Monitor_2.Content = MonitorDev[Show_start_MonitorDev + 1].tagM;
+            Monitor_2.Tag = MonitorDev[Show_start_MonitorDev + 1].tagM;
+            all_Monitor2 = MonitorDev[Show_start_MonitorDev + 1];
             all_Monitor2.Map2Xaml = 2;
-            MonitorDev[(int)(Show_start_MonitorDev + (int)(1))] = all_Monitor2;
-            if (Show_start_MonitorDev + (int)(2) >= MonitorDev.Count)
+            MonitorDev[Show_start_MonitorDev + 1] = all_Monitor2;
+            if (Show_start_MonitorDev + 2 >= MonitorDev.Count)
             {
                 return;
             }
-            if (MonitorDev[(int)(Show_start_MonitorDev + (int)(2))].Selected == 1)
+            if (MonitorDev[Show_start_MonitorDev + 2].Selected == 1)
             {
                 Monitor_3.Foreground = Col_Sel.Foreground;
                 Monitor_Show3.Source = Monitor2_click_img;
@@ -258,16 +258,16 @@ namespace QUALAFEN
                 Monitor_3.Foreground = System.Windows.Media.Brushes.White;
                 Monitor_Show3.Source = Monitor2_default_img;
             }
-            Monitor_3.Content = MonitorDev[(int)(Show_start_MonitorDev + (int)(2))].tagM;
-            Monitor_3.Tag = MonitorDev[(int)(Show_start_MonitorDev + (int)(2))].tagM;
-            all_Monitor2 = MonitorDev[(int)(Show_start_MonitorDev + (int)(2))];
+            Monitor_3.Content = MonitorDev[Show_start_MonitorDev + 2].tagM;
+            Monitor_3.Tag = MonitorDev[Show_start_MonitorDev + 2].tagM;
+            all_Monitor2 = MonitorDev[Show_start_MonitorDev + 2];
             all_Monitor2.Map2Xaml = 3;
-            MonitorDev[(int)(Show_start_MonitorDev + (int)(2))] = all_Monitor2;
-            if (Show_start_MonitorDev + (int)(3) >= MonitorDev.Count)
+            MonitorDev[Show_start_MonitorDev + 2] = all_Monitor2;
+            if (Show_start_MonitorDev + 3 >= MonitorDev.Count)
             {
                 return;
             }
-            if (MonitorDev[(int)(Show_start_MonitorDev + (int)(3))].Selected == 1)
+            if (MonitorDev[Show_start_MonitorDev + 3].Selected == 1)
             {
                 Monitor_4.Foreground = Col_Sel.Foreground;
                 Monitor_Show4.Source = Monitor2_click_img;
@@ -277,16 +277,16 @@ namespace QUALAFEN
                 Monitor_4.Foreground = System.Windows.Media.Brushes.White;
                 Monitor_Show4.Source = Monitor2_default_img;
             }
-            Monitor_4.Content = MonitorDev[(int)(Show_start_MonitorDev + (int)(3))].tagM;
-            Monitor_4.Tag = MonitorDev[(int)(Show_start_MonitorDev + (int)(3))].tagM;
-            all_Monitor2 = MonitorDev[(int)(Show_start_MonitorDev + (int)(3))];
+            Monitor_4.Content = MonitorDev[Show_start_MonitorDev + 3].tagM;
+            Monitor_4.Tag = MonitorDev[Show_start_MonitorDev + 3].tagM;
+            all_Monitor2 = MonitorDev[Show_start_MonitorDev + 3];
             all_Monitor2.Map2Xaml = 4;
-            MonitorDev[(int)(Show_start_MonitorDev + (int)(3))] = all_Monitor2;
-            if (Show_start_MonitorDev + (int)(4) >= MonitorDev.Count)
+            MonitorDev[Show_start_MonitorDev + 3] = all_Monitor2;
+            if (Show_start_MonitorDev + 4 >= MonitorDev.Count)
             {
                 return;
             }
-            if (MonitorDev[(int)(Show_start_MonitorDev + (int)(4))].Selected == 1)
+            if (MonitorDev[Show_start_MonitorDev + 4].Selected == 1)
             {
                 Monitor_5.Foreground = Col_Sel.Foreground;
                 Monitor_Show5.Source = Monitor2_click_img;
@@ -296,16 +296,16 @@ namespace QUALAFEN
                 Monitor_5.Foreground = System.Windows.Media.Brushes.White;
                 Monitor_Show5.Source = Monitor2_default_img;
             }
-            Monitor_5.Content = MonitorDev[(int)(Show_start_MonitorDev + (int)(4))].tagM;
-            Monitor_5.Tag = MonitorDev[(int)(Show_start_MonitorDev + (int)(4))].tagM;
-            all_Monitor2 = MonitorDev[(int)(Show_start_MonitorDev + (int)(4))];
+            Monitor_5.Content = MonitorDev[Show_start_MonitorDev + 4].tagM;
+            Monitor_5.Tag = MonitorDev[Show_start_MonitorDev + 4].tagM;
+            all_Monitor2 = MonitorDev[Show_start_MonitorDev + 4];
             all_Monitor2.Map2Xaml = 5;
-            MonitorDev[(int)(Show_start_MonitorDev + (int)(4))] = all_Monitor2;
-            if (Show_start_MonitorDev + (int)(5) >= MonitorDev.Count)
+            MonitorDev[Show_start_MonitorDev + 4] = all_Monitor2;
+            if (Show_start_MonitorDev + 5 >= MonitorDev.Count)
             {
                 return;
             }
-            if (MonitorDev[(int)(Show_start_MonitorDev + (int)(5))].Selected == 1)
+            if (MonitorDev[Show_start_MonitorDev + 5].Selected == 1)
             {
                 Monitor_6.Foreground = Col_Sel.Foreground;
                 Monitor_Show6.Source = Monitor2_click_img;
@@ -315,11 +315,11 @@ namespace QUALAFEN
                 Monitor_6.Foreground = System.Windows.Media.Brushes.White;
                 Monitor_Show6.Source = Monitor2_default_img;
             }
-            Monitor_6.Content = MonitorDev[(int)(Show_start_MonitorDev + (int)(5))].tagM;
-            Monitor_6.Tag = MonitorDev[(int)(Show_start_MonitorDev + (int)(5))].tagM;
-            all_Monitor2 = MonitorDev[(int)(Show_start_MonitorDev + (int)(5))];
+            Monitor_6.Content = MonitorDev[Show_start_MonitorDev + 5].tagM;
+            Monitor_6.Tag = MonitorDev[Show_start_MonitorDev + 5].tagM;
+            all_Monitor2 = MonitorDev[Show_start_MonitorDev + 5];
             all_Monitor2.Map2Xaml = 6;
-            MonitorDev[(int)(Show_start_MonitorDev + (int)(5))] = all_Monitor2;
+            MonitorDev[Show_start_MonitorDev + 5] = all_Monitor2;
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace QUALAFEN
         /// </summary>
         private void MR_Btn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (Show_start_MonitorDev >= (int)(1))
+            if (Show_start_MonitorDev >= 1)
             {
                 Show_start_MonitorDev--;
                 Show_Monitor_number();
@@ -518,7 +518,7 @@ namespace QUALAFEN
                 KBBtnStyle_Sel kbbtnStyle_Sel = new KBBtnStyle_Sel();
                 KBBtnStyle_Sel kbbtnStyle_Sel2 = new KBBtnStyle_Sel();
                 GamingPage gamingPage = default(GamingPage);
-                gamingPage = GamingProfile[(int)idx];
+                gamingPage = GamingProfile[idx];
                 CurrentPage = gamingPage;
                 currentpage_load_finish = 0;
                 loading_page = 1;
@@ -666,8 +666,8 @@ namespace QUALAFEN
         {
             // The index stored in Picture_Index_Multi and the one passed to PictureMode_Select
             // must match. Here 4 is the Standard tile in PictureMode_Press.
-            Picture_Index_Multi = (int)(4);
-            PictureMode_Select((int)(4));
+            Picture_Index_Multi = 4;
+            PictureMode_Select(4);
         }
 
         private void FPS_txt_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
@@ -692,8 +692,8 @@ namespace QUALAFEN
 
         private void FPS_txt_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Picture_Index_Multi = (int)(0);
-            PictureMode_Select((int)(0));
+            Picture_Index_Multi = 0;
+            PictureMode_Select(0);
         }
 
         private void RTS_btn_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
@@ -718,8 +718,8 @@ namespace QUALAFEN
 
         private void RTS_btn_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Picture_Index_Multi = (int)(1);
-            PictureMode_Select((int)(1));
+            Picture_Index_Multi = 1;
+            PictureMode_Select(1);
         }
 
         private void Movie_btn_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
@@ -744,8 +744,8 @@ namespace QUALAFEN
 
         private void Movie_btn_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Picture_Index_Multi = (int)(2);
-            PictureMode_Select((int)(2));
+            Picture_Index_Multi = 2;
+            PictureMode_Select(2);
         }
 
         private void Reader_btn_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
@@ -770,8 +770,8 @@ namespace QUALAFEN
 
         private void Reader_btn_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Picture_Index_Multi = (int)(3);
-            PictureMode_Select((int)(3));
+            Picture_Index_Multi = 3;
+            PictureMode_Select(3);
         }
 
         private void Srgb_btn_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
@@ -796,8 +796,8 @@ namespace QUALAFEN
 
         private void Srgb_btn_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Picture_Index_Multi = (int)(5);
-            PictureMode_Select((int)(5));
+            Picture_Index_Multi = 5;
+            PictureMode_Select(5);
         }
 
         /// <summary>

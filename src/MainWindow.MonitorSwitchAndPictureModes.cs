@@ -60,10 +60,9 @@ namespace QUALAFEN
                 Current_Monitor_Index = Convert.ToInt16(Monitor_4.Tag) - 1;
                 Monitor_4.Foreground = Col_Sel.Foreground;
                 Monitor_Show4.Source = Monitor2_click_img;
-                All_Monitor all_Monitor2 = default(All_Monitor);
                 // The entry is copied out, flagged and stored back so that the Selected flag
                 // persists in the list.
-                all_Monitor2 = MonitorDev[Current_Monitor_Index];
+                All_Monitor all_Monitor2 = MonitorDev[Current_Monitor_Index];
                 all_Monitor2.Selected = 1;
                 MonitorDev[Current_Monitor_Index] = all_Monitor2;
                 ChangeMonitorHandle();
@@ -108,8 +107,7 @@ namespace QUALAFEN
                 Current_Monitor_Index = Convert.ToInt16(Monitor_5.Tag) - 1;
                 Monitor_5.Foreground = Col_Sel.Foreground;
                 Monitor_Show5.Source = Monitor2_click_img;
-                All_Monitor all_Monitor2 = default(All_Monitor);
-                all_Monitor2 = MonitorDev[Current_Monitor_Index];
+                All_Monitor all_Monitor2 = MonitorDev[Current_Monitor_Index];
                 all_Monitor2.Selected = 1;
                 MonitorDev[Current_Monitor_Index] = all_Monitor2;
                 ChangeMonitorHandle();
@@ -154,8 +152,7 @@ namespace QUALAFEN
                 Current_Monitor_Index = Convert.ToInt16(Monitor_6.Tag) - 1;
                 Monitor_6.Foreground = Col_Sel.Foreground;
                 Monitor_Show6.Source = Monitor2_click_img;
-                All_Monitor all_Monitor2 = default(All_Monitor);
-                all_Monitor2 = MonitorDev[Current_Monitor_Index];
+                All_Monitor all_Monitor2 = MonitorDev[Current_Monitor_Index];
                 all_Monitor2.Selected = 1;
                 MonitorDev[Current_Monitor_Index] = all_Monitor2;
                 ChangeMonitorHandle();
@@ -358,7 +355,6 @@ namespace QUALAFEN
             try
             {
                 picker.filePicker filePicker = new picker.filePicker();
-                filePicker = new picker.filePicker();
                 filePicker.FileFilter = "*.png|*.jpg|*.bmp|*.*|";
                 filePicker.bgColor = "0";
                 if (filePicker.ShowDialog() == true)
@@ -396,8 +392,7 @@ namespace QUALAFEN
         {
             if (Modify_Index != 0)
             {
-                KBBtnStyle_Sel kbbtnStyle_Sel = new KBBtnStyle_Sel();
-                kbbtnStyle_Sel = (KBBtnStyle_Sel)XHDList.Items[Modify_Index - 6];
+                KBBtnStyle_Sel kbbtnStyle_Sel = (KBBtnStyle_Sel)XHDList.Items[Modify_Index - 6];
                 if (kbbtnStyle_Sel.icon == "pack://application:,,,/Images/DefaultImg.png")
                 {
                     IMG_SEL_Click(null, null);
@@ -426,9 +421,6 @@ namespace QUALAFEN
         /// </summary>
         private void PictureMode_Default()
         {
-            System.Windows.Controls.Image image;
-            System.Windows.Controls.Label label;
-
             FPS_img.Source = Picture_default_bk_img;
             RTS_img.Source = Picture_default_bk_img;
             Movie_img.Source = Picture_default_bk_img;
@@ -436,12 +428,10 @@ namespace QUALAFEN
             Standard_img.Source = Picture_default_bk_img;
             Srgb_img.Source = Picture_default_bk_img;
             Toteam_img.Source = Picture_default_bk_img;
-            label = FPS_txt;
 
-            label.Foreground = RTS_txt.Foreground = Movie_txt.Foreground = Reader_txt.Foreground = Standard_txt.Foreground = Srgb_txt.Foreground = Toteam_txt.Foreground = (Toteam_txt2.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(byte.MaxValue, 96, 96, 96)));
-            image = standard_reset;
+            FPS_txt.Foreground = RTS_txt.Foreground = Movie_txt.Foreground = Reader_txt.Foreground = Standard_txt.Foreground = Srgb_txt.Foreground = Toteam_txt.Foreground = (Toteam_txt2.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(byte.MaxValue, 96, 96, 96)));
 
-            image.Visibility = fps_reset.Visibility = rts_reset.Visibility = movie_reset.Visibility = reader_reset.Visibility = (srgb_reset.Visibility = System.Windows.Visibility.Hidden);
+            standard_reset.Visibility = fps_reset.Visibility = rts_reset.Visibility = movie_reset.Visibility = reader_reset.Visibility = (srgb_reset.Visibility = System.Windows.Visibility.Hidden);
         }
 
         /// <summary>
@@ -515,11 +505,7 @@ namespace QUALAFEN
                 // Cleared before the worker starts, so the worker fills an empty list.
                 XML2CurrentPageData.Clear();
                 Loading.Visibility = System.Windows.Visibility.Visible;
-                KBBtnStyle_Sel kbbtnStyle_Sel = new KBBtnStyle_Sel();
-                KBBtnStyle_Sel kbbtnStyle_Sel2 = new KBBtnStyle_Sel();
-                GamingPage gamingPage = default(GamingPage);
-                gamingPage = GamingProfile[idx];
-                CurrentPage = gamingPage;
+                CurrentPage = GamingProfile[idx];
                 currentpage_load_finish = 0;
                 loading_page = 1;
                 System.ComponentModel.BackgroundWorker backgroundWorker = new System.ComponentModel.BackgroundWorker();
@@ -615,7 +601,6 @@ namespace QUALAFEN
             KBBtnStyle_Sel item;
             for (int n = 0; n < XHDList.Items.Count; n++)
             {
-                item = new KBBtnStyle_Sel();
                 item = (KBBtnStyle_Sel)XHDList.Items[n];
                 item.press = "0";
                 item.enable_flag = "true";

@@ -359,7 +359,7 @@ namespace QUALAFEN
                     TX_1[4] = RX_2[3];      RX_2[4] = 0x00;
                     TX_1[5] = RX_2[4];      RX_2[5] = id;
                     TX_1[6] = RX_2[5];      RX_2[6] = 0x10;
-                    TX_1[7] = RX_2[6];      RX_2[7] = (byte)Calculate_XOR_CheckSum(TX_1, 8);
+                    TX_1[7] = RX_2[6];      RX_2[7] = Calculate_XOR_CheckSum(TX_1, 8);
 
                     //Marshal class Data Exchange
                     int BufferSize = System.Runtime.InteropServices.Marshal.SizeOf(RX_2[0]) * RX_2.Length;
@@ -443,7 +443,7 @@ namespace QUALAFEN
                     TX_1[4] = RX_2[3]; RX_2[4] = 0x00;
                     TX_1[5] = RX_2[4]; RX_2[5] = id;
                     TX_1[6] = RX_2[5]; RX_2[6] = 0x10;
-                    TX_1[7] = RX_2[6]; RX_2[7] = (byte)Calculate_XOR_CheckSum(TX_1, 8);
+                    TX_1[7] = RX_2[6]; RX_2[7] = Calculate_XOR_CheckSum(TX_1, 8);
 
                     //Marshal class Data Exchange
                     int BufferSize = System.Runtime.InteropServices.Marshal.SizeOf(RX_2[0]) * RX_2.Length;
@@ -527,7 +527,7 @@ namespace QUALAFEN
                     TX_1[4] = RX_2[3]; RX_2[4] = 0x00;
                     TX_1[5] = RX_2[4]; RX_2[5] = id;
                     TX_1[6] = RX_2[5]; RX_2[6] = 0x10;
-                    TX_1[7] = RX_2[6]; RX_2[7] = (byte)Calculate_XOR_CheckSum(TX_1, 8);
+                    TX_1[7] = RX_2[6]; RX_2[7] = Calculate_XOR_CheckSum(TX_1, 8);
 
                     //Marshal class Data Exchange
                     int BufferSize = System.Runtime.InteropServices.Marshal.SizeOf(RX_2[0]) * RX_2.Length;
@@ -603,7 +603,7 @@ namespace QUALAFEN
                     RX_2[7 + index] = DP_correct[loop][index];
                     TX_1[7 + index + 1] = RX_2[7 + index];
                 }
-                RX_2[7 + index] = (byte)Calculate_XOR_CheckSum(TX_1, ((byte)(7 + index + 1)));
+                RX_2[7 + index] = Calculate_XOR_CheckSum(TX_1, 7 + index + 1);
 
                 byte BufferSize = Convert.ToByte(System.Runtime.InteropServices.Marshal.SizeOf(RX_2[0]) * RX_2.Length);
                 IntPtr pointerA = System.Runtime.InteropServices.Marshal.AllocHGlobal(BufferSize);
@@ -655,7 +655,7 @@ namespace QUALAFEN
                     RX_2[7 + index] = HDMI2_correct[loop][index];
                     TX_1[7 + index + 1] = RX_2[7 + index];
                 }
-                RX_2[7 + index] = (byte)Calculate_XOR_CheckSum(TX_1, ((byte)(7 + index + 1)));
+                RX_2[7 + index] = Calculate_XOR_CheckSum(TX_1, 7 + index + 1);
 
                 byte BufferSize = Convert.ToByte(System.Runtime.InteropServices.Marshal.SizeOf(RX_2[0]) * RX_2.Length);
                 IntPtr pointerA = System.Runtime.InteropServices.Marshal.AllocHGlobal(BufferSize);
@@ -708,7 +708,7 @@ namespace QUALAFEN
                     RX_2[7 + index] = HDMI1_correct[loop][index];
                     TX_1[7 + index + 1] = RX_2[7 + index];
                 }
-                RX_2[7 + index] = (byte)Calculate_XOR_CheckSum(TX_1, ((byte)(7 + index + 1)));
+                RX_2[7 + index] = Calculate_XOR_CheckSum(TX_1, 7 + index + 1);
                 byte BufferSize = Convert.ToByte(System.Runtime.InteropServices.Marshal.SizeOf(RX_2[0]) * RX_2.Length);
                 IntPtr pointerA = System.Runtime.InteropServices.Marshal.AllocHGlobal(BufferSize);
                 System.Runtime.InteropServices.Marshal.Copy(RX_2, 0, pointerA, RX_2.Length);

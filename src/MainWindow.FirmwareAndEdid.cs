@@ -19,32 +19,32 @@ namespace QUALAFEN
 {
     public partial class MainWindow : Window
     {
-		private void DoWork(object sender, DoWorkEventArgs e)
+		private void DoISPWork(object sender, DoWorkEventArgs e)
 		{
-			string des = nove_isp_file_name;
-			String am = CurrentPath + @"FW.bin";
+			string selected_file = nove_isp_file_name;
+			String flash_file = CurrentPath + @"FW.bin";
 
-			System.IO.File.Copy(des, am, true);
+			System.IO.File.Copy(selected_file, flash_file, true);
 			Thread.Sleep(1000);
 
 			switch (Monitor_Model)
 			{
 				case "GBT3200":
 				case "GBT270D":
-					result = NovaFlash(dev, am, 5, 0);
+					result = NovaFlash(dev, flash_file, 5, 0);
 					break;
 				case "GBT270C":
 				case "GBT2708":
-					result = NovaFlash(dev, am, 5, 1);
+					result = NovaFlash(dev, flash_file, 5, 1);
 					break;
 				case "GBT2709":
-					result = NovaFlash(dev, am, 5, 2);
+					result = NovaFlash(dev, flash_file, 5, 2);
 					break;
 				case "GBT270B":
-					result = Gen_NovaFlash(dev_genesys, am, 7, 0);
+					result = Gen_NovaFlash(dev_genesys, flash_file, 7, 0);
 					break;
 				case "GBT270A":
-					result = Gen_NovaFlash(dev_genesys, am, 7, 1);
+					result = Gen_NovaFlash(dev_genesys, flash_file, 7, 1);
 					break;
 			}
 
@@ -53,11 +53,11 @@ namespace QUALAFEN
 
 
 		}
-		private void DuringWork(object sender, ProgressChangedEventArgs e)
+		private void DuringISPWork(object sender, ProgressChangedEventArgs e)
 		{
 
 		}
-		private void AfterWork(object sender, RunWorkerCompletedEventArgs e)
+		private void AfterISPWork(object sender, RunWorkerCompletedEventArgs e)
 		{
 			String str = null;
 			string caption = Lang_Obj.Get_Lang_Resource("OK");
@@ -783,9 +783,9 @@ namespace QUALAFEN
 
 
 
-                worker.DoWork += new DoWorkEventHandler(DoWork);
-                worker.ProgressChanged += new ProgressChangedEventHandler(DuringWork);
-                worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(AfterWork);
+                worker.DoWork += new DoWorkEventHandler(DoISPWork);
+                worker.ProgressChanged += new ProgressChangedEventHandler(DuringISPWork);
+                worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(AfterISPWork);
 
                 ISP_finish = 0;
                 sec = 0;

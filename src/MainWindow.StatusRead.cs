@@ -36,10 +36,8 @@ namespace QUALAFEN
         public void GetCurrent_Status_51()
         {
             byte[] time_val = new byte[36];
-            byte[] val1 = new byte[36];
 
             Array.Clear(time_val, 0, 36);
-            Array.Clear(val1, 0, 36);
 
             if (VIA_RealTek == 1)
             {
@@ -195,10 +193,8 @@ namespace QUALAFEN
         public void GetCurrent_Status_50()
         {
             byte[] time_val = new byte[36];
-            byte[] val1 = new byte[36];
             ushort TmpValue = 0x000;
             Array.Clear(time_val, 0, 36);
-            Array.Clear(val1, 0, 36);
 
             if (VIA_RealTek == 1)
             {
@@ -392,7 +388,7 @@ namespace QUALAFEN
             value[0] = 0xe0;
             value[1] = 0x69;  //get KVM_BC
 
-            ushort status = (ushort)GetOSD(2, value);
+            ushort status = GetOSD(2, value);
             return status;
         }
 

@@ -35,9 +35,9 @@ namespace QUALAFEN
     {
         public void GetCurrent_Status_51()
         {
-            byte[] time_val = new byte[36];
+            byte[] request = new byte[36];
 
-            Array.Clear(time_val, 0, 36);
+            Array.Clear(request, 0, 36);
 
             if (VIA_RealTek == 1)
             {
@@ -53,16 +53,16 @@ namespace QUALAFEN
                         {
                             return;
                         }
-                        time_val[0] = 0x51; time_val[1] = 0x83; time_val[2] = 0x01; time_val[3] = 0xe0; time_val[4] = 0x51;
+                        request[0] = 0x51; request[1] = 0x83; request[2] = 0x01; request[3] = 0xe0; request[4] = 0x51;
                         // The checksum is an XOR over the first five bytes and goes in the sixth
                         // byte, so it must be recomputed whenever bytes 0 to 4 change.
-                        time_val[5] = Calculate_XOR_CheckSum(time_val, 5);
+                        request[5] = Calculate_XOR_CheckSum(request, 5);
 
                         // One byte per element times 36 gives 36, so the whole 36-byte array is
                         // sent. Convert.ToByte only accepts sizes up to 255.
-                        int size = Marshal.SizeOf(time_val[0]) * time_val.Length;
+                        int size = Marshal.SizeOf(request[0]) * request.Length;
                         IntPtr bfArray = Marshal.AllocHGlobal(size);
-                        Marshal.Copy(time_val, 0, bfArray, size);
+                        Marshal.Copy(request, 0, bfArray, size);
                         int status = HID_i2cwrite(bfArray, Convert.ToByte(size), 0x6E, 0x00);
                         if (status != 0)
                         {
@@ -121,14 +121,14 @@ namespace QUALAFEN
             {
                 // Unlike the HID path, which passes 0x6E as a separate argument, this path sends
                 // 0x6E as the first byte of the 6-byte request.
-                time_val[0] = 0x6e;
-                time_val[1] = 0x51; time_val[2] = 0x83; time_val[3] = 0x01; time_val[4] = 0xe0; time_val[5] = 0x51;
+                request[0] = 0x6e;
+                request[1] = 0x51; request[2] = 0x83; request[3] = 0x01; request[4] = 0xe0; request[5] = 0x51;
 
-                int size2 = Marshal.SizeOf(time_val[0]) * time_val.Length;
+                int size2 = Marshal.SizeOf(request[0]) * request.Length;
                 byte[] val = new byte[36];
 
                 IntPtr bfArray2 = Marshal.AllocHGlobal(size2);
-                Marshal.Copy(time_val, 0, bfArray2, 6);
+                Marshal.Copy(request, 0, bfArray2, 6);
                 if (VIA_RealTek == 0)
                 {
                     G_usb_control_msg(dev, 0x40, 0xb2, 0, 0, bfArray2, 6, 1000);
@@ -136,8 +136,8 @@ namespace QUALAFEN
 
                     // The buffer is zeroed before the read, so any bytes the device does not
                     // return come back as 0.
-                    Array.Clear(time_val, 0, 36);
-                    Marshal.Copy(time_val, 0, bfArray2, time_val.Length);
+                    Array.Clear(request, 0, 36);
+                    Marshal.Copy(request, 0, bfArray2, request.Length);
 
                     // The read-back reuses the request buffer and asks for all 36 bytes.
                     G_usb_control_msg(dev, 0xc0, 0xa2, 0, 0x6f, bfArray2, 36, 1000);
@@ -192,9 +192,9 @@ namespace QUALAFEN
         }
         public void GetCurrent_Status_50()
         {
-            byte[] time_val = new byte[36];
+            byte[] request = new byte[36];
             ushort TmpValue = 0x000;
-            Array.Clear(time_val, 0, 36);
+            Array.Clear(request, 0, 36);
 
             if (VIA_RealTek == 1)
             {
@@ -213,12 +213,12 @@ namespace QUALAFEN
                         // This matches the request in GetCurrent_Status_51 except for the last
                         // command byte, 0x50 here and 0x51 there. The two replies carry different
                         // field sets.
-                        time_val[0] = 0x51; time_val[1] = 0x83; time_val[2] = 0x01; time_val[3] = 0xe0; time_val[4] = 0x50;
-                        time_val[5] = Calculate_XOR_CheckSum(time_val, 5);
+                        request[0] = 0x51; request[1] = 0x83; request[2] = 0x01; request[3] = 0xe0; request[4] = 0x50;
+                        request[5] = Calculate_XOR_CheckSum(request, 5);
 
-                        int size = Marshal.SizeOf(time_val[0]) * time_val.Length;
+                        int size = Marshal.SizeOf(request[0]) * request.Length;
                         IntPtr bfArray = Marshal.AllocHGlobal(size);
-                        Marshal.Copy(time_val, 0, bfArray, size);
+                        Marshal.Copy(request, 0, bfArray, size);
                         int status = HID_i2cwrite(bfArray, Convert.ToByte(size), 0x6E, 0x00);
                         if (status != 0)
                         {
@@ -284,21 +284,21 @@ namespace QUALAFEN
             }
             else if ((VIA_RealTek == 0) || (VIA_RealTek == 2))
             {
-                time_val[0] = 0x6e;
-                time_val[1] = 0x51; time_val[2] = 0x83; time_val[3] = 0x01; time_val[4] = 0xe0; time_val[5] = 0x50;
+                request[0] = 0x6e;
+                request[1] = 0x51; request[2] = 0x83; request[3] = 0x01; request[4] = 0xe0; request[5] = 0x50;
 
-                int size2 = Marshal.SizeOf(time_val[0]) * time_val.Length;
+                int size2 = Marshal.SizeOf(request[0]) * request.Length;
                 IntPtr bfArray2 = Marshal.AllocHGlobal(size2);
 
-                Marshal.Copy(time_val, 0, bfArray2, 6);
+                Marshal.Copy(request, 0, bfArray2, 6);
                 byte[] val = new byte[36];
                 if (VIA_RealTek == 0)
                 {
                     G_usb_control_msg(dev, 0x40, 0xb2, 0, 0, bfArray2, 6, 1000);
                     Thread.Sleep(80);
 
-                    Array.Clear(time_val, 0, 36);
-                    Marshal.Copy(time_val, 0, bfArray2, time_val.Length);
+                    Array.Clear(request, 0, 36);
+                    Marshal.Copy(request, 0, bfArray2, request.Length);
 
                     G_usb_control_msg(dev, 0xc0, 0xa2, 0, 0x6f, bfArray2, 36, 1000);
                     Thread.Sleep(350);

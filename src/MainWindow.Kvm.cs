@@ -173,9 +173,9 @@ namespace QUALAFEN
         /// </summary>
         public void Get_KVM_Status(object sender, EventArgs e)
         {
-            int text = GetCurrentBrightness();
+            int brightness = GetCurrentBrightness();
 
-            kvm_get.Text = text.ToString();
+            kvm_get.Text = brightness.ToString();
         }
 
 
@@ -301,10 +301,10 @@ namespace QUALAFEN
             readdata[0] = 0xe0;
             readdata[1] = 0x6b;
 
-            ushort easy = GetOSD(2, readdata);
+            ushort result = GetOSD(2, readdata);
 
 
-            return easy;
+            return result;
 
         }
 
@@ -315,10 +315,10 @@ namespace QUALAFEN
             readdata[0] = 0xe0;
             readdata[1] = 0x6c;
 
-            ushort easy = GetOSD(2, readdata);
+            ushort result = GetOSD(2, readdata);
 
 
-            return easy;
+            return result;
 
         }
 
@@ -357,10 +357,10 @@ namespace QUALAFEN
             readdata[0] = 0xe0;
             readdata[1] = 0x6a;
 
-            ushort easy = GetOSD(2, readdata);
+            ushort result = GetOSD(2, readdata);
 
 
-            return easy;
+            return result;
 
         }
 
@@ -372,9 +372,9 @@ namespace QUALAFEN
             readdata[0] = 0xe0;
             readdata[1] = 0x69;
 
-            ushort easy = GetOSD(2, readdata);
+            ushort result = GetOSD(2, readdata);
 
-            return easy;
+            return result;
 
         }
 

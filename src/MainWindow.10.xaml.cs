@@ -337,7 +337,7 @@ namespace QUALAFEN
             // load that clears and refills the queue on the UI thread does not change it.
             for (int z = 0; z < queued.Length; z++)
             {
-                SetOSD(queued[z].count, queued[z].Y_temp);
+                SetOSD(queued[z].count, queued[z].command);
                 System.Threading.Thread.Sleep(200);
             }
 

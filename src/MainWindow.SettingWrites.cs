@@ -195,9 +195,9 @@ namespace QUALAFEN
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
                 XML2Save_temp.count = 3;
-                XML2Save_temp.Y_temp[0] = ary_br[0];
-                XML2Save_temp.Y_temp[1] = ary_br[1];
-                XML2Save_temp.Y_temp[2] = ary_br[2];
+                XML2Save_temp.command[0] = ary_br[0];
+                XML2Save_temp.command[1] = ary_br[1];
+                XML2Save_temp.command[2] = ary_br[2];
 
                 // The command is recorded even while a page is loading. Only the send to the
                 // monitor is skipped in that case.
@@ -240,9 +240,9 @@ namespace QUALAFEN
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
                 XML2Save_temp.count = 3;
-                XML2Save_temp.Y_temp[0] = ary_cs[0];
-                XML2Save_temp.Y_temp[1] = ary_cs[1];
-                XML2Save_temp.Y_temp[2] = ary_cs[2];
+                XML2Save_temp.command[0] = ary_cs[0];
+                XML2Save_temp.command[1] = ary_cs[1];
+                XML2Save_temp.command[2] = ary_cs[2];
 
                 XML2CurrentPageData.Add(XML2Save_temp);
 
@@ -279,9 +279,9 @@ namespace QUALAFEN
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
                 XML2Save_temp.count = 3;
-                XML2Save_temp.Y_temp[0] = ary_DC[0];
-                XML2Save_temp.Y_temp[1] = ary_DC[1];
-                XML2Save_temp.Y_temp[2] = ary_DC[2];
+                XML2Save_temp.command[0] = ary_DC[0];
+                XML2Save_temp.command[1] = ary_DC[1];
+                XML2Save_temp.command[2] = ary_DC[2];
 
                 XML2CurrentPageData.Add(XML2Save_temp);
 
@@ -316,9 +316,9 @@ namespace QUALAFEN
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
                 XML2Save_temp.count = 3;
-                XML2Save_temp.Y_temp[0] = ary_BL[0];
-                XML2Save_temp.Y_temp[1] = ary_BL[1];
-                XML2Save_temp.Y_temp[2] = ary_BL[2];
+                XML2Save_temp.command[0] = ary_BL[0];
+                XML2Save_temp.command[1] = ary_BL[1];
+                XML2Save_temp.command[2] = ary_BL[2];
 
                 XML2CurrentPageData.Add(XML2Save_temp);
 
@@ -353,9 +353,9 @@ namespace QUALAFEN
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
                 XML2Save_temp.count = 3;
-                XML2Save_temp.Y_temp[0] = ary_sh[0];
-                XML2Save_temp.Y_temp[1] = ary_sh[1];
-                XML2Save_temp.Y_temp[2] = ary_sh[2];
+                XML2Save_temp.command[0] = ary_sh[0];
+                XML2Save_temp.command[1] = ary_sh[1];
+                XML2Save_temp.command[2] = ary_sh[2];
 
                 XML2CurrentPageData.Add(XML2Save_temp);
 
@@ -390,9 +390,9 @@ namespace QUALAFEN
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
                 XML2Save_temp.count = 3;
-                XML2Save_temp.Y_temp[0] = ary_blk[0];
-                XML2Save_temp.Y_temp[1] = ary_blk[1];
-                XML2Save_temp.Y_temp[2] = ary_blk[2];
+                XML2Save_temp.command[0] = ary_blk[0];
+                XML2Save_temp.command[1] = ary_blk[1];
+                XML2Save_temp.command[2] = ary_blk[2];
 
                 XML2CurrentPageData.Add(XML2Save_temp);
 
@@ -427,9 +427,9 @@ namespace QUALAFEN
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
                 XML2Save_temp.count = 3;
-                XML2Save_temp.Y_temp[0] = ary_CLR[0];
-                XML2Save_temp.Y_temp[1] = ary_CLR[1];
-                XML2Save_temp.Y_temp[2] = ary_CLR[2];
+                XML2Save_temp.command[0] = ary_CLR[0];
+                XML2Save_temp.command[1] = ary_CLR[1];
+                XML2Save_temp.command[2] = ary_CLR[2];
 
                 XML2CurrentPageData.Add(XML2Save_temp);
 
@@ -485,9 +485,9 @@ namespace QUALAFEN
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
                 XML2Save_temp.count = 3;
-                XML2Save_temp.Y_temp[0] = ary_GMMA[0];
-                XML2Save_temp.Y_temp[1] = ary_GMMA[1];
-                XML2Save_temp.Y_temp[2] = ary_GMMA[2];
+                XML2Save_temp.command[0] = ary_GMMA[0];
+                XML2Save_temp.command[1] = ary_GMMA[1];
+                XML2Save_temp.command[2] = ary_GMMA[2];
 
                 XML2CurrentPageData.Add(XML2Save_temp);
 
@@ -568,9 +568,9 @@ namespace QUALAFEN
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
                 XML2Save_temp.count = 3;
-                XML2Save_temp.Y_temp[0] = ary_CT[0];
-                XML2Save_temp.Y_temp[1] = ary_CT[1];
-                XML2Save_temp.Y_temp[2] = ary_CT[2];
+                XML2Save_temp.command[0] = ary_CT[0];
+                XML2Save_temp.command[1] = ary_CT[1];
+                XML2Save_temp.command[2] = ary_CT[2];
 
                 XML2CurrentPageData.Add(XML2Save_temp);
 
@@ -620,9 +620,9 @@ namespace QUALAFEN
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
                 XML2Save_temp.count = 3;
-                XML2Save_temp.Y_temp[0] = ary_OD[0];
-                XML2Save_temp.Y_temp[1] = ary_OD[1];
-                XML2Save_temp.Y_temp[2] = ary_OD[2];
+                XML2Save_temp.command[0] = ary_OD[0];
+                XML2Save_temp.command[1] = ary_OD[1];
+                XML2Save_temp.command[2] = ary_OD[2];
 
                 XML2CurrentPageData.Add(XML2Save_temp);
 

@@ -892,7 +892,7 @@ namespace QUALAFEN
 
         }
 
-        public void Show_Crosshair(UInt16 wdrtn)
+        public void Show_Crosshair(UInt16 value)
         {
             if ((MonitorDev[Current_Monitor_Index].Soc_num != 0) && (MonitorDev[Current_Monitor_Index].Soc_num <= MonitorDev.Count))
             {
@@ -920,7 +920,7 @@ namespace QUALAFEN
                 Cross3_img.Visibility = Visibility.Visible;
             }
 
-            if (wdrtn == 0)
+            if (value == 0)
             {
                 Crosshair_off.Background = Col_Sel.Foreground;
                 Crosshair_on.Background = Col_Sel.Background;

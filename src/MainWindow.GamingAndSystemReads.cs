@@ -625,16 +625,16 @@ namespace QUALAFEN
         {
 
             // D1D0 under 1-10 mode
-            byte temp_loc1 = (byte)(value & 0x00ff);
+            byte seconds = (byte)(value & 0x00ff);
             // D1D0 under 11-4f mode
-            byte temp_loc2 = (byte)((value & 0xff00) >> 8);
+            byte minutes = (byte)((value & 0xff00) >> 8);
 
-            Minute.SelectedIndex = temp_loc2;
-            minrtn = temp_loc2;
-            secrtn = temp_loc1;
+            Minute.SelectedIndex = minutes;
+            minrtn = minutes;
+            secrtn = seconds;
 
 
-            Second.SelectedIndex = temp_loc1;
+            Second.SelectedIndex = seconds;
         }
         public ushort GetCurrentGameTimer()
         {

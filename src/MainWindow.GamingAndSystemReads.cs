@@ -85,7 +85,7 @@ namespace QUALAFEN
         /// <summary>
         /// The signature fits a timer callback. The state argument is not used.
         /// </summary>
-        private void _do(object state)
+        private void Get_SIV_Callback(object state)
         {
             Get_SIV();
         }

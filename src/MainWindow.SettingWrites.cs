@@ -513,15 +513,15 @@ namespace QUALAFEN
                 {
                     if (program_start_flag == 1)
                     {
-                        UserRGB test = new UserRGB();
-                        test.dev_genesys = this.dev_genesys;
-                        test.dev_realtek = this.dev_realtek;
-                        test.dev = this.dev;
-                        test.VIA_Realtek = this.VIA_RealTek;
-                        test.Topmost = true;
-                        test.ShowDialog();
+                        UserRGB rgb_window = new UserRGB();
+                        rgb_window.dev_genesys = this.dev_genesys;
+                        rgb_window.dev_realtek = this.dev_realtek;
+                        rgb_window.dev = this.dev;
+                        rgb_window.VIA_Realtek = this.VIA_RealTek;
+                        rgb_window.Topmost = true;
+                        rgb_window.ShowDialog();
 
-                        if (test.RGBSetOK == 1)
+                        if (rgb_window.RGBSetOK == 1)
                         {
                             System.Console.Write("OK");
                         }

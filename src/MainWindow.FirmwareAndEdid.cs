@@ -19,32 +19,32 @@ namespace QUALAFEN
 {
     public partial class MainWindow : Window
     {
-		private void DoWork(object sender, DoWorkEventArgs e)
+		private void DoISPWork(object sender, DoWorkEventArgs e)
 		{
-			string des = nove_isp_file_name;
-			String am = CurrentPath + @"FW.bin";
+			string selected_file = nove_isp_file_name;
+			String flash_file = CurrentPath + @"FW.bin";
 
-			System.IO.File.Copy(des, am, true);
+			System.IO.File.Copy(selected_file, flash_file, true);
 			Thread.Sleep(1000);
 
 			switch (Monitor_Model)
 			{
 				case "GBT3200":
 				case "GBT270D":
-					result = NovaFlash(dev, am, 5, 0);
+					result = NovaFlash(dev, flash_file, 5, 0);
 					break;
 				case "GBT270C":
 				case "GBT2708":
-					result = NovaFlash(dev, am, 5, 1);
+					result = NovaFlash(dev, flash_file, 5, 1);
 					break;
 				case "GBT2709":
-					result = NovaFlash(dev, am, 5, 2);
+					result = NovaFlash(dev, flash_file, 5, 2);
 					break;
 				case "GBT270B":
-					result = Gen_NovaFlash(dev_genesys, am, 7, 0);
+					result = Gen_NovaFlash(dev_genesys, flash_file, 7, 0);
 					break;
 				case "GBT270A":
-					result = Gen_NovaFlash(dev_genesys, am, 7, 1);
+					result = Gen_NovaFlash(dev_genesys, flash_file, 7, 1);
 					break;
 			}
 
@@ -53,11 +53,11 @@ namespace QUALAFEN
 
 
 		}
-		private void DuringWork(object sender, ProgressChangedEventArgs e)
+		private void DuringISPWork(object sender, ProgressChangedEventArgs e)
 		{
 
 		}
-		private void AfterWork(object sender, RunWorkerCompletedEventArgs e)
+		private void AfterISPWork(object sender, RunWorkerCompletedEventArgs e)
 		{
 			String str = null;
 			string caption = Lang_Obj.Get_Lang_Resource("OK");
@@ -359,7 +359,7 @@ namespace QUALAFEN
                     TX_1[4] = RX_2[3];      RX_2[4] = 0x00;
                     TX_1[5] = RX_2[4];      RX_2[5] = id;
                     TX_1[6] = RX_2[5];      RX_2[6] = 0x10;
-                    TX_1[7] = RX_2[6];      RX_2[7] = (byte)Calculate_XOR_CheckSum(TX_1, 8);
+                    TX_1[7] = RX_2[6];      RX_2[7] = Calculate_XOR_CheckSum(TX_1, 8);
 
                     //Marshal class Data Exchange
                     int BufferSize = System.Runtime.InteropServices.Marshal.SizeOf(RX_2[0]) * RX_2.Length;
@@ -443,7 +443,7 @@ namespace QUALAFEN
                     TX_1[4] = RX_2[3]; RX_2[4] = 0x00;
                     TX_1[5] = RX_2[4]; RX_2[5] = id;
                     TX_1[6] = RX_2[5]; RX_2[6] = 0x10;
-                    TX_1[7] = RX_2[6]; RX_2[7] = (byte)Calculate_XOR_CheckSum(TX_1, 8);
+                    TX_1[7] = RX_2[6]; RX_2[7] = Calculate_XOR_CheckSum(TX_1, 8);
 
                     //Marshal class Data Exchange
                     int BufferSize = System.Runtime.InteropServices.Marshal.SizeOf(RX_2[0]) * RX_2.Length;
@@ -527,7 +527,7 @@ namespace QUALAFEN
                     TX_1[4] = RX_2[3]; RX_2[4] = 0x00;
                     TX_1[5] = RX_2[4]; RX_2[5] = id;
                     TX_1[6] = RX_2[5]; RX_2[6] = 0x10;
-                    TX_1[7] = RX_2[6]; RX_2[7] = (byte)Calculate_XOR_CheckSum(TX_1, 8);
+                    TX_1[7] = RX_2[6]; RX_2[7] = Calculate_XOR_CheckSum(TX_1, 8);
 
                     //Marshal class Data Exchange
                     int BufferSize = System.Runtime.InteropServices.Marshal.SizeOf(RX_2[0]) * RX_2.Length;
@@ -603,7 +603,7 @@ namespace QUALAFEN
                     RX_2[7 + index] = DP_correct[loop][index];
                     TX_1[7 + index + 1] = RX_2[7 + index];
                 }
-                RX_2[7 + index] = (byte)Calculate_XOR_CheckSum(TX_1, ((byte)(7 + index + 1)));
+                RX_2[7 + index] = Calculate_XOR_CheckSum(TX_1, 7 + index + 1);
 
                 byte BufferSize = Convert.ToByte(System.Runtime.InteropServices.Marshal.SizeOf(RX_2[0]) * RX_2.Length);
                 IntPtr pointerA = System.Runtime.InteropServices.Marshal.AllocHGlobal(BufferSize);
@@ -655,7 +655,7 @@ namespace QUALAFEN
                     RX_2[7 + index] = HDMI2_correct[loop][index];
                     TX_1[7 + index + 1] = RX_2[7 + index];
                 }
-                RX_2[7 + index] = (byte)Calculate_XOR_CheckSum(TX_1, ((byte)(7 + index + 1)));
+                RX_2[7 + index] = Calculate_XOR_CheckSum(TX_1, 7 + index + 1);
 
                 byte BufferSize = Convert.ToByte(System.Runtime.InteropServices.Marshal.SizeOf(RX_2[0]) * RX_2.Length);
                 IntPtr pointerA = System.Runtime.InteropServices.Marshal.AllocHGlobal(BufferSize);
@@ -708,7 +708,7 @@ namespace QUALAFEN
                     RX_2[7 + index] = HDMI1_correct[loop][index];
                     TX_1[7 + index + 1] = RX_2[7 + index];
                 }
-                RX_2[7 + index] = (byte)Calculate_XOR_CheckSum(TX_1, ((byte)(7 + index + 1)));
+                RX_2[7 + index] = Calculate_XOR_CheckSum(TX_1, 7 + index + 1);
                 byte BufferSize = Convert.ToByte(System.Runtime.InteropServices.Marshal.SizeOf(RX_2[0]) * RX_2.Length);
                 IntPtr pointerA = System.Runtime.InteropServices.Marshal.AllocHGlobal(BufferSize);
                 System.Runtime.InteropServices.Marshal.Copy(RX_2, 0, pointerA, RX_2.Length);
@@ -783,9 +783,9 @@ namespace QUALAFEN
 
 
 
-                worker.DoWork += new DoWorkEventHandler(DoWork);
-                worker.ProgressChanged += new ProgressChangedEventHandler(DuringWork);
-                worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(AfterWork);
+                worker.DoWork += new DoWorkEventHandler(DoISPWork);
+                worker.ProgressChanged += new ProgressChangedEventHandler(DuringISPWork);
+                worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(AfterISPWork);
 
                 ISP_finish = 0;
                 sec = 0;
@@ -892,7 +892,7 @@ namespace QUALAFEN
 
         }
 
-        public void Show_Crosshair(UInt16 wdrtn)
+        public void Show_Crosshair(UInt16 value)
         {
             if ((MonitorDev[Current_Monitor_Index].Soc_num != 0) && (MonitorDev[Current_Monitor_Index].Soc_num <= MonitorDev.Count))
             {
@@ -920,7 +920,7 @@ namespace QUALAFEN
                 Cross3_img.Visibility = Visibility.Visible;
             }
 
-            if (wdrtn == 0)
+            if (value == 0)
             {
                 Crosshair_off.Background = Col_Sel.Foreground;
                 Crosshair_on.Background = Col_Sel.Background;

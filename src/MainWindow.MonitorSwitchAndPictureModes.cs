@@ -60,12 +60,11 @@ namespace QUALAFEN
                 Current_Monitor_Index = Convert.ToInt16(Monitor_4.Tag) - 1;
                 Monitor_4.Foreground = Col_Sel.Foreground;
                 Monitor_Show4.Source = Monitor2_click_img;
-                All_Monitor all_Monitor2 = default(All_Monitor);
                 // The entry is copied out, flagged and stored back so that the Selected flag
                 // persists in the list.
-                all_Monitor2 = MonitorDev[(int)Current_Monitor_Index];
+                All_Monitor all_Monitor2 = MonitorDev[Current_Monitor_Index];
                 all_Monitor2.Selected = 1;
-                MonitorDev[(int)Current_Monitor_Index] = all_Monitor2;
+                MonitorDev[Current_Monitor_Index] = all_Monitor2;
                 ChangeMonitorHandle();
             }
         }
@@ -108,10 +107,9 @@ namespace QUALAFEN
                 Current_Monitor_Index = Convert.ToInt16(Monitor_5.Tag) - 1;
                 Monitor_5.Foreground = Col_Sel.Foreground;
                 Monitor_Show5.Source = Monitor2_click_img;
-                All_Monitor all_Monitor2 = default(All_Monitor);
-                all_Monitor2 = MonitorDev[(int)Current_Monitor_Index];
+                All_Monitor all_Monitor2 = MonitorDev[Current_Monitor_Index];
                 all_Monitor2.Selected = 1;
-                MonitorDev[(int)Current_Monitor_Index] = all_Monitor2;
+                MonitorDev[Current_Monitor_Index] = all_Monitor2;
                 ChangeMonitorHandle();
             }
         }
@@ -154,10 +152,9 @@ namespace QUALAFEN
                 Current_Monitor_Index = Convert.ToInt16(Monitor_6.Tag) - 1;
                 Monitor_6.Foreground = Col_Sel.Foreground;
                 Monitor_Show6.Source = Monitor2_click_img;
-                All_Monitor all_Monitor2 = default(All_Monitor);
-                all_Monitor2 = MonitorDev[(int)Current_Monitor_Index];
+                All_Monitor all_Monitor2 = MonitorDev[Current_Monitor_Index];
                 all_Monitor2.Selected = 1;
-                MonitorDev[(int)Current_Monitor_Index] = all_Monitor2;
+                MonitorDev[Current_Monitor_Index] = all_Monitor2;
                 ChangeMonitorHandle();
             }
         }
@@ -208,7 +205,7 @@ namespace QUALAFEN
             Monitor_6.Tag = "";
             // Slot 1 is filled without a bounds check, so MonitorDev must be non-empty and
             // Show_start_MonitorDev must be a valid index when this runs.
-            if (MonitorDev[(int)Show_start_MonitorDev].Selected == 1)
+            if (MonitorDev[Show_start_MonitorDev].Selected == 1)
             {
                 Monitor_1.Foreground = Col_Sel.Foreground;
                 Monitor_Show1.Source = Monitor2_click_img;
@@ -218,18 +215,18 @@ namespace QUALAFEN
                 Monitor_1.Foreground = System.Windows.Media.Brushes.White;
                 Monitor_Show1.Source = Monitor2_default_img;
             }
-            Monitor_1.Content = MonitorDev[(int)Show_start_MonitorDev].tagM;
-            Monitor_1.Tag = MonitorDev[(int)Show_start_MonitorDev].tagM;
-            all_Monitor2 = MonitorDev[(int)Show_start_MonitorDev];
+            Monitor_1.Content = MonitorDev[Show_start_MonitorDev].tagM;
+            Monitor_1.Tag = MonitorDev[Show_start_MonitorDev].tagM;
+            all_Monitor2 = MonitorDev[Show_start_MonitorDev];
             all_Monitor2.Map2Xaml = 1;
-            MonitorDev[(int)Show_start_MonitorDev] = all_Monitor2;
+            MonitorDev[Show_start_MonitorDev] = all_Monitor2;
             // Stops as soon as the window runs past the last entry. The remaining slots keep the
             // cleared state set above.
-            if (Show_start_MonitorDev + (int)(1) >= MonitorDev.Count)
+            if (Show_start_MonitorDev + 1 >= MonitorDev.Count)
             {
                 return;
             }
-            if (MonitorDev[(int)(Show_start_MonitorDev + (int)(1))].Selected == 1)
+            if (MonitorDev[Show_start_MonitorDev + 1].Selected == 1)
             {
                 Monitor_2.Foreground = Col_Sel.Foreground;
                 Monitor_Show2.Source = Monitor2_click_img;
@@ -239,16 +236,16 @@ namespace QUALAFEN
                 Monitor_2.Foreground = System.Windows.Media.Brushes.White;
                 Monitor_Show2.Source = Monitor2_default_img;
             }
-            Monitor_2.Content = MonitorDev[(int)(Show_start_MonitorDev + (int)(1))].tagM;
-            Monitor_2.Tag = MonitorDev[(int)(Show_start_MonitorDev + (int)(1))].tagM;
-            all_Monitor2 = MonitorDev[(int)(Show_start_MonitorDev + (int)(1))];
+            Monitor_2.Content = MonitorDev[Show_start_MonitorDev + 1].tagM;
+            Monitor_2.Tag = MonitorDev[Show_start_MonitorDev + 1].tagM;
+            all_Monitor2 = MonitorDev[Show_start_MonitorDev + 1];
             all_Monitor2.Map2Xaml = 2;
-            MonitorDev[(int)(Show_start_MonitorDev + (int)(1))] = all_Monitor2;
-            if (Show_start_MonitorDev + (int)(2) >= MonitorDev.Count)
+            MonitorDev[Show_start_MonitorDev + 1] = all_Monitor2;
+            if (Show_start_MonitorDev + 2 >= MonitorDev.Count)
             {
                 return;
             }
-            if (MonitorDev[(int)(Show_start_MonitorDev + (int)(2))].Selected == 1)
+            if (MonitorDev[Show_start_MonitorDev + 2].Selected == 1)
             {
                 Monitor_3.Foreground = Col_Sel.Foreground;
                 Monitor_Show3.Source = Monitor2_click_img;
@@ -258,16 +255,16 @@ namespace QUALAFEN
                 Monitor_3.Foreground = System.Windows.Media.Brushes.White;
                 Monitor_Show3.Source = Monitor2_default_img;
             }
-            Monitor_3.Content = MonitorDev[(int)(Show_start_MonitorDev + (int)(2))].tagM;
-            Monitor_3.Tag = MonitorDev[(int)(Show_start_MonitorDev + (int)(2))].tagM;
-            all_Monitor2 = MonitorDev[(int)(Show_start_MonitorDev + (int)(2))];
+            Monitor_3.Content = MonitorDev[Show_start_MonitorDev + 2].tagM;
+            Monitor_3.Tag = MonitorDev[Show_start_MonitorDev + 2].tagM;
+            all_Monitor2 = MonitorDev[Show_start_MonitorDev + 2];
             all_Monitor2.Map2Xaml = 3;
-            MonitorDev[(int)(Show_start_MonitorDev + (int)(2))] = all_Monitor2;
-            if (Show_start_MonitorDev + (int)(3) >= MonitorDev.Count)
+            MonitorDev[Show_start_MonitorDev + 2] = all_Monitor2;
+            if (Show_start_MonitorDev + 3 >= MonitorDev.Count)
             {
                 return;
             }
-            if (MonitorDev[(int)(Show_start_MonitorDev + (int)(3))].Selected == 1)
+            if (MonitorDev[Show_start_MonitorDev + 3].Selected == 1)
             {
                 Monitor_4.Foreground = Col_Sel.Foreground;
                 Monitor_Show4.Source = Monitor2_click_img;
@@ -277,16 +274,16 @@ namespace QUALAFEN
                 Monitor_4.Foreground = System.Windows.Media.Brushes.White;
                 Monitor_Show4.Source = Monitor2_default_img;
             }
-            Monitor_4.Content = MonitorDev[(int)(Show_start_MonitorDev + (int)(3))].tagM;
-            Monitor_4.Tag = MonitorDev[(int)(Show_start_MonitorDev + (int)(3))].tagM;
-            all_Monitor2 = MonitorDev[(int)(Show_start_MonitorDev + (int)(3))];
+            Monitor_4.Content = MonitorDev[Show_start_MonitorDev + 3].tagM;
+            Monitor_4.Tag = MonitorDev[Show_start_MonitorDev + 3].tagM;
+            all_Monitor2 = MonitorDev[Show_start_MonitorDev + 3];
             all_Monitor2.Map2Xaml = 4;
-            MonitorDev[(int)(Show_start_MonitorDev + (int)(3))] = all_Monitor2;
-            if (Show_start_MonitorDev + (int)(4) >= MonitorDev.Count)
+            MonitorDev[Show_start_MonitorDev + 3] = all_Monitor2;
+            if (Show_start_MonitorDev + 4 >= MonitorDev.Count)
             {
                 return;
             }
-            if (MonitorDev[(int)(Show_start_MonitorDev + (int)(4))].Selected == 1)
+            if (MonitorDev[Show_start_MonitorDev + 4].Selected == 1)
             {
                 Monitor_5.Foreground = Col_Sel.Foreground;
                 Monitor_Show5.Source = Monitor2_click_img;
@@ -296,16 +293,16 @@ namespace QUALAFEN
                 Monitor_5.Foreground = System.Windows.Media.Brushes.White;
                 Monitor_Show5.Source = Monitor2_default_img;
             }
-            Monitor_5.Content = MonitorDev[(int)(Show_start_MonitorDev + (int)(4))].tagM;
-            Monitor_5.Tag = MonitorDev[(int)(Show_start_MonitorDev + (int)(4))].tagM;
-            all_Monitor2 = MonitorDev[(int)(Show_start_MonitorDev + (int)(4))];
+            Monitor_5.Content = MonitorDev[Show_start_MonitorDev + 4].tagM;
+            Monitor_5.Tag = MonitorDev[Show_start_MonitorDev + 4].tagM;
+            all_Monitor2 = MonitorDev[Show_start_MonitorDev + 4];
             all_Monitor2.Map2Xaml = 5;
-            MonitorDev[(int)(Show_start_MonitorDev + (int)(4))] = all_Monitor2;
-            if (Show_start_MonitorDev + (int)(5) >= MonitorDev.Count)
+            MonitorDev[Show_start_MonitorDev + 4] = all_Monitor2;
+            if (Show_start_MonitorDev + 5 >= MonitorDev.Count)
             {
                 return;
             }
-            if (MonitorDev[(int)(Show_start_MonitorDev + (int)(5))].Selected == 1)
+            if (MonitorDev[Show_start_MonitorDev + 5].Selected == 1)
             {
                 Monitor_6.Foreground = Col_Sel.Foreground;
                 Monitor_Show6.Source = Monitor2_click_img;
@@ -315,11 +312,11 @@ namespace QUALAFEN
                 Monitor_6.Foreground = System.Windows.Media.Brushes.White;
                 Monitor_Show6.Source = Monitor2_default_img;
             }
-            Monitor_6.Content = MonitorDev[(int)(Show_start_MonitorDev + (int)(5))].tagM;
-            Monitor_6.Tag = MonitorDev[(int)(Show_start_MonitorDev + (int)(5))].tagM;
-            all_Monitor2 = MonitorDev[(int)(Show_start_MonitorDev + (int)(5))];
+            Monitor_6.Content = MonitorDev[Show_start_MonitorDev + 5].tagM;
+            Monitor_6.Tag = MonitorDev[Show_start_MonitorDev + 5].tagM;
+            all_Monitor2 = MonitorDev[Show_start_MonitorDev + 5];
             all_Monitor2.Map2Xaml = 6;
-            MonitorDev[(int)(Show_start_MonitorDev + (int)(5))] = all_Monitor2;
+            MonitorDev[Show_start_MonitorDev + 5] = all_Monitor2;
         }
 
         /// <summary>
@@ -328,7 +325,7 @@ namespace QUALAFEN
         /// </summary>
         private void MR_Btn_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            if (Show_start_MonitorDev >= (int)(1))
+            if (Show_start_MonitorDev >= 1)
             {
                 Show_start_MonitorDev--;
                 Show_Monitor_number();
@@ -358,7 +355,6 @@ namespace QUALAFEN
             try
             {
                 picker.filePicker filePicker = new picker.filePicker();
-                filePicker = new picker.filePicker();
                 filePicker.FileFilter = "*.png|*.jpg|*.bmp|*.*|";
                 filePicker.bgColor = "0";
                 if (filePicker.ShowDialog() == true)
@@ -396,8 +392,7 @@ namespace QUALAFEN
         {
             if (Modify_Index != 0)
             {
-                KBBtnStyle_Sel kbbtnStyle_Sel = new KBBtnStyle_Sel();
-                kbbtnStyle_Sel = (KBBtnStyle_Sel)XHDList.Items[Modify_Index - 6];
+                KBBtnStyle_Sel kbbtnStyle_Sel = (KBBtnStyle_Sel)XHDList.Items[Modify_Index - 6];
                 if (kbbtnStyle_Sel.icon == "pack://application:,,,/Images/DefaultImg.png")
                 {
                     IMG_SEL_Click(null, null);
@@ -426,9 +421,6 @@ namespace QUALAFEN
         /// </summary>
         private void PictureMode_Default()
         {
-            System.Windows.Controls.Image image;
-            System.Windows.Controls.Label label;
-
             FPS_img.Source = Picture_default_bk_img;
             RTS_img.Source = Picture_default_bk_img;
             Movie_img.Source = Picture_default_bk_img;
@@ -436,12 +428,10 @@ namespace QUALAFEN
             Standard_img.Source = Picture_default_bk_img;
             Srgb_img.Source = Picture_default_bk_img;
             Toteam_img.Source = Picture_default_bk_img;
-            label = FPS_txt;
 
-            label.Foreground = RTS_txt.Foreground = Movie_txt.Foreground = Reader_txt.Foreground = Standard_txt.Foreground = Srgb_txt.Foreground = Toteam_txt.Foreground = (Toteam_txt2.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(byte.MaxValue, 96, 96, 96)));
-            image = standard_reset;
+            FPS_txt.Foreground = RTS_txt.Foreground = Movie_txt.Foreground = Reader_txt.Foreground = Standard_txt.Foreground = Srgb_txt.Foreground = Toteam_txt.Foreground = (Toteam_txt2.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(byte.MaxValue, 96, 96, 96)));
 
-            image.Visibility = fps_reset.Visibility = rts_reset.Visibility = movie_reset.Visibility = reader_reset.Visibility = (srgb_reset.Visibility = System.Windows.Visibility.Hidden);
+            standard_reset.Visibility = fps_reset.Visibility = rts_reset.Visibility = movie_reset.Visibility = reader_reset.Visibility = (srgb_reset.Visibility = System.Windows.Visibility.Hidden);
         }
 
         /// <summary>
@@ -515,11 +505,7 @@ namespace QUALAFEN
                 // Cleared before the worker starts, so the worker fills an empty list.
                 XML2CurrentPageData.Clear();
                 Loading.Visibility = System.Windows.Visibility.Visible;
-                KBBtnStyle_Sel kbbtnStyle_Sel = new KBBtnStyle_Sel();
-                KBBtnStyle_Sel kbbtnStyle_Sel2 = new KBBtnStyle_Sel();
-                GamingPage gamingPage = default(GamingPage);
-                gamingPage = GamingProfile[(int)idx];
-                CurrentPage = gamingPage;
+                CurrentPage = GamingProfile[idx];
                 currentpage_load_finish = 0;
                 loading_page = 1;
                 System.ComponentModel.BackgroundWorker backgroundWorker = new System.ComponentModel.BackgroundWorker();
@@ -615,7 +601,6 @@ namespace QUALAFEN
             KBBtnStyle_Sel item;
             for (int n = 0; n < XHDList.Items.Count; n++)
             {
-                item = new KBBtnStyle_Sel();
                 item = (KBBtnStyle_Sel)XHDList.Items[n];
                 item.press = "0";
                 item.enable_flag = "true";
@@ -666,8 +651,8 @@ namespace QUALAFEN
         {
             // The index stored in Picture_Index_Multi and the one passed to PictureMode_Select
             // must match. Here 4 is the Standard tile in PictureMode_Press.
-            Picture_Index_Multi = (int)(4);
-            PictureMode_Select((int)(4));
+            Picture_Index_Multi = 4;
+            PictureMode_Select(4);
         }
 
         private void FPS_txt_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
@@ -692,8 +677,8 @@ namespace QUALAFEN
 
         private void FPS_txt_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Picture_Index_Multi = (int)(0);
-            PictureMode_Select((int)(0));
+            Picture_Index_Multi = 0;
+            PictureMode_Select(0);
         }
 
         private void RTS_btn_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
@@ -718,8 +703,8 @@ namespace QUALAFEN
 
         private void RTS_btn_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Picture_Index_Multi = (int)(1);
-            PictureMode_Select((int)(1));
+            Picture_Index_Multi = 1;
+            PictureMode_Select(1);
         }
 
         private void Movie_btn_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
@@ -744,8 +729,8 @@ namespace QUALAFEN
 
         private void Movie_btn_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Picture_Index_Multi = (int)(2);
-            PictureMode_Select((int)(2));
+            Picture_Index_Multi = 2;
+            PictureMode_Select(2);
         }
 
         private void Reader_btn_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
@@ -770,8 +755,8 @@ namespace QUALAFEN
 
         private void Reader_btn_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Picture_Index_Multi = (int)(3);
-            PictureMode_Select((int)(3));
+            Picture_Index_Multi = 3;
+            PictureMode_Select(3);
         }
 
         private void Srgb_btn_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
@@ -796,8 +781,8 @@ namespace QUALAFEN
 
         private void Srgb_btn_MouseLeftButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            Picture_Index_Multi = (int)(5);
-            PictureMode_Select((int)(5));
+            Picture_Index_Multi = 5;
+            PictureMode_Select(5);
         }
 
         /// <summary>

@@ -285,7 +285,7 @@ namespace QUALAFEN {
                 if (x_1 < 0) { x_1 = 0; }
                 if (y_1 < 0) { y_1 = 0; }
                 string posi_xy = x.ToString() + " , " + y.ToString();
-                aaa.Content = @posi_xy;
+                canvas_xy.Content = posi_xy;
 
                 for (int i = 0; i < row; i++)
                 {
@@ -560,7 +560,7 @@ namespace QUALAFEN {
                 if (x_1 < 0) { x_1 = 0; }
                 if (y_1 < 0) { y_1 = 0; }
                 string posi_xy = x.ToString() + " , " + y.ToString();
-                aaa.Content = @posi_xy;
+                canvas_xy.Content = posi_xy;
 
                 for (int i = 0; i < row; i++)
                 {
@@ -735,7 +735,7 @@ namespace QUALAFEN {
                 if (x_1 < 0) { x_1 = 0; }
                 if (y_1 < 0) { y_1 = 0; }
                 string posi_xy = x.ToString() + " , " + y.ToString();
-                aaa.Content = @posi_xy;
+                canvas_xy.Content = posi_xy;
 
                 for (int i = 0; i < row; i++)
                 {
@@ -818,14 +818,14 @@ namespace QUALAFEN {
            double x = e.GetPosition(this).X;
            double y = e.GetPosition(this).Y;
            string posi_xy = x.ToString() + " , " + y.ToString();
-           aaxx.Content = @posi_xy;
+           window_xy.Content = posi_xy;
 
         }
 
         /// <summary>
-        /// aaa holds the last canvas hit position, and the canvas handler runs first as the event
-        /// bubbles. When the texts match, the click began on the canvas and is not treated as a
-        /// window drag.
+        /// canvas_xy holds the last canvas hit position, and the canvas handler runs first as the
+        /// event bubbles. When the texts match, the click began on the canvas and is not treated as
+        /// a window drag.
         /// </summary>
         private void Window_MouseLeftButtonDown_1(object sender, MouseButtonEventArgs e)
         {
@@ -833,8 +833,8 @@ namespace QUALAFEN {
             double y = e.GetPosition(this).Y;
             string posi_xy = x.ToString() + " , " + y.ToString();
 
-            aaxx.Content = @posi_xy;
-            string posi_xyy = aaa.Content.ToString();
+            window_xy.Content = posi_xy;
+            string posi_xyy = canvas_xy.Content.ToString();
             if (posi_xy != posi_xyy) {
                 base.OnMouseLeftButtonDown(e);
                 this.DragMove();

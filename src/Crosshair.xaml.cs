@@ -243,18 +243,18 @@ namespace QUALAFEN {
         /// </summary>
         public bool check_name_xy(string name, int x, int y)
         {
-            string salaryStr = name;
+            string strRest = name;
 
-            int i = salaryStr.IndexOf("_") + 1;
-            int j = salaryStr.LastIndexOf("_") - 1;
+            int i = strRest.IndexOf("_") + 1;
+            int j = strRest.LastIndexOf("_") - 1;
 
-            string strName = salaryStr.Substring(i, j - i + 1);
+            string strTop = strRest.Substring(i, j - i + 1);
             //locate second '_'
-            salaryStr = salaryStr.Substring(j + 2, salaryStr.Length - (j + 2));
+            strRest = strRest.Substring(j + 2, strRest.Length - (j + 2));
 
-            if (int.Parse(strName) <= x && x <= int.Parse(strName) + gap)
+            if (int.Parse(strTop) <= x && x <= int.Parse(strTop) + gap)
             {
-                if (int.Parse(salaryStr) <= y && y <= int.Parse(salaryStr) + gap)
+                if (int.Parse(strRest) <= y && y <= int.Parse(strRest) + gap)
                 {
                     return true;
                 }

@@ -1246,12 +1246,12 @@ namespace QUALAFEN {
         /// </summary>
         private void bmp_ary2bytes_RT()
         {
-            byte[][] set_1a = new byte[24][];
+            byte[][] row_bytes = new byte[24][];
             List<byte> add_list = new List<byte>();
             int i;
             for (i = 0; i < 24; i++)
             {
-                set_1a[i] = new byte[27];
+                row_bytes[i] = new byte[27];
             }
             int num, i2;
             byte temp;
@@ -1276,21 +1276,21 @@ namespace QUALAFEN {
                 jj = 0;
                 for (i = 0; i < 54; )
                 {
-                    set_1a[i2][jj] = add_list[i + 4];
-                    set_1a[i2][jj] = (byte)(set_1a[i2][jj] << 4);
-                    set_1a[i2][jj] += add_list[i + 5];
+                    row_bytes[i2][jj] = add_list[i + 4];
+                    row_bytes[i2][jj] = (byte)(row_bytes[i2][jj] << 4);
+                    row_bytes[i2][jj] += add_list[i + 5];
                     jj++;
-                    set_1a[i2][jj] = add_list[i + 2];
-                    set_1a[i2][jj] = (byte)(set_1a[i2][jj] << 4);
-                    set_1a[i2][jj] += add_list[i + 3];
+                    row_bytes[i2][jj] = add_list[i + 2];
+                    row_bytes[i2][jj] = (byte)(row_bytes[i2][jj] << 4);
+                    row_bytes[i2][jj] += add_list[i + 3];
                     jj++;
-                    set_1a[i2][jj] = add_list[i + 0];
-                    set_1a[i2][jj] = (byte)(set_1a[i2][jj] << 4);
-                    set_1a[i2][jj] += add_list[i + 1];
+                    row_bytes[i2][jj] = add_list[i + 0];
+                    row_bytes[i2][jj] = (byte)(row_bytes[i2][jj] << 4);
+                    row_bytes[i2][jj] += add_list[i + 1];
                     i += 6;
                     jj++;
                 }
-                preview_crosshair((byte)(StyleNum), (byte)i2, set_1a[i2]);
+                preview_crosshair((byte)(StyleNum), (byte)i2, row_bytes[i2]);
                 // Pauses between rows, so 24 rows take at least 7.2 s, plus the time spent in the
                 // transfers.
                 System.Threading.Thread.Sleep(300);
@@ -1323,144 +1323,144 @@ namespace QUALAFEN {
             BinaryWriter writeover24 = new BinaryWriter(new FileStream("r24", FileMode.Create));
             for (jj = 0; jj < 27; jj++)
             {
-                writeover1.Write(set_1a[0][jj]);
+                writeover1.Write(row_bytes[0][jj]);
             }
             writeover1.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover2.Write(set_1a[1][jj]);
+                writeover2.Write(row_bytes[1][jj]);
 
             }
             writeover2.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover3.Write(set_1a[2][jj]);
+                writeover3.Write(row_bytes[2][jj]);
 
             }
             writeover3.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover4.Write(set_1a[3][jj]);
+                writeover4.Write(row_bytes[3][jj]);
 
             }
             writeover4.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover5.Write(set_1a[4][jj]);
+                writeover5.Write(row_bytes[4][jj]);
 
             }
             writeover5.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover6.Write(set_1a[5][jj]);
+                writeover6.Write(row_bytes[5][jj]);
 
             }
             writeover6.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover7.Write(set_1a[6][jj]);
+                writeover7.Write(row_bytes[6][jj]);
 
             }
             writeover7.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover8.Write(set_1a[7][jj]);
+                writeover8.Write(row_bytes[7][jj]);
 
             }
             writeover8.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover9.Write(set_1a[8][jj]);
+                writeover9.Write(row_bytes[8][jj]);
 
             }
             writeover9.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover10.Write(set_1a[9][jj]);
+                writeover10.Write(row_bytes[9][jj]);
 
             }
             writeover10.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover11.Write(set_1a[10][jj]);
+                writeover11.Write(row_bytes[10][jj]);
 
             }
             writeover11.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover12.Write(set_1a[11][jj]);
+                writeover12.Write(row_bytes[11][jj]);
 
             }
             writeover12.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover13.Write(set_1a[12][jj]);
+                writeover13.Write(row_bytes[12][jj]);
 
             }
             writeover13.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover14.Write(set_1a[13][jj]);
+                writeover14.Write(row_bytes[13][jj]);
 
             }
             writeover14.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover15.Write(set_1a[14][jj]);
+                writeover15.Write(row_bytes[14][jj]);
 
             }
             writeover15.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover16.Write(set_1a[15][jj]);
+                writeover16.Write(row_bytes[15][jj]);
 
             }
             writeover16.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover17.Write(set_1a[16][jj]);
+                writeover17.Write(row_bytes[16][jj]);
 
             }
             writeover17.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover18.Write(set_1a[17][jj]);
+                writeover18.Write(row_bytes[17][jj]);
 
             }
             writeover18.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover19.Write(set_1a[18][jj]);
+                writeover19.Write(row_bytes[18][jj]);
 
             }
             writeover19.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover20.Write(set_1a[19][jj]);
+                writeover20.Write(row_bytes[19][jj]);
 
             }
             writeover20.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover21.Write(set_1a[20][jj]);
+                writeover21.Write(row_bytes[20][jj]);
 
             }
             writeover21.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover22.Write(set_1a[21][jj]);
+                writeover22.Write(row_bytes[21][jj]);
 
             }
             writeover22.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover23.Write(set_1a[22][jj]);
+                writeover23.Write(row_bytes[22][jj]);
 
             }
             writeover23.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover24.Write(set_1a[23][jj]);
+                writeover24.Write(row_bytes[23][jj]);
 
             }
             writeover24.Close();
@@ -1634,15 +1634,15 @@ namespace QUALAFEN {
             }
             else
             {
-                for (int jji2 = 0; jji2 < 24; jji2++)
+                for (int row_index = 0; row_index < 24; row_index++)
                 {
-                    bmp_ary[jji2] = PackBoolsInByteArray2(bmp_ary[jji2]);
+                    bmp_ary[row_index] = PackBoolsInByteArray2(bmp_ary[row_index]);
 
                     byte[] packed = new byte[27];
-                    packed = PackBoolsInByteArray(bmp_ary[jji2]);
+                    packed = PackBoolsInByteArray(bmp_ary[row_index]);
 
 
-                    preview_crosshair((byte)(StyleNum), (byte)jji2, packed);
+                    preview_crosshair((byte)(StyleNum), (byte)row_index, packed);
 
                     System.Threading.Thread.Sleep(300);
                 }

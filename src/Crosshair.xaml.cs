@@ -115,7 +115,7 @@ namespace QUALAFEN {
 
         private int white_flag;
 
-        public int tm_i { get; set; }
+        public int genesys_delay { get; set; }
 
         private int gap = 7;
 
@@ -1797,11 +1797,11 @@ namespace QUALAFEN {
 
                     if (VIA_Realtek == 2)
                     {
-                        // On this bridge, tm_i milliseconds are waited before and after each
-                        // transfer.
-                        Thread.Sleep(tm_i);
+                        // On this bridge, genesys_delay milliseconds are waited before and after
+                        // each transfer.
+                        Thread.Sleep(genesys_delay);
                         Gen_SetOSD(dev_genesys, unmanagedPointer, count + 4);
-                        Thread.Sleep(tm_i);
+                        Thread.Sleep(genesys_delay);
                     }
                 }
                 finally
@@ -1908,9 +1908,9 @@ namespace QUALAFEN {
 
                     if (VIA_Realtek == 2)
                     {
-                        Thread.Sleep(tm_i);
+                        Thread.Sleep(genesys_delay);
                         Gen_SetOSD(dev_genesys, unmanagedPointer, 37);
-                        Thread.Sleep(tm_i);
+                        Thread.Sleep(genesys_delay);
                     }
                 }
                 finally

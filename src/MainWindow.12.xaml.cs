@@ -117,7 +117,7 @@ namespace QUALAFEN {
 
             Crosshair Crosshair_Setting = new Crosshair();
 
-            Crosshair_Setting.tm_i = 80;
+            Crosshair_Setting.genesys_delay = 80;
 
             switch (cross_hair_select)
             {

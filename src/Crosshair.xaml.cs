@@ -393,74 +393,74 @@ namespace QUALAFEN {
         /// 71, and -1, +71 and -73 are skipped when xx is in column 0. For example, xx = 71 sets
         /// only 70, 71, 142 and 143. Straight up and down need only the range test.
         /// </summary>
-        private void BoldRease(int xx, Brush cc, Brush dd)
+        private void BoldRease(int xx, Brush fill, Brush border)
         {
-            btnList[xx].Foreground = cc;
-            btnList[xx].Background = cc;
-            btnList[xx].BorderBrush = dd;
+            btnList[xx].Foreground = fill;
+            btnList[xx].Background = fill;
+            btnList[xx].BorderBrush = border;
             btnList[xx].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
 
             if (xx + 1 < btnList.Count)
                 if (((xx + 1) % 72) != 0)
                 {
-                    btnList[xx + 1].Foreground = cc;
-                    btnList[xx + 1].Background = cc;
-                    btnList[xx + 1].BorderBrush = dd;
+                    btnList[xx + 1].Foreground = fill;
+                    btnList[xx + 1].Background = fill;
+                    btnList[xx + 1].BorderBrush = border;
                     btnList[xx + 1].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
                 }
             if (xx - 1 >= 0)
                 if (((xx - 1 + 1) % 72) != 0)
                 {
-                    btnList[xx - 1].Foreground = cc;
-                    btnList[xx - 1].Background = cc;
-                    btnList[xx - 1].BorderBrush = dd;
+                    btnList[xx - 1].Foreground = fill;
+                    btnList[xx - 1].Background = fill;
+                    btnList[xx - 1].BorderBrush = border;
                     btnList[xx - 1].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
                 }
             if (xx + 71 < btnList.Count)
                 if (((xx + 71 + 1) % 72) != 0)
                 {
-                    btnList[xx + 71].Foreground = cc;
-                    btnList[xx + 71].Background = cc;
-                    btnList[xx + 71].BorderBrush = dd;
+                    btnList[xx + 71].Foreground = fill;
+                    btnList[xx + 71].Background = fill;
+                    btnList[xx + 71].BorderBrush = border;
                     btnList[xx + 71].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
                 }
             if (xx + 72 < btnList.Count)
             {
-                btnList[xx + 72].Foreground = cc;
-                btnList[xx + 72].Background = cc;
-                btnList[xx + 72].BorderBrush = dd;
+                btnList[xx + 72].Foreground = fill;
+                btnList[xx + 72].Background = fill;
+                btnList[xx + 72].BorderBrush = border;
                 btnList[xx + 72].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
             }
             if (xx + 73 < btnList.Count)
                 if (((xx + 73) % 72) != 0)
                 {
-                    btnList[xx + 73].Foreground = cc;
-                    btnList[xx + 73].Background = cc;
-                    btnList[xx + 73].BorderBrush = dd;
+                    btnList[xx + 73].Foreground = fill;
+                    btnList[xx + 73].Background = fill;
+                    btnList[xx + 73].BorderBrush = border;
                     btnList[xx + 73].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
                 }
             if (xx - 71 >= 0)
                 if (((xx - 71) % 72) != 0)
                 {
-                    btnList[xx - 71].Foreground = cc;
-                    btnList[xx - 71].Background = cc;
-                    btnList[xx - 71].BorderBrush = dd;
+                    btnList[xx - 71].Foreground = fill;
+                    btnList[xx - 71].Background = fill;
+                    btnList[xx - 71].BorderBrush = border;
                     btnList[xx - 71].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
                 }
 
             if (xx - 72 >= 0)
             {
-                btnList[xx - 72].Foreground = cc;
-                btnList[xx - 72].Background = cc;
-                btnList[xx - 72].BorderBrush = dd;
+                btnList[xx - 72].Foreground = fill;
+                btnList[xx - 72].Background = fill;
+                btnList[xx - 72].BorderBrush = border;
                 btnList[xx - 72].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
             }
             if (xx - 73 >= 0)
                 if (((xx - 73 + 1) % 72) != 0)
                 {
-                    btnList[xx - 73].Foreground = cc;
-                    btnList[xx - 73].Background = cc;
-                    btnList[xx - 73].BorderBrush = dd;
+                    btnList[xx - 73].Foreground = fill;
+                    btnList[xx - 73].Background = fill;
+                    btnList[xx - 73].BorderBrush = border;
                     btnList[xx - 73].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
                 }
 

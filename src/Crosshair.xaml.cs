@@ -2301,7 +2301,7 @@ namespace QUALAFEN {
                 // Custom1.
                 FP.SelectedFiles = "Custom" + (StyleNum + 1).ToString();
                 string file_name;
-                if (((Window)FP).ShowDialog() == true)
+                if (FP.ShowDialog() == true)
                 {
                     FP.GetSelectedItems();
                     if (FP.SelectedFiles != "")
@@ -2330,7 +2330,7 @@ namespace QUALAFEN {
             FP.DefaultPath = txtPath;
             FP.bgColor = "0";
 
-            if (((Window)FP).ShowDialog() == true)
+            if (FP.ShowDialog() == true)
             {
                 FP.GetSelectedItems();
                 if (FP.SelectedFiles != "")

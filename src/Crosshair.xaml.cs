@@ -1710,10 +1710,10 @@ namespace QUALAFEN {
 
 
             byte[] Data = new byte[32];
-            byte W4_add = 0x82;
+            byte length_byte = 0x82;
             // Length byte for the HID bridge: 0x82 plus count minus 1. For example, a count of 3
             // gives 0x84.
-            W4_add = (byte)(W4_add + System.Convert.ToByte(count - 1));
+            length_byte = (byte)(length_byte + System.Convert.ToByte(count - 1));
             Array.Clear(Data, 0, 32);
             if (VIA_Realtek == 1)
             {
@@ -1723,7 +1723,7 @@ namespace QUALAFEN {
                     
                     // Commands whose first byte is 0xE0 take the branch below. A count of 3 then
                     // gets an extra 0x00 inserted before the value, and its length byte is 0x85.
-                    // Other counts are copied as they are, under the W4_add length byte.
+                    // Other counts are copied as they are, under length_byte.
                     if (ary[0] != 0xE0)
                     {
                         Data[0] = 0x51;
@@ -1748,7 +1748,7 @@ namespace QUALAFEN {
                     else
                     {
                         Data[0] = 0x51;
-                        Data[1] = W4_add;
+                        Data[1] = length_byte;
                         Data[2] = 3;
                         for (k = 0; k < count; k++)
                         {

@@ -445,10 +445,10 @@ namespace QUALAFEN
         {
             Byte[] databuf = new Byte[32];
 
-            Byte Command_ID = 0x82;
+            Byte length_byte = 0x82;
             // For count 3 this gives 0x84, the same 0x80 | (count + 1) length rule that GetOSD
             // uses.
-            Command_ID += Convert.ToByte(count-1);
+            length_byte += Convert.ToByte(count-1);
             Array.Clear(databuf, 0, 32);
             if (VIA_RealTek == 1)
             {
@@ -466,7 +466,7 @@ namespace QUALAFEN
                     }
                     else
                     {
-                        databuf[0] = 0x51; databuf[1] = Command_ID; databuf[2] = 3;
+                        databuf[0] = 0x51; databuf[1] = length_byte; databuf[2] = 3;
                         int i;
                         for (i = 0; i < count; i++)
                         {

@@ -437,8 +437,8 @@ namespace QUALAFEN
             UInt16 i;
             Byte[] data = new Byte[32];
             // Length byte for the HID path: 130 + count - 1, so a count of 3 gives 132 (0x84).
-            Byte v = (Convert.ToByte(130));
-            v += (Convert.ToByte(count - 1));
+            Byte length_byte = (Convert.ToByte(130));
+            length_byte += (Convert.ToByte(count - 1));
             Array.Clear(data, 0, 32);
 
             if (VIA_Realtek == 1)
@@ -478,7 +478,7 @@ namespace QUALAFEN
                         else
                         {
                             data[0] = 0x51;
-                            data[1] = v;
+                            data[1] = length_byte;
                             data[2] = 0x03;
                             for (i = 0; i < count; i++)
                                 data[3 + i] = ary[i];

@@ -2068,13 +2068,13 @@ namespace QUALAFEN {
                 if (File.Exists(str + ".dat") == true)
                 {
                     FileStream fs1 = File.Open(str + ".dat", FileMode.OpenOrCreate, FileAccess.ReadWrite);
-                    BinaryReader temp_er = new BinaryReader(fs1);
+                    BinaryReader dat_reader = new BinaryReader(fs1);
 
 
 
-                    myData = temp_er.ReadBytes(2);
+                    myData = dat_reader.ReadBytes(2);
 
-                    temp_er.Close();
+                    dat_reader.Close();
                     fs1.Close();
 
 
@@ -2090,21 +2090,21 @@ namespace QUALAFEN {
                         if (File.Exists(str + ".bin") == true)
                         {
                             FileStream fs = File.Open(str + ".bin", FileMode.OpenOrCreate, FileAccess.ReadWrite);
-                            BinaryReader temp_er2 = new BinaryReader(fs);
+                            BinaryReader bin_reader = new BinaryReader(fs);
                             
                             if (fs.Length != 0)
                             {
-                                temp_er2.BaseStream.Seek(0, SeekOrigin.Begin);
+                                bin_reader.BaseStream.Seek(0, SeekOrigin.Begin);
                                 int i;
 
                                 // Reads exactly 5184 bytes, one per cell. A shorter .bin file
                                 // throws, and the catch below falls back to a blank grid.
                                 for (i = 0; i < 5184; i++)
                                 {
-                                    can_list[i] = temp_er2.ReadByte();
+                                    can_list[i] = bin_reader.ReadByte();
                                 }
 
-                                temp_er2.Close();
+                                bin_reader.Close();
                                 fs.Close();
 
                             }

@@ -371,7 +371,7 @@ namespace QUALAFEN
                         }
                     }
 
-                    String asd = BitConverter.ToString(check_buf);
+                    String hex = BitConverter.ToString(check_buf);
                     // On the RealTek path the value sits at bytes 8 to 9 of the reply, one byte
                     // earlier than on the VIA/Genesys paths, which also keep the 0x6E address
                     // byte.
@@ -399,7 +399,7 @@ namespace QUALAFEN
                 size = sizeof(Byte) * databuf.Length;
                 IntPtr pnt = Marshal.AllocHGlobal(size);
                 Marshal.Copy(databuf, 0, pnt, count + 4);
-                Byte[] asd = new Byte[12];
+                Byte[] reply = new Byte[12];
                 if (VIA_RealTek == 0)
                 {
                     // This is a vendor OUT request (0x40) carrying the frame; it is followed by a
@@ -412,7 +412,7 @@ namespace QUALAFEN
                     G_usb_control_msg(dev, 0xC0, 0xA2, 0, 0x6F, pnt, 12, 1000);
                     Thread.Sleep(150);
 
-                    Marshal.Copy(pnt, asd, 0, 12);
+                    Marshal.Copy(pnt, reply, 0, 12);
                 }
                 if (VIA_RealTek == 2)
                 {
@@ -422,15 +422,15 @@ namespace QUALAFEN
 
                     Thread.Sleep(80);
 
-                    Marshal.Copy(tmp_pnt, asd, 0, 12);
+                    Marshal.Copy(tmp_pnt, reply, 0, 12);
                     Marshal.FreeHGlobal(tmp_pnt);
                 }
                 Marshal.FreeHGlobal(pnt);
 
-                String zxc = BitConverter.ToString(asd);
-                ret = asd[9];
+                String hex = BitConverter.ToString(reply);
+                ret = reply[9];
                 ret = (UInt16)(ret << 8);
-                ret = (UInt16)(ret + asd[10]);
+                ret = (UInt16)(ret + reply[10]);
             }
 
 

@@ -435,7 +435,7 @@ namespace QUALAFEN
 
 
             
-            return (UInt16)ret;
+            return ret;
         }
         /// <summary>
         /// Opcode 3 here is a write, where GetOSD uses opcode 1. The 0xE0 three-byte form places

@@ -1,5 +1,5 @@
 // Stand-in for the outside file dialog library (namespace picker), which is not in the
-// repository. Written from its callers (Crosshair.xaml.cs, MainWindow.cs, MainWindow.4/13/15).
+// repository. Written from its callers (Crosshair and MainWindow).
 using System.IO;
 using System.Linq;
 using System.Windows;

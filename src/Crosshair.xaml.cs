@@ -1638,8 +1638,7 @@ namespace QUALAFEN {
                 {
                     bmp_ary[row_index] = PackBoolsInByteArray2(bmp_ary[row_index]);
 
-                    byte[] packed = new byte[27];
-                    packed = PackBoolsInByteArray(bmp_ary[row_index]);
+                    byte[] packed = PackBoolsInByteArray(bmp_ary[row_index]);
 
 
                     preview_crosshair((byte)(StyleNum), (byte)row_index, packed);

@@ -608,9 +608,8 @@ namespace QUALAFEN
         {
             this.Top = 0;
             double workingWidth = System.Windows.SystemParameters.WorkArea.Width;
-            double ww = this.Width;
 
-            this.Left = workingWidth - ww;
+            this.Left = workingWidth - this.Width;
         }
     }
 }

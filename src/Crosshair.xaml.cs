@@ -1834,36 +1834,36 @@ namespace QUALAFEN {
         /// </summary>
         public void preview_crosshair(byte style_number, byte y, byte[] little_pic)
         {
-            byte[] preview_num = new byte[40];
-            Array.Clear(preview_num, 0, 40);
+            byte[] frame = new byte[40];
+            Array.Clear(frame, 0, 40);
             int j;
             if (VIA_Realtek == 1)
             {
                 if (dev_realtek != -1)
                 {
 
-                    preview_num[0] = 0x51;
-                    preview_num[1] = 0xa2;
-                    preview_num[2] = 3;
-                    preview_num[3] = 0xE0;
-                    preview_num[4] = 0x36;
-                    preview_num[5] = style_number;
-                    preview_num[6] = 24;
-                    preview_num[7] = y;
-                    preview_num[8] = (byte)color_index;
+                    frame[0] = 0x51;
+                    frame[1] = 0xa2;
+                    frame[2] = 3;
+                    frame[3] = 0xE0;
+                    frame[4] = 0x36;
+                    frame[5] = style_number;
+                    frame[6] = 24;
+                    frame[7] = y;
+                    frame[8] = (byte)color_index;
                     int yy = 9;
                     for (j = 0; j < 27; j++)
                     {
-                        preview_num[(yy + j)] = little_pic[j];
+                        frame[(yy + j)] = little_pic[j];
                     }
 
 
                 
                     // This whole 40-byte buffer is sent: a 9-byte header, 27 data bytes and zero
                     // padding.
-                    byte infSizeInBytes = Convert.ToByte(Marshal.SizeOf(preview_num[0]) * preview_num.Length);
+                    byte infSizeInBytes = Convert.ToByte(Marshal.SizeOf(frame[0]) * frame.Length);
                     IntPtr unmanagedPointer = Marshal.AllocHGlobal(infSizeInBytes);// Copy the array to unmanaged memory.
-                    Marshal.Copy(preview_num, 0, unmanagedPointer, preview_num.Length);
+                    Marshal.Copy(frame, 0, unmanagedPointer, frame.Length);
 
                     int request = HID_i2cwrite(unmanagedPointer, infSizeInBytes, 0x6E, 0x00);
                     if (request != 0)
@@ -1876,32 +1876,32 @@ namespace QUALAFEN {
             }
             else
             {
-                preview_num[0] = 0x6E;
-                preview_num[1] = 0x51;
+                frame[0] = 0x6E;
+                frame[1] = 0x51;
                 // 0x82 + 0x20 = 0xA2, the length byte for the 37-byte frame below: a 10-byte
                 // header plus 27 data bytes.
-                preview_num[2] = 0x82 + 0x20;
+                frame[2] = 0x82 + 0x20;
            
                 
-                preview_num[3] = 3;
-                preview_num[4] = 0xE0;
-                preview_num[5] = 0x36;
-                preview_num[6] = style_number;
-                preview_num[7] = 24;
-                preview_num[8] = y;
-                preview_num[9] = (byte)color_index;
+                frame[3] = 3;
+                frame[4] = 0xE0;
+                frame[5] = 0x36;
+                frame[6] = style_number;
+                frame[7] = 24;
+                frame[8] = y;
+                frame[9] = (byte)color_index;
                 int x = 10;
                 for (j = 0; j < 27; j++)
                 {
-                    preview_num[(x + j)] = little_pic[j];
+                    frame[(x + j)] = little_pic[j];
                 }
 
 
-                int infSizeInBytes2 = Marshal.SizeOf(preview_num[0]) * preview_num.Length;
+                int infSizeInBytes2 = Marshal.SizeOf(frame[0]) * frame.Length;
                 IntPtr unmanagedPointer = Marshal.AllocHGlobal(infSizeInBytes2);// Copy the array to unmanaged memory.
                 try
                 {
-                    Marshal.Copy(preview_num, 0, unmanagedPointer, 37);
+                    Marshal.Copy(frame, 0, unmanagedPointer, 37);
                     if (VIA_Realtek == 0)
                         G_usb_control_msg(dev, 0x40, 0xB2, 0, 0, unmanagedPointer, 37, 1000);
 

@@ -115,7 +115,7 @@ namespace QUALAFEN {
 
         private int white_flag;
 
-        public int tm_i { get; set; }
+        public int genesys_delay { get; set; }
 
         private int gap = 7;
 
@@ -243,18 +243,18 @@ namespace QUALAFEN {
         /// </summary>
         public bool check_name_xy(string name, int x, int y)
         {
-            string salaryStr = name;
+            string strRest = name;
 
-            int i = salaryStr.IndexOf("_") + 1;
-            int j = salaryStr.LastIndexOf("_") - 1;
+            int i = strRest.IndexOf("_") + 1;
+            int j = strRest.LastIndexOf("_") - 1;
 
-            string strName = salaryStr.Substring(i, j - i + 1);
+            string strTop = strRest.Substring(i, j - i + 1);
             //locate second '_'
-            salaryStr = salaryStr.Substring(j + 2, salaryStr.Length - (j + 2));
+            strRest = strRest.Substring(j + 2, strRest.Length - (j + 2));
 
-            if (int.Parse(strName) <= x && x <= int.Parse(strName) + gap)
+            if (int.Parse(strTop) <= x && x <= int.Parse(strTop) + gap)
             {
-                if (int.Parse(salaryStr) <= y && y <= int.Parse(salaryStr) + gap)
+                if (int.Parse(strRest) <= y && y <= int.Parse(strRest) + gap)
                 {
                     return true;
                 }
@@ -285,7 +285,7 @@ namespace QUALAFEN {
                 if (x_1 < 0) { x_1 = 0; }
                 if (y_1 < 0) { y_1 = 0; }
                 string posi_xy = x.ToString() + " , " + y.ToString();
-                aaa.Content = @posi_xy;
+                canvas_xy.Content = posi_xy;
 
                 for (int i = 0; i < row; i++)
                 {
@@ -393,74 +393,74 @@ namespace QUALAFEN {
         /// 71, and -1, +71 and -73 are skipped when xx is in column 0. For example, xx = 71 sets
         /// only 70, 71, 142 and 143. Straight up and down need only the range test.
         /// </summary>
-        private void BoldRease(int xx, Brush cc, Brush dd)
+        private void BoldRease(int xx, Brush fill, Brush border)
         {
-            btnList[xx].Foreground = cc;
-            btnList[xx].Background = cc;
-            btnList[xx].BorderBrush = dd;
+            btnList[xx].Foreground = fill;
+            btnList[xx].Background = fill;
+            btnList[xx].BorderBrush = border;
             btnList[xx].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
 
             if (xx + 1 < btnList.Count)
                 if (((xx + 1) % 72) != 0)
                 {
-                    btnList[xx + 1].Foreground = cc;
-                    btnList[xx + 1].Background = cc;
-                    btnList[xx + 1].BorderBrush = dd;
+                    btnList[xx + 1].Foreground = fill;
+                    btnList[xx + 1].Background = fill;
+                    btnList[xx + 1].BorderBrush = border;
                     btnList[xx + 1].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
                 }
             if (xx - 1 >= 0)
                 if (((xx - 1 + 1) % 72) != 0)
                 {
-                    btnList[xx - 1].Foreground = cc;
-                    btnList[xx - 1].Background = cc;
-                    btnList[xx - 1].BorderBrush = dd;
+                    btnList[xx - 1].Foreground = fill;
+                    btnList[xx - 1].Background = fill;
+                    btnList[xx - 1].BorderBrush = border;
                     btnList[xx - 1].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
                 }
             if (xx + 71 < btnList.Count)
                 if (((xx + 71 + 1) % 72) != 0)
                 {
-                    btnList[xx + 71].Foreground = cc;
-                    btnList[xx + 71].Background = cc;
-                    btnList[xx + 71].BorderBrush = dd;
+                    btnList[xx + 71].Foreground = fill;
+                    btnList[xx + 71].Background = fill;
+                    btnList[xx + 71].BorderBrush = border;
                     btnList[xx + 71].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
                 }
             if (xx + 72 < btnList.Count)
             {
-                btnList[xx + 72].Foreground = cc;
-                btnList[xx + 72].Background = cc;
-                btnList[xx + 72].BorderBrush = dd;
+                btnList[xx + 72].Foreground = fill;
+                btnList[xx + 72].Background = fill;
+                btnList[xx + 72].BorderBrush = border;
                 btnList[xx + 72].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
             }
             if (xx + 73 < btnList.Count)
                 if (((xx + 73) % 72) != 0)
                 {
-                    btnList[xx + 73].Foreground = cc;
-                    btnList[xx + 73].Background = cc;
-                    btnList[xx + 73].BorderBrush = dd;
+                    btnList[xx + 73].Foreground = fill;
+                    btnList[xx + 73].Background = fill;
+                    btnList[xx + 73].BorderBrush = border;
                     btnList[xx + 73].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
                 }
             if (xx - 71 >= 0)
                 if (((xx - 71) % 72) != 0)
                 {
-                    btnList[xx - 71].Foreground = cc;
-                    btnList[xx - 71].Background = cc;
-                    btnList[xx - 71].BorderBrush = dd;
+                    btnList[xx - 71].Foreground = fill;
+                    btnList[xx - 71].Background = fill;
+                    btnList[xx - 71].BorderBrush = border;
                     btnList[xx - 71].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
                 }
 
             if (xx - 72 >= 0)
             {
-                btnList[xx - 72].Foreground = cc;
-                btnList[xx - 72].Background = cc;
-                btnList[xx - 72].BorderBrush = dd;
+                btnList[xx - 72].Foreground = fill;
+                btnList[xx - 72].Background = fill;
+                btnList[xx - 72].BorderBrush = border;
                 btnList[xx - 72].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
             }
             if (xx - 73 >= 0)
                 if (((xx - 73 + 1) % 72) != 0)
                 {
-                    btnList[xx - 73].Foreground = cc;
-                    btnList[xx - 73].Background = cc;
-                    btnList[xx - 73].BorderBrush = dd;
+                    btnList[xx - 73].Foreground = fill;
+                    btnList[xx - 73].Background = fill;
+                    btnList[xx - 73].BorderBrush = border;
                     btnList[xx - 73].BorderThickness = new Thickness(0.5, 0.5, 0.5, 0.5);
                 }
 
@@ -560,7 +560,7 @@ namespace QUALAFEN {
                 if (x_1 < 0) { x_1 = 0; }
                 if (y_1 < 0) { y_1 = 0; }
                 string posi_xy = x.ToString() + " , " + y.ToString();
-                aaa.Content = @posi_xy;
+                canvas_xy.Content = posi_xy;
 
                 for (int i = 0; i < row; i++)
                 {
@@ -735,7 +735,7 @@ namespace QUALAFEN {
                 if (x_1 < 0) { x_1 = 0; }
                 if (y_1 < 0) { y_1 = 0; }
                 string posi_xy = x.ToString() + " , " + y.ToString();
-                aaa.Content = @posi_xy;
+                canvas_xy.Content = posi_xy;
 
                 for (int i = 0; i < row; i++)
                 {
@@ -818,14 +818,14 @@ namespace QUALAFEN {
            double x = e.GetPosition(this).X;
            double y = e.GetPosition(this).Y;
            string posi_xy = x.ToString() + " , " + y.ToString();
-           aaxx.Content = @posi_xy;
+           window_xy.Content = posi_xy;
 
         }
 
         /// <summary>
-        /// aaa holds the last canvas hit position, and the canvas handler runs first as the event
-        /// bubbles. When the texts match, the click began on the canvas and is not treated as a
-        /// window drag.
+        /// canvas_xy holds the last canvas hit position, and the canvas handler runs first as the
+        /// event bubbles. When the texts match, the click began on the canvas and is not treated as
+        /// a window drag.
         /// </summary>
         private void Window_MouseLeftButtonDown_1(object sender, MouseButtonEventArgs e)
         {
@@ -833,8 +833,8 @@ namespace QUALAFEN {
             double y = e.GetPosition(this).Y;
             string posi_xy = x.ToString() + " , " + y.ToString();
 
-            aaxx.Content = @posi_xy;
-            string posi_xyy = aaa.Content.ToString();
+            window_xy.Content = posi_xy;
+            string posi_xyy = canvas_xy.Content.ToString();
             if (posi_xy != posi_xyy) {
                 base.OnMouseLeftButtonDown(e);
                 this.DragMove();
@@ -1246,12 +1246,12 @@ namespace QUALAFEN {
         /// </summary>
         private void bmp_ary2bytes_RT()
         {
-            byte[][] set_1a = new byte[24][];
+            byte[][] row_bytes = new byte[24][];
             List<byte> add_list = new List<byte>();
             int i;
             for (i = 0; i < 24; i++)
             {
-                set_1a[i] = new byte[27];
+                row_bytes[i] = new byte[27];
             }
             int num, i2;
             byte temp;
@@ -1276,21 +1276,21 @@ namespace QUALAFEN {
                 jj = 0;
                 for (i = 0; i < 54; )
                 {
-                    set_1a[i2][jj] = add_list[i + 4];
-                    set_1a[i2][jj] = (byte)(set_1a[i2][jj] << 4);
-                    set_1a[i2][jj] += add_list[i + 5];
+                    row_bytes[i2][jj] = add_list[i + 4];
+                    row_bytes[i2][jj] = (byte)(row_bytes[i2][jj] << 4);
+                    row_bytes[i2][jj] += add_list[i + 5];
                     jj++;
-                    set_1a[i2][jj] = add_list[i + 2];
-                    set_1a[i2][jj] = (byte)(set_1a[i2][jj] << 4);
-                    set_1a[i2][jj] += add_list[i + 3];
+                    row_bytes[i2][jj] = add_list[i + 2];
+                    row_bytes[i2][jj] = (byte)(row_bytes[i2][jj] << 4);
+                    row_bytes[i2][jj] += add_list[i + 3];
                     jj++;
-                    set_1a[i2][jj] = add_list[i + 0];
-                    set_1a[i2][jj] = (byte)(set_1a[i2][jj] << 4);
-                    set_1a[i2][jj] += add_list[i + 1];
+                    row_bytes[i2][jj] = add_list[i + 0];
+                    row_bytes[i2][jj] = (byte)(row_bytes[i2][jj] << 4);
+                    row_bytes[i2][jj] += add_list[i + 1];
                     i += 6;
                     jj++;
                 }
-                preview_crosshair((byte)(StyleNum), (byte)i2, set_1a[i2]);
+                preview_crosshair((byte)(StyleNum), (byte)i2, row_bytes[i2]);
                 // Pauses between rows, so 24 rows take at least 7.2 s, plus the time spent in the
                 // transfers.
                 System.Threading.Thread.Sleep(300);
@@ -1323,144 +1323,144 @@ namespace QUALAFEN {
             BinaryWriter writeover24 = new BinaryWriter(new FileStream("r24", FileMode.Create));
             for (jj = 0; jj < 27; jj++)
             {
-                writeover1.Write(set_1a[0][jj]);
+                writeover1.Write(row_bytes[0][jj]);
             }
             writeover1.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover2.Write(set_1a[1][jj]);
+                writeover2.Write(row_bytes[1][jj]);
 
             }
             writeover2.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover3.Write(set_1a[2][jj]);
+                writeover3.Write(row_bytes[2][jj]);
 
             }
             writeover3.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover4.Write(set_1a[3][jj]);
+                writeover4.Write(row_bytes[3][jj]);
 
             }
             writeover4.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover5.Write(set_1a[4][jj]);
+                writeover5.Write(row_bytes[4][jj]);
 
             }
             writeover5.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover6.Write(set_1a[5][jj]);
+                writeover6.Write(row_bytes[5][jj]);
 
             }
             writeover6.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover7.Write(set_1a[6][jj]);
+                writeover7.Write(row_bytes[6][jj]);
 
             }
             writeover7.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover8.Write(set_1a[7][jj]);
+                writeover8.Write(row_bytes[7][jj]);
 
             }
             writeover8.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover9.Write(set_1a[8][jj]);
+                writeover9.Write(row_bytes[8][jj]);
 
             }
             writeover9.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover10.Write(set_1a[9][jj]);
+                writeover10.Write(row_bytes[9][jj]);
 
             }
             writeover10.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover11.Write(set_1a[10][jj]);
+                writeover11.Write(row_bytes[10][jj]);
 
             }
             writeover11.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover12.Write(set_1a[11][jj]);
+                writeover12.Write(row_bytes[11][jj]);
 
             }
             writeover12.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover13.Write(set_1a[12][jj]);
+                writeover13.Write(row_bytes[12][jj]);
 
             }
             writeover13.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover14.Write(set_1a[13][jj]);
+                writeover14.Write(row_bytes[13][jj]);
 
             }
             writeover14.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover15.Write(set_1a[14][jj]);
+                writeover15.Write(row_bytes[14][jj]);
 
             }
             writeover15.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover16.Write(set_1a[15][jj]);
+                writeover16.Write(row_bytes[15][jj]);
 
             }
             writeover16.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover17.Write(set_1a[16][jj]);
+                writeover17.Write(row_bytes[16][jj]);
 
             }
             writeover17.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover18.Write(set_1a[17][jj]);
+                writeover18.Write(row_bytes[17][jj]);
 
             }
             writeover18.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover19.Write(set_1a[18][jj]);
+                writeover19.Write(row_bytes[18][jj]);
 
             }
             writeover19.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover20.Write(set_1a[19][jj]);
+                writeover20.Write(row_bytes[19][jj]);
 
             }
             writeover20.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover21.Write(set_1a[20][jj]);
+                writeover21.Write(row_bytes[20][jj]);
 
             }
             writeover21.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover22.Write(set_1a[21][jj]);
+                writeover22.Write(row_bytes[21][jj]);
 
             }
             writeover22.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover23.Write(set_1a[22][jj]);
+                writeover23.Write(row_bytes[22][jj]);
 
             }
             writeover23.Close();
             for (jj = 0; jj < 27; jj++)
             {
-                writeover24.Write(set_1a[23][jj]);
+                writeover24.Write(row_bytes[23][jj]);
 
             }
             writeover24.Close();
@@ -1634,15 +1634,14 @@ namespace QUALAFEN {
             }
             else
             {
-                for (int jji2 = 0; jji2 < 24; jji2++)
+                for (int row_index = 0; row_index < 24; row_index++)
                 {
-                    bmp_ary[jji2] = PackBoolsInByteArray2(bmp_ary[jji2]);
+                    bmp_ary[row_index] = PackBoolsInByteArray2(bmp_ary[row_index]);
 
-                    byte[] packed = new byte[27];
-                    packed = PackBoolsInByteArray(bmp_ary[jji2]);
+                    byte[] packed = PackBoolsInByteArray(bmp_ary[row_index]);
 
 
-                    preview_crosshair((byte)(StyleNum), (byte)jji2, packed);
+                    preview_crosshair((byte)(StyleNum), (byte)row_index, packed);
 
                     System.Threading.Thread.Sleep(300);
                 }
@@ -1710,10 +1709,10 @@ namespace QUALAFEN {
 
 
             byte[] Data = new byte[32];
-            byte W4_add = 0x82;
+            byte length_byte = 0x82;
             // Length byte for the HID bridge: 0x82 plus count minus 1. For example, a count of 3
             // gives 0x84.
-            W4_add = (byte)(W4_add + System.Convert.ToByte(count - 1));
+            length_byte = (byte)(length_byte + System.Convert.ToByte(count - 1));
             Array.Clear(Data, 0, 32);
             if (VIA_Realtek == 1)
             {
@@ -1723,7 +1722,7 @@ namespace QUALAFEN {
                     
                     // Commands whose first byte is 0xE0 take the branch below. A count of 3 then
                     // gets an extra 0x00 inserted before the value, and its length byte is 0x85.
-                    // Other counts are copied as they are, under the W4_add length byte.
+                    // Other counts are copied as they are, under length_byte.
                     if (ary[0] != 0xE0)
                     {
                         Data[0] = 0x51;
@@ -1748,7 +1747,7 @@ namespace QUALAFEN {
                     else
                     {
                         Data[0] = 0x51;
-                        Data[1] = W4_add;
+                        Data[1] = length_byte;
                         Data[2] = 3;
                         for (k = 0; k < count; k++)
                         {
@@ -1797,11 +1796,11 @@ namespace QUALAFEN {
 
                     if (VIA_Realtek == 2)
                     {
-                        // On this bridge, tm_i milliseconds are waited before and after each
-                        // transfer.
-                        Thread.Sleep(tm_i);
+                        // On this bridge, genesys_delay milliseconds are waited before and after
+                        // each transfer.
+                        Thread.Sleep(genesys_delay);
                         Gen_SetOSD(dev_genesys, unmanagedPointer, count + 4);
-                        Thread.Sleep(tm_i);
+                        Thread.Sleep(genesys_delay);
                     }
                 }
                 finally
@@ -1835,36 +1834,36 @@ namespace QUALAFEN {
         /// </summary>
         public void preview_crosshair(byte style_number, byte y, byte[] little_pic)
         {
-            byte[] preview_num = new byte[40];
-            Array.Clear(preview_num, 0, 40);
+            byte[] frame = new byte[40];
+            Array.Clear(frame, 0, 40);
             int j;
             if (VIA_Realtek == 1)
             {
                 if (dev_realtek != -1)
                 {
 
-                    preview_num[0] = 0x51;
-                    preview_num[1] = 0xa2;
-                    preview_num[2] = 3;
-                    preview_num[3] = 0xE0;
-                    preview_num[4] = 0x36;
-                    preview_num[5] = style_number;
-                    preview_num[6] = 24;
-                    preview_num[7] = y;
-                    preview_num[8] = (byte)color_index;
+                    frame[0] = 0x51;
+                    frame[1] = 0xa2;
+                    frame[2] = 3;
+                    frame[3] = 0xE0;
+                    frame[4] = 0x36;
+                    frame[5] = style_number;
+                    frame[6] = 24;
+                    frame[7] = y;
+                    frame[8] = (byte)color_index;
                     int yy = 9;
                     for (j = 0; j < 27; j++)
                     {
-                        preview_num[(yy + j)] = little_pic[j];
+                        frame[(yy + j)] = little_pic[j];
                     }
 
 
                 
                     // This whole 40-byte buffer is sent: a 9-byte header, 27 data bytes and zero
                     // padding.
-                    byte infSizeInBytes = Convert.ToByte(Marshal.SizeOf(preview_num[0]) * preview_num.Length);
+                    byte infSizeInBytes = Convert.ToByte(Marshal.SizeOf(frame[0]) * frame.Length);
                     IntPtr unmanagedPointer = Marshal.AllocHGlobal(infSizeInBytes);// Copy the array to unmanaged memory.
-                    Marshal.Copy(preview_num, 0, unmanagedPointer, preview_num.Length);
+                    Marshal.Copy(frame, 0, unmanagedPointer, frame.Length);
 
                     int request = HID_i2cwrite(unmanagedPointer, infSizeInBytes, 0x6E, 0x00);
                     if (request != 0)
@@ -1877,40 +1876,40 @@ namespace QUALAFEN {
             }
             else
             {
-                preview_num[0] = 0x6E;
-                preview_num[1] = 0x51;
+                frame[0] = 0x6E;
+                frame[1] = 0x51;
                 // 0x82 + 0x20 = 0xA2, the length byte for the 37-byte frame below: a 10-byte
                 // header plus 27 data bytes.
-                preview_num[2] = 0x82 + 0x20;
+                frame[2] = 0x82 + 0x20;
            
                 
-                preview_num[3] = 3;
-                preview_num[4] = 0xE0;
-                preview_num[5] = 0x36;
-                preview_num[6] = style_number;
-                preview_num[7] = 24;
-                preview_num[8] = y;
-                preview_num[9] = (byte)color_index;
+                frame[3] = 3;
+                frame[4] = 0xE0;
+                frame[5] = 0x36;
+                frame[6] = style_number;
+                frame[7] = 24;
+                frame[8] = y;
+                frame[9] = (byte)color_index;
                 int x = 10;
                 for (j = 0; j < 27; j++)
                 {
-                    preview_num[(x + j)] = little_pic[j];
+                    frame[(x + j)] = little_pic[j];
                 }
 
 
-                int infSizeInBytes2 = Marshal.SizeOf(preview_num[0]) * preview_num.Length;
+                int infSizeInBytes2 = Marshal.SizeOf(frame[0]) * frame.Length;
                 IntPtr unmanagedPointer = Marshal.AllocHGlobal(infSizeInBytes2);// Copy the array to unmanaged memory.
                 try
                 {
-                    Marshal.Copy(preview_num, 0, unmanagedPointer, 37);
+                    Marshal.Copy(frame, 0, unmanagedPointer, 37);
                     if (VIA_Realtek == 0)
                         G_usb_control_msg(dev, 0x40, 0xB2, 0, 0, unmanagedPointer, 37, 1000);
 
                     if (VIA_Realtek == 2)
                     {
-                        Thread.Sleep(tm_i);
+                        Thread.Sleep(genesys_delay);
                         Gen_SetOSD(dev_genesys, unmanagedPointer, 37);
-                        Thread.Sleep(tm_i);
+                        Thread.Sleep(genesys_delay);
                     }
                 }
                 finally
@@ -2068,13 +2067,13 @@ namespace QUALAFEN {
                 if (File.Exists(str + ".dat") == true)
                 {
                     FileStream fs1 = File.Open(str + ".dat", FileMode.OpenOrCreate, FileAccess.ReadWrite);
-                    BinaryReader temp_er = new BinaryReader(fs1);
+                    BinaryReader dat_reader = new BinaryReader(fs1);
 
 
 
-                    myData = temp_er.ReadBytes(2);
+                    myData = dat_reader.ReadBytes(2);
 
-                    temp_er.Close();
+                    dat_reader.Close();
                     fs1.Close();
 
 
@@ -2090,21 +2089,21 @@ namespace QUALAFEN {
                         if (File.Exists(str + ".bin") == true)
                         {
                             FileStream fs = File.Open(str + ".bin", FileMode.OpenOrCreate, FileAccess.ReadWrite);
-                            BinaryReader temp_er2 = new BinaryReader(fs);
+                            BinaryReader bin_reader = new BinaryReader(fs);
                             
                             if (fs.Length != 0)
                             {
-                                temp_er2.BaseStream.Seek(0, SeekOrigin.Begin);
+                                bin_reader.BaseStream.Seek(0, SeekOrigin.Begin);
                                 int i;
 
                                 // Reads exactly 5184 bytes, one per cell. A shorter .bin file
                                 // throws, and the catch below falls back to a blank grid.
                                 for (i = 0; i < 5184; i++)
                                 {
-                                    can_list[i] = temp_er2.ReadByte();
+                                    can_list[i] = bin_reader.ReadByte();
                                 }
 
-                                temp_er2.Close();
+                                bin_reader.Close();
                                 fs.Close();
 
                             }
@@ -2301,7 +2300,7 @@ namespace QUALAFEN {
                 // Custom1.
                 FP.SelectedFiles = "Custom" + (StyleNum + 1).ToString();
                 string file_name;
-                if (((Window)FP).ShowDialog() == true)
+                if (FP.ShowDialog() == true)
                 {
                     FP.GetSelectedItems();
                     if (FP.SelectedFiles != "")
@@ -2330,7 +2329,7 @@ namespace QUALAFEN {
             FP.DefaultPath = txtPath;
             FP.bgColor = "0";
 
-            if (((Window)FP).ShowDialog() == true)
+            if (FP.ShowDialog() == true)
             {
                 FP.GetSelectedItems();
                 if (FP.SelectedFiles != "")

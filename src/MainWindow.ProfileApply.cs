@@ -320,14 +320,14 @@ namespace QUALAFEN
             OSDSet_Struct[] queued = XML2CurrentPageData.ToArray();
             lock_flag = 1;
 
-            byte[] Y_temp = new byte[3];
-            Y_temp[0] = 0xE0;
-            Y_temp[1] = 0x2C;
-            Y_temp[2] = 0x08;
+            byte[] command = new byte[3];
+            command[0] = 0xE0;
+            command[1] = 0x2C;
+            command[2] = 0x08;
 
             // This first command is sent alone, and the long pause lets the display settle before
             // the per-setting commands follow.
-            SetOSD(3, Y_temp);
+            SetOSD(3, command);
 
             System.Threading.Thread.Sleep(1800);
 
@@ -445,8 +445,8 @@ namespace QUALAFEN
 
             Second.SelectedIndex = current_Second_num;
 
-            byte[] Y_temp = new byte[4];
-            Y_temp[0] = 0xE0;
+            byte[] command = new byte[4];
+            command[0] = 0xE0;
 
             // Indexes below 6 are the built-in picture modes kept in XHDList. Higher indexes are
             // user profiles handled elsewhere.

@@ -32,12 +32,12 @@ namespace QUALAFEN
 
             byte n = 0;
             byte[] Draw_buff = new byte[32];
-            byte osd_index = 0;
+            byte length_byte = 0;
 
             // The length byte is 0x80 plus the payload length including the 0x03 opcode. With
             // count 3 this gives 0x84, which equals the fixed value used in the first branch
             // below.
-            osd_index = 0x82; osd_index += System.Convert.ToByte(count - 1);
+            length_byte = 0x82; length_byte += System.Convert.ToByte(count - 1);
 
             // Bytes past the command stay zero, and on the HID path the whole 32-byte buffer is
             // sent, so the trailing bytes must be cleared.
@@ -74,7 +74,7 @@ namespace QUALAFEN
                     else
                     {
                         Draw_buff[0] = 0x51;  // Start +
-                        Draw_buff[1] = osd_index;
+                        Draw_buff[1] = length_byte;
                         Draw_buff[2] = 0x03;
                         for (n = 0; n < count; n++)
                         {

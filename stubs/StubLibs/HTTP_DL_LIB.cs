@@ -1,5 +1,5 @@
 // Stand-in for the outside HTTP download library (namespace HTTP_LIB), which is not in the
-// repository. Written from its callers (MainWindow.12.xaml.cs, MainWindow.13.xaml.cs).
+// repository. Written from its callers (MainWindow.CrosshairAndAppUpdate.cs, MainWindow.UpdateCheck.cs).
 using System;
 using System.Configuration;
 using System.IO;

@@ -1,5 +1,5 @@
 // Stand-in for the outside hardware-monitor tool uthardwaremonitorcmd.exe, which the dashboard
-// runs as "uthardwaremonitorcmd.exe -t All -o all_hwm.xml" (MainWindow.6.xaml.cs, Get_SIV).
+// runs as "uthardwaremonitorcmd.exe -t All -o all_hwm.xml" (MainWindow.Dashboard.cs, Get_SIV).
 // It writes the file named after -o (all_hwm.xml by default) with one element per reading under
 // the root, each with Type, Title, Value and Unit, as DisplayNodes_HW reads them. It writes only
 // what Windows itself can measure and the reader takes for what it is: the dashboard files every

@@ -868,9 +868,9 @@ namespace QUALAFEN
 			}
 
 		}
-		public void GetCurrentBrightness_show(UInt16 wd9a)
+		public void GetCurrentBrightness_show(UInt16 value)
 		{
-			Brightness_Slider.Value = wd9a;
+			Brightness_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentBrightness()
@@ -883,9 +883,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentContrast_show(UInt16 wd9a)
+		public void GetCurrentContrast_show(UInt16 value)
 		{
-			Contrast_Slider.Value = wd9a;
+			Contrast_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentContrast()
@@ -898,9 +898,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentSharpness_show(UInt16 wd9a)
+		public void GetCurrentSharpness_show(UInt16 value)
 		{
-			Sharpness_Slider.Value = wd9a;
+			Sharpness_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentSharpness()
@@ -913,9 +913,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentSuperResolution_show(UInt16 wd9a)
+		public void GetCurrentSuperResolution_show(UInt16 value)
 		{
-			SuperResolution_Slider.Value = wd9a;
+			SuperResolution_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentSuperResolution()
@@ -930,9 +930,9 @@ namespace QUALAFEN
 		}
 
 
-		public void GetCurrentLowBlueLight_show(UInt16 wd9a)
+		public void GetCurrentLowBlueLight_show(UInt16 value)
 		{
-			LowBlueLight_Slider.Value = wd9a;
+			LowBlueLight_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentLowBlueLight()
@@ -946,9 +946,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentBlackEQ_show(UInt16 wd9a)
+		public void GetCurrentBlackEQ_show(UInt16 value)
 		{
-			BlackeQ_Slider.Value = wd9a;
+			BlackeQ_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentBlackEQ()
@@ -962,11 +962,11 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentColorTemperature_show(UInt16 wd9a)
+		public void GetCurrentColorTemperature_show(UInt16 value)
 		{
 			// The raw device value is used directly as the list index, so the list order must
 			// follow the device's value order.
-			Color_temp.SelectedIndex = wd9a;
+			Color_temp.SelectedIndex = value;
 		}
 
 		public UInt16 GetCurrentColorTemperature()
@@ -980,9 +980,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentGamma_show(byte wd9a)
+		public void GetCurrentGamma_show(byte value)
 		{
-			Gamma.SelectedIndex = wd9a;
+			Gamma.SelectedIndex = value;
 		}
 
 		/// <summary>
@@ -1002,9 +1002,9 @@ namespace QUALAFEN
 			return data;
 		}
 
-		public void GetCurrentColorVibrance_show(UInt16 wd9a)
+		public void GetCurrentColorVibrance_show(UInt16 value)
 		{
-			Color_Slider.Value = wd9a;
+			Color_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentColorVibrance()
@@ -1022,9 +1022,9 @@ namespace QUALAFEN
 		/// When the setting is nonzero, the brightness slider is disabled and the aim covers are
 		/// shown.
 		/// </summary>
-		public void GetCurrentDyacOn_show(ushort wd9a)
+		public void GetCurrentDyacOn_show(ushort value)
 		{
-			if (wd9a == 0)
+			if (value == 0)
 			{
 				DyAC_OnOff_off.Background = Col_Sel.Foreground;
 				DyAC_OnOff_off.Opacity = 1;
@@ -1058,9 +1058,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentOverDriver_show(ushort wd9a)
+		public void GetCurrentOverDriver_show(ushort value)
 		{
-			Overdriver.SelectedIndex = wd9a;
+			Overdriver.SelectedIndex = value;
 		}
 
 		public UInt16 GetCurrentOverDriver()
@@ -1074,9 +1074,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentCrosshair_show(ushort wd9a)
+		public void GetCurrentCrosshair_show(ushort value)
 		{
-			if (wd9a == 0)
+			if (value == 0)
 			{
 				Crosshair_off.Background = Col_Sel.Foreground;
 				Crosshair_on.Background = Col_Sel.Background;
@@ -1101,9 +1101,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentFreeSync_show(ushort wd9a)
+		public void GetCurrentFreeSync_show(ushort value)
 		{
-			if (wd9a == 0)
+			if (value == 0)
 			{
 				FreeSync_off.Background = Col_Sel.Foreground;
 				FreeSync_on.Background = Col_Sel.Background;
@@ -1133,9 +1133,9 @@ namespace QUALAFEN
 		/// PIP and 2 selects PBP. Any other nonzero value enables the controls without selecting
 		/// either one.
 		/// </summary>
-		public void GetCurrentPIP_PBP_ON_OFF_show(ushort wd9a)
+		public void GetCurrentPIP_PBP_ON_OFF_show(ushort value)
 		{
-			if (wd9a == 0)
+			if (value == 0)
 			{
 				PIP_PBP_ON_off.Background = Col_Sel.Foreground;
 				PIP_PBP_ON_on.Background = Col_Sel.Background;
@@ -1172,13 +1172,13 @@ namespace QUALAFEN
 				DisplaySW.Opacity = 1;
 				AudioSW.Opacity = 1;
 
-				if (wd9a == 1)
+				if (value == 1)
 				{
 					PBP_OnOff.Background = Col_Sel.Background;
 					PIP_OnOff.Background = Col_Sel.Foreground;
 					PIP_OnOff.Foreground = System.Windows.Media.Brushes.White;
 				}
-				else if (wd9a == 2)
+				else if (value == 2)
 				{
 					PIP_OnOff.Background = Col_Sel.Background;
 					PBP_OnOff.Background = Col_Sel.Foreground;
@@ -1255,11 +1255,11 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentPBPSouce_show(ushort wd9a)
+		public void GetCurrentPBPSouce_show(ushort value)
 		{
 			if ((Monitor_Model == "GBT270C") || (Monitor_Model == "GBT270D"))
 			{
-				switch (wd9a)
+				switch (value)
 				{
 					case 0x0000:
 						PBPSource.SelectedIndex = 1;
@@ -1279,7 +1279,7 @@ namespace QUALAFEN
 			}
 			else
 			{
-				switch (wd9a)
+				switch (value)
 				{
 					case 0x0000:
 						PBPSource.SelectedIndex = 1;
@@ -1307,14 +1307,14 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentPBPDisplaySW_show(ushort wd9a)
+		public void GetCurrentPBPDisplaySW_show(ushort value)
 		{
-			if (wd9a == 0)
+			if (value == 0)
 			{
 				DisplaySW.Background = Col_Sel.Background;
 				DisplaySW.Foreground = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 125, 125, 125));
 			}
-			else if (wd9a == 1)
+			else if (value == 1)
 			{
 				DisplaySW.Background = Col_Sel.Foreground;
 				DisplaySW.Foreground = System.Windows.Media.Brushes.White;
@@ -1331,13 +1331,13 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentPBPAudioSW_show(ushort wd9a)
+		public void GetCurrentPBPAudioSW_show(ushort value)
 		{
-			if (wd9a == 0)
+			if (value == 0)
 			{
 				AudioSW.Background = Col_Sel.Background;
 			}
-			else if (wd9a == 1)
+			else if (value == 1)
 			{
 				AudioSW.Background = Col_Sel.Foreground;
 			}
@@ -1353,11 +1353,11 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentPIPSize_show(ushort wd9a)
+		public void GetCurrentPIPSize_show(ushort value)
 		{
 			// The list is in reverse order from the device codes: code 0 maps to index 2 and code
 			// 2 maps to index 0.
-			switch (wd9a)
+			switch (value)
 			{
 
 				case 0x0000:     // small
@@ -1387,9 +1387,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentPIPLocation_show(ushort wd9a)
+		public void GetCurrentPIPLocation_show(ushort value)
 		{
-			PIP_Location.SelectedIndex = wd9a;
+			PIP_Location.SelectedIndex = value;
 		}
 		public UInt16 GetCurrentPIPLocation()
 		{

@@ -244,12 +244,12 @@ namespace QUALAFEN
         /// </summary>
         public void FillMonitorFreq()
         {
-            DEVMODE EnuMdS1 = new DEVMODE();
-            EnuMdS1.dmSize = (short)System.Runtime.InteropServices.Marshal.SizeOf(typeof(DEVMODE));
+            DEVMODE devMode = new DEVMODE();
+            devMode.dmSize = (short)System.Runtime.InteropServices.Marshal.SizeOf(typeof(DEVMODE));
             string name = MonitorDev[Current_Monitor_Index].SELTEVIAMonitorFreq.ddDeviceName;
-            for (int iMode = 0; NativeMethods.EnumDisplaySettings(name, iMode, ref EnuMdS1) != 0; iMode++)
+            for (int iMode = 0; NativeMethods.EnumDisplaySettings(name, iMode, ref devMode) != 0; iMode++)
             {
-                int fqr = EnuMdS1.dmDisplayFrequency;
+                int fqr = devMode.dmDisplayFrequency;
                 Freq_Resoultion_UI RU = FreqUI.Find(f => f.freq == fqr);
                 if (RU == null)
                 {
@@ -259,9 +259,9 @@ namespace QUALAFEN
                     Freq_Selection.Items.Add(fqr.ToString());
                 }
                 Resulution_Freq RF = new Resulution_Freq();
-                RF.width = EnuMdS1.dmPelsWidth;
-                RF.height = EnuMdS1.dmPelsHeight;
-                RF.bit = EnuMdS1.dmBitsPerPel;
+                RF.width = devMode.dmPelsWidth;
+                RF.height = devMode.dmPelsHeight;
+                RF.bit = devMode.dmBitsPerPel;
                 RF.iMode = iMode;
                 RU.Res_Freq.Add(RF);
                 String text = String.Format("{0:d} x {1:d}, {2:d} bits ", RF.width, RF.height, RF.bit);
@@ -272,10 +272,10 @@ namespace QUALAFEN
             }
             Freq_Selection.SelectionChanged -= Freq_Selection_SelectionChanged;
             Resolution.SelectionChanged -= Resolution_SelectionChanged;
-            if (NativeMethods.EnumDisplaySettings(name, -1, ref EnuMdS1) != 0)
+            if (NativeMethods.EnumDisplaySettings(name, -1, ref devMode) != 0)
             {
-                Freq_Selection.SelectedItem = EnuMdS1.dmDisplayFrequency.ToString();
-                Resolution.SelectedItem = String.Format("{0:d} x {1:d}, {2:d} bits ", EnuMdS1.dmPelsWidth, EnuMdS1.dmPelsHeight, EnuMdS1.dmBitsPerPel);
+                Freq_Selection.SelectedItem = devMode.dmDisplayFrequency.ToString();
+                Resolution.SelectedItem = String.Format("{0:d} x {1:d}, {2:d} bits ", devMode.dmPelsWidth, devMode.dmPelsHeight, devMode.dmBitsPerPel);
             }
             Freq_Selection.SelectionChanged += Freq_Selection_SelectionChanged;
             Resolution.SelectionChanged += Resolution_SelectionChanged;
@@ -325,30 +325,30 @@ namespace QUALAFEN
                         if (text == text_compare)
                         {
 
-                            DEVMODE EnuMdS1 = new DEVMODE();
-                            EnuMdS1.dmSize = (short)System.Runtime.InteropServices.Marshal.SizeOf(typeof(DEVMODE));
+                            DEVMODE devMode = new DEVMODE();
+                            devMode.dmSize = (short)System.Runtime.InteropServices.Marshal.SizeOf(typeof(DEVMODE));
 
                             int EnumResult;
 
                             // iMode is the mode index used when the list was built.
-                            // EnumDisplaySettings fills EnuMdS1 with that mode and returns 0 if
+                            // EnumDisplaySettings fills devMode with that mode and returns 0 if
                             // the index is not valid for this device.
                             int iMode = RF[j].iMode;
-                            EnumResult = NativeMethods.EnumDisplaySettings(Dev.SELTEVIAMonitorFreq.ddDeviceName, iMode, ref EnuMdS1);
+                            EnumResult = NativeMethods.EnumDisplaySettings(Dev.SELTEVIAMonitorFreq.ddDeviceName, iMode, ref devMode);
 
                             if (EnumResult != 0)
                             {
                                 // Width, height, depth and rate are overwritten on top of the
                                 // enumerated mode, so the other DEVMODE fields keep the driver's
                                 // values.
-                                EnuMdS1.dmPelsHeight = RF[j].height;
-                                EnuMdS1.dmBitsPerPel = RF[j].bit;
-                                EnuMdS1.dmPelsWidth = RF[j].width;
-                                EnuMdS1.dmDisplayFrequency = fqr;
+                                devMode.dmPelsHeight = RF[j].height;
+                                devMode.dmBitsPerPel = RF[j].bit;
+                                devMode.dmPelsWidth = RF[j].width;
+                                devMode.dmDisplayFrequency = fqr;
                                 // CDS_UPDATEREGISTRY applies the mode now and also stores it in
                                 // the registry, so it outlasts a restart. The result code in ires
                                 // is not checked.
-                                int ires = NativeMethods.ChangeDisplaySettingsEx(Dev.SELTEVIAMonitorFreq.ddDeviceName, ref EnuMdS1, new IntPtr(0), DisplaySettingsFlags.CDS_UPDATEREGISTRY, new IntPtr(0));
+                                int ires = NativeMethods.ChangeDisplaySettingsEx(Dev.SELTEVIAMonitorFreq.ddDeviceName, ref devMode, new IntPtr(0), DisplaySettingsFlags.CDS_UPDATEREGISTRY, new IntPtr(0));
                             }
                         }
                     }

@@ -470,25 +470,25 @@ namespace QUALAFEN
             // visible, editable state.
             HotKeyList_Select = HotKeyList.Items.Count - 1;
 
-            HotKey_item hki2 = new HotKey_item();
-            hki2 = (HotKey_item)HotKeyList.Items[HotKeyList_Select];
+            HotKey_item selected_item = new HotKey_item();
+            selected_item = (HotKey_item)HotKeyList.Items[HotKeyList_Select];
 
-            hki2.border_color = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 255, 255, 255));
-            hki2.hot_key_del_enable = true;
-            hki2.hot_key_add_enable = false;
-            hki2.alt_enable = true;
-            hki2.ctrl_enable = true;
-            hki2.shift_enable = true;
-            hki2.hot_enable = true;
-            hki2.Hot_key_cover = Visibility.Hidden;
-            HotKeyList.Items[HotKeyList_Select] = hki2;
+            selected_item.border_color = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 255, 255, 255));
+            selected_item.hot_key_del_enable = true;
+            selected_item.hot_key_add_enable = false;
+            selected_item.alt_enable = true;
+            selected_item.ctrl_enable = true;
+            selected_item.shift_enable = true;
+            selected_item.hot_enable = true;
+            selected_item.Hot_key_cover = Visibility.Hidden;
+            HotKeyList.Items[HotKeyList_Select] = selected_item;
             HotKeyList.Items.Refresh();
 
             // Every other row has its cover flag cleared, and only the new row keeps its own.
             Disable_Right_ListView(HotKeyList_Select);
 
 
-            HotKeyList.ScrollIntoView(hki2);
+            HotKeyList.ScrollIntoView(selected_item);
 
             // The used left entry loses its border and is marked as no longer available.
             item.left_border_color = null;

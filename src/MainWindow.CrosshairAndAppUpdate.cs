@@ -22,7 +22,7 @@ namespace QUALAFEN {
     /// </summary>
     public partial class MainWindow : Window
     {
-        private void Cross2_MouseDown(object sender, RoutedEventArgs e)
+        private void Cross_Click(object sender, RoutedEventArgs e)
         {
             Byte[] Bar0_byte = new Byte[3] { 0, 0, 0 };
 

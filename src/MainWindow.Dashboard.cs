@@ -161,11 +161,11 @@ namespace QUALAFEN
             // does not send commands.
             if (program_start_flag == 1)
             {
-                int aaa = PBPSource.SelectedIndex;
+                int index = PBPSource.SelectedIndex;
 
                 if (Monitor_Model == "GBT270C" || Monitor_Model == "GBT270D")
                 {
-                    switch (aaa)
+                    switch (index)
                     {
                         case 0: writebuffer[2] = 2; break;//DP2
                         case 1: writebuffer[2] = 0; break;  //DP1
@@ -179,7 +179,7 @@ namespace QUALAFEN
 
                 else
                 {
-                    switch (aaa)
+                    switch (index)
                     {
                         case 0: writebuffer[2] = 2; break;//DP2
                         case 1: writebuffer[2] = 0; break;  //DP1
@@ -208,10 +208,10 @@ namespace QUALAFEN
 
             if (program_start_flag == 1)
             {
-                int aaa = PIP_Size.SelectedIndex;
+                int index = PIP_Size.SelectedIndex;
                 // The list order is the reverse of the monitor's size codes: index 0 sends 2 and
                 // index 2 sends 0.
-                switch (aaa)
+                switch (index)
                 {
                     case 0: writebuffer[2] = 2; break;
                     case 1: writebuffer[2] = 1; break;
@@ -236,9 +236,9 @@ namespace QUALAFEN
             writebuffer[1] = (byte)EC_Cmd_OSD.ecOSD_SETPIP_Location;
             if (program_start_flag == 1)
             {
-                int aaa = PIP_Location.SelectedIndex;
+                int index = PIP_Location.SelectedIndex;
                 // The list index equals the monitor's position code, from 0 to 3.
-                switch (aaa)
+                switch (index)
                 {
                     case 0: writebuffer[2] = 0; break;
                     case 1: writebuffer[2] = 1; break;

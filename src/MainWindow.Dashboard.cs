@@ -1054,8 +1054,8 @@ namespace QUALAFEN
             SIV siv1 = new SIV();
             foreach (XmlNode node1 in nodeList)
             {
-                string imgName = node1.Name;
-                switch (imgName)
+                string nodeName = node1.Name;
+                switch (nodeName)
                 {
                     case "Type":
                         siv1.type = node1.InnerText;

@@ -722,36 +722,36 @@ namespace QUALAFEN
                     // the last one wins.
                     for (i = 0; i < hw_siv.Count; i++)
                     {
-                        SIV adapter = new SIV();
-                        adapter = hw_siv[i];
-                        if (adapter.Title.Contains("CPU"))
+                        SIV reading = new SIV();
+                        reading = hw_siv[i];
+                        if (reading.Title.Contains("CPU"))
                         {
-                            if (adapter.Unit == "RPM")
+                            if (reading.Unit == "RPM")
                             {
-                                CPU_fan = adapter.Value;
+                                CPU_fan = reading.Value;
                             }
                             else
                             {
-                                CPU_temp = adapter.Value;
+                                CPU_temp = reading.Value;
                             }
                         }
-                        else if (adapter.Title.Contains("GPU"))
+                        else if (reading.Title.Contains("GPU"))
                         {
-                            if (adapter.Unit == "RPM")
+                            if (reading.Unit == "RPM")
                             {
-                                GPU_fan = adapter.Value;
+                                GPU_fan = reading.Value;
                             }
-                            else if (adapter.Unit == "%")
+                            else if (reading.Unit == "%")
                             {
-                                GPU_usage = adapter.Value;
+                                GPU_usage = reading.Value;
                             }
-                            else if (adapter.Unit == "MHz")
+                            else if (reading.Unit == "MHz")
                             {
-                                GPU_freq = adapter.Value;
+                                GPU_freq = reading.Value;
                             }
                             else
                             {
-                                GPU_temp = adapter.Value;
+                                GPU_temp = reading.Value;
                             }
                         }
                     }

@@ -19,7 +19,7 @@ namespace QUALAFEN
     {
         /// <summary>
         /// Shows the dashboard on/off state. A value of 0 means off and any other value means on.
-        /// Both branches stop a running dashboard thread first, so at most one MyBackgroundTask
+        /// Both branches stop a running dashboard thread first, so at most one StartDashboardTimer
         /// thread is left running afterwards.
         /// </summary>
         public void GetCurrentDASHOn_show(ushort wd9a)
@@ -49,7 +49,7 @@ namespace QUALAFEN
                 DASH_On_off.Background = Col_Sel.Background;
                 dashboard_label.Foreground = Col_Sel.Foreground;
                 // The old dashboard thread has to be stopped before a new one is created. Without
-                // this, two MyBackgroundTask threads could run at once.
+                // this, two StartDashboardTimer threads could run at once.
                 if (Dash_thread != null && Dash_thread.IsAlive)
                 {
                     Dash_thread.Abort();
@@ -64,7 +64,7 @@ namespace QUALAFEN
                 DPI_thread.IsBackground = true;
                 DPI_thread.Start();
 
-                Dash_thread = new System.Threading.Thread(MyBackgroundTask);
+                Dash_thread = new System.Threading.Thread(StartDashboardTimer);
                 Dash_thread.IsBackground = true;
                 Dash_thread.Start();
 

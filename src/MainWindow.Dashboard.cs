@@ -328,7 +328,7 @@ namespace QUALAFEN
         /// The Tick handler is added only while timer1_is_running is 0. Otherwise, each restart
         /// would stack another Show_siv handler and poll more than once a second.
         /// </summary>
-        public void MyBackgroundTask()
+        public void StartDashboardTimer()
         {
             if (timer1_is_running == 0)
             {
@@ -382,7 +382,7 @@ namespace QUALAFEN
                 // first poll sees their results.
                 GetCurrent_Status_50();
                 GetCurrent_Status_51();
-                Dash_thread = new Thread(MyBackgroundTask);
+                Dash_thread = new Thread(StartDashboardTimer);
                 Dash_thread.IsBackground = true;
                 Dash_thread.Start();
             }

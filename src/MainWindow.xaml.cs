@@ -209,20 +209,20 @@ namespace QUALAFEN
 
 				Marshal.Copy(buffer1IN, data51, 0, 36);
 
-				byte[] DATAAA = new byte[50];
+				byte[] model_bytes = new byte[50];
 
 				int i = 0;
 				while (data51[7 + i] != 0)
 				{
-					DATAAA[i] = data51[7 + i];
+					model_bytes[i] = data51[7 + i];
 					i++;
 				}
 
-				DATAAA[i] = 0x00;
+				model_bytes[i] = 0x00;
 
-				String str112 = System.Text.Encoding.ASCII.GetString(DATAAA, 0, i);
+				String model_name = System.Text.Encoding.ASCII.GetString(model_bytes, 0, i);
 
-				return str112;
+				return model_name;
 			}
 			catch
 			{
@@ -271,20 +271,20 @@ namespace QUALAFEN
 
 				Marshal.Copy(buffer1, data51, 0, 36);
 
-				byte[] DATAAA = new byte[50];
+				byte[] model_bytes = new byte[50];
 
 				int i = 0;
 				while (data51[7 + i] != 0)
 				{
-					DATAAA[i] = data51[7 + i];
+					model_bytes[i] = data51[7 + i];
 					i++;
 				}
 
-				DATAAA[i] = 0x00;
+				model_bytes[i] = 0x00;
 
-				String str112 = System.Text.Encoding.ASCII.GetString(DATAAA, 0, i);
+				String model_name = System.Text.Encoding.ASCII.GetString(model_bytes, 0, i);
 
-				return str112;
+				return model_name;
 			}
 			catch
 			{
@@ -358,20 +358,20 @@ namespace QUALAFEN
 					}
 				}
 
-				byte[] DATAAA = new byte[50];
+				byte[] model_bytes = new byte[50];
 
 				int i = 0;
 				while (data51[7 + i] != 0)
 				{
-					DATAAA[i] = data51[7 + i];
+					model_bytes[i] = data51[7 + i];
 					i++;
 				}
 
-				DATAAA[i] = 0x00;
+				model_bytes[i] = 0x00;
 
-				String str112 = System.Text.Encoding.ASCII.GetString(DATAAA, 0, i);
+				String model_name = System.Text.Encoding.ASCII.GetString(model_bytes, 0, i);
 
-				return str112;
+				return model_name;
 			}
 			catch
 			{

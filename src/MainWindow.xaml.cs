@@ -195,7 +195,7 @@ namespace QUALAFEN
 			IntPtr buffer1 = Marshal.AllocHGlobal(bufsize);
 			IntPtr buffer1IN = Marshal.AllocHGlobal(36);
 
-			byte[] data51 = new byte[36];
+			byte[] reply = new byte[36];
 			try
 			{
 				Marshal.Copy(Genesys_BUF_out, 0, buffer1, Genesys_BUF_out.Length);
@@ -207,14 +207,14 @@ namespace QUALAFEN
 				Gen_GetOSD(iHandle, buffer1, 6, buffer1IN, 36);
 				Thread.Sleep(150);
 
-				Marshal.Copy(buffer1IN, data51, 0, 36);
+				Marshal.Copy(buffer1IN, reply, 0, 36);
 
 				byte[] model_bytes = new byte[50];
 
 				int i = 0;
-				while (data51[7 + i] != 0)
+				while (reply[7 + i] != 0)
 				{
-					model_bytes[i] = data51[7 + i];
+					model_bytes[i] = reply[7 + i];
 					i++;
 				}
 
@@ -264,19 +264,19 @@ namespace QUALAFEN
 				Array.Clear(Genesys_BUF_out, 0, 36);
 				Marshal.Copy(Genesys_BUF_out, 0, buffer1, Genesys_BUF_out.Length);
 
-				byte[] data51 = new byte[36];
+				byte[] reply = new byte[36];
 
 				G_usb_control_msg(dev, 0xC0, 0xA2, 0, 0x6f, buffer1, 36, 1000);
 				Thread.Sleep(350);
 
-				Marshal.Copy(buffer1, data51, 0, 36);
+				Marshal.Copy(buffer1, reply, 0, 36);
 
 				byte[] model_bytes = new byte[50];
 
 				int i = 0;
-				while (data51[7 + i] != 0)
+				while (reply[7 + i] != 0)
 				{
-					model_bytes[i] = data51[7 + i];
+					model_bytes[i] = reply[7 + i];
 					i++;
 				}
 
@@ -304,7 +304,7 @@ namespace QUALAFEN
 			Array.Clear(Realtek_BUF_out, 0, 36);
 			Array.Clear(Realtek_BUF_in, 0, 36);
 
-			byte[] data51 = new byte[36];
+			byte[] reply = new byte[36];
 
 			int flag2 = 1;
 			try
@@ -350,9 +350,9 @@ namespace QUALAFEN
 
 					Thread.Sleep(150);
 
-					Marshal.Copy(buffer1, data51, 0, 12);
+					Marshal.Copy(buffer1, reply, 0, 12);
 
-					if ((data51[3] != 0x50) && (data51[0] != 0x00))
+					if ((reply[3] != 0x50) && (reply[0] != 0x00))
 					{
 						flag2 = 0;
 					}
@@ -361,9 +361,9 @@ namespace QUALAFEN
 				byte[] model_bytes = new byte[50];
 
 				int i = 0;
-				while (data51[7 + i] != 0)
+				while (reply[7 + i] != 0)
 				{
-					model_bytes[i] = data51[7 + i];
+					model_bytes[i] = reply[7 + i];
 					i++;
 				}
 
@@ -690,7 +690,7 @@ namespace QUALAFEN
 				// is count + 4 bytes. The remaining bytes of the native buffer are not set here.
 				Marshal.Copy(Hid_in, 0, buffer1, count + 4);
 
-				byte[] data51 = new byte[12];
+				byte[] reply = new byte[12];
 
 				if (VIA_RealTek == 0)
 				{
@@ -710,7 +710,7 @@ namespace QUALAFEN
 					G_usb_control_msg(dev, 0xC0, 0xA2, 0, 0x6f, buffer1, 12, 1000);
 					Thread.Sleep(150);
 
-					Marshal.Copy(buffer1, data51, 0, 12);
+					Marshal.Copy(buffer1, reply, 0, 12);
 				}
 
 				if (VIA_RealTek == 2)
@@ -721,16 +721,16 @@ namespace QUALAFEN
 
 					Gen_GetOSD(dev_genesys, buffer1, count + 4, buffer1IN, 12);
 					Thread.Sleep(80);
-					Marshal.Copy(buffer1IN, data51, 0, 12);
+					Marshal.Copy(buffer1IN, reply, 0, 12);
 				}
 
-				String data112 = BitConverter.ToString(data51);
+				String data112 = BitConverter.ToString(reply);
 
 
 				// The reply value is big-endian in bytes 9 and 10.
-				OSD16_data = data51[9];
+				OSD16_data = reply[9];
 				OSD16_data <<= 8;
-				OSD16_data += data51[10];
+				OSD16_data += reply[10];
 			}
 			return OSD16_data;
 		}

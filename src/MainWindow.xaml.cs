@@ -134,15 +134,15 @@ namespace QUALAFEN
 					dev = A_MonitorDev.via_dev_handle;
 					VIA_RealTek = 0;
 
-					byte[] buffer51 = new byte[3];
-					buffer51[0] = 0xe0;
-					buffer51[1] = 0x64;
-					buffer51[2] = value;
+					byte[] cmd_osd = new byte[3];
+					cmd_osd[0] = 0xe0;
+					cmd_osd[1] = 0x64;
+					cmd_osd[2] = value;
 					// The write sends all three bytes, including value. The read that follows
 					// sends only the first two bytes, which form the setting code.
-					SetOSD(3, buffer51);
+					SetOSD(3, cmd_osd);
 
-					UInt16 num = GetOSD(2, buffer51);
+					UInt16 num = GetOSD(2, cmd_osd);
 					A_MonitorDev.Soc_num = num;
 				}
 			}
@@ -158,13 +158,13 @@ namespace QUALAFEN
 
 					VIA_RealTek = 1;
 
-					byte[] buffer51 = new byte[3];
-					buffer51[0] = 0xe0;
-					buffer51[1] = 0x64;
-					buffer51[2] = value;
-					SetOSD(3, buffer51);
+					byte[] cmd_osd = new byte[3];
+					cmd_osd[0] = 0xe0;
+					cmd_osd[1] = 0x64;
+					cmd_osd[2] = value;
+					SetOSD(3, cmd_osd);
 
-					UInt16 num = GetOSD(2, buffer51);
+					UInt16 num = GetOSD(2, cmd_osd);
 					A_MonitorDev.Soc_num = num;
 				}
 			}

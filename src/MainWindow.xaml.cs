@@ -662,7 +662,6 @@ namespace QUALAFEN
 					}
 
 
-					String data112888 = BitConverter.ToString(realtek_read);
 					// The Realtek reply is big-endian in bytes 8 and 9. For example, 0x01 and 0x2C
 					// give 0x012C, which is 300.
 					OSD16_data = realtek_read[8];
@@ -724,7 +723,6 @@ namespace QUALAFEN
 					Marshal.Copy(buffer1IN, reply, 0, 12);
 				}
 
-				String data112 = BitConverter.ToString(reply);
 
 
 				// The reply value is big-endian in bytes 9 and 10.

@@ -24,7 +24,7 @@ namespace QUALAFEN {
     {
         private void Cross_Click(object sender, RoutedEventArgs e)
         {
-            Byte[] Bar0_byte = new Byte[3] { 0, 0, 0 };
+            Byte[] cmd_osd = new Byte[3] { 0, 0, 0 };
 
             Button b1 = sender as Button;
             // 取得事件的名稱
@@ -37,10 +37,10 @@ namespace QUALAFEN {
 
                     Clear_CrossImg();
 
-                    Bar0_byte[0] = 0xE0;
-                    Bar0_byte[1] = 0x37;
-                    Bar0_byte[2] = 0x02;
-                    SetOSD(3, Bar0_byte);
+                    cmd_osd[0] = 0xE0;
+                    cmd_osd[1] = 0x37;
+                    cmd_osd[2] = 0x02;
+                    SetOSD(3, cmd_osd);
 
                     Crosshair_on.Background = Col_Sel.Foreground;
                     Crosshair_off.Background = Col_Sel.Background;
@@ -60,10 +60,10 @@ namespace QUALAFEN {
 
                     Clear_CrossImg();
 
-                    Bar0_byte[0] = 0xE0;
-                    Bar0_byte[1] = 0x37;
-                    Bar0_byte[2] = 0x03;
-                    SetOSD(3, Bar0_byte);
+                    cmd_osd[0] = 0xE0;
+                    cmd_osd[1] = 0x37;
+                    cmd_osd[2] = 0x03;
+                    SetOSD(3, cmd_osd);
 
                     Crosshair_on.Background = Col_Sel.Foreground;
                     Crosshair_off.Foreground = Brushes.White;
@@ -84,10 +84,10 @@ namespace QUALAFEN {
 
                     Clear_CrossImg();
 
-                    Bar0_byte[0] = 0xE0;
-                    Bar0_byte[1] = 0x37;
-                    Bar0_byte[2] = 0x04;
-                    SetOSD(3, Bar0_byte);
+                    cmd_osd[0] = 0xE0;
+                    cmd_osd[1] = 0x37;
+                    cmd_osd[2] = 0x04;
+                    SetOSD(3, cmd_osd);
 
                     Crosshair_on.Background = Col_Sel.Foreground;
                     Crosshair_off.Background = Col_Sel.Background;
@@ -104,8 +104,8 @@ namespace QUALAFEN {
                     break;
 
             }
-            CurrentPage.Crosshair_index = Bar0_byte[2].ToString();
-            current_crosshair_index = Bar0_byte[2];
+            CurrentPage.Crosshair_index = cmd_osd[2].ToString();
+            current_crosshair_index = cmd_osd[2];
         }
 
         private void Cross_Edit_Click(object sender, RoutedEventArgs e)

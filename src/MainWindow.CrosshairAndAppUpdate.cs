@@ -37,7 +37,7 @@ namespace QUALAFEN {
 
                     Clear_CrossImg();
 
-                    cmd_osd[0] = 0xE0;
+                    cmd_osd[0] = CCCMD_NoKey;
                     cmd_osd[1] = 0x37;
                     cmd_osd[2] = 0x02;
                     SetOSD(3, cmd_osd);
@@ -60,7 +60,7 @@ namespace QUALAFEN {
 
                     Clear_CrossImg();
 
-                    cmd_osd[0] = 0xE0;
+                    cmd_osd[0] = CCCMD_NoKey;
                     cmd_osd[1] = 0x37;
                     cmd_osd[2] = 0x03;
                     SetOSD(3, cmd_osd);
@@ -84,7 +84,7 @@ namespace QUALAFEN {
 
                     Clear_CrossImg();
 
-                    cmd_osd[0] = 0xE0;
+                    cmd_osd[0] = CCCMD_NoKey;
                     cmd_osd[1] = 0x37;
                     cmd_osd[2] = 0x04;
                     SetOSD(3, cmd_osd);

@@ -38,7 +38,7 @@ namespace QUALAFEN
             // SetOSD says how many of these bytes are sent.
             byte[] cmd_osd = new byte[4];
 
-            cmd_osd[0] = 0xE0;
+            cmd_osd[0] = CCCMD_NoKey;
 
             // A hotkey is being picked in the list, so the press is ignored and no monitor command
             // goes out.
@@ -942,7 +942,7 @@ namespace QUALAFEN
 
                             int count = 0;
                             Novatek_run_flag = 1;
-                            cmd_osd[0] = 0xE0;
+                            cmd_osd[0] = CCCMD_NoKey;
                             cmd_osd[1] = 0x0A;
                             states = GetCurrentDyacOn();
 
@@ -1197,7 +1197,7 @@ namespace QUALAFEN
                 default:
                     byte[] cmd_osd = new byte[4];
                     lock_flag = 1;
-                    cmd_osd[0] = 0xE0;
+                    cmd_osd[0] = CCCMD_NoKey;
                     // HDR is read with lock_flag set, so the hotkey hook's state reads do not
                     // interleave with this one.
                     HDR_Flag = GetCurrentHDR();

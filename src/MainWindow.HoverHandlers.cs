@@ -606,7 +606,7 @@ namespace QUALAFEN
             Cross1_img.Source = cross1_click_bk_img;
 
             // The three crosshair commands differ only in the third byte: 0x02, 0x03 and 0x04.
-            data[0] = 0xE0;
+            data[0] = CCCMD_NoKey;
             data[1] = 0x37;
             data[2] = 0x02;
             // The length passed to SetOSD matches the three-byte array.
@@ -636,7 +636,7 @@ namespace QUALAFEN
             Clear_CrossImg();
             Cross2_img.Source = cross2_click_bk_img;
 
-            data[0] = 0xE0;
+            data[0] = CCCMD_NoKey;
             data[1] = 0x37;
             data[2] = 0x03;
             SetOSD(3, data);
@@ -662,7 +662,7 @@ namespace QUALAFEN
             byte[] data = new byte[3];
             Clear_CrossImg();
             Cross3_img.Source = cross3_click_bk_img;
-            data[0] = 0xE0;
+            data[0] = CCCMD_NoKey;
             data[1] = 0x37;
             data[2] = 0x04;
             SetOSD(3, data);

@@ -135,7 +135,7 @@ namespace QUALAFEN
 					VIA_RealTek = 0;
 
 					byte[] cmd_osd = new byte[3];
-					cmd_osd[0] = 0xe0;
+					cmd_osd[0] = CCCMD_NoKey;
 					cmd_osd[1] = 0x64;
 					cmd_osd[2] = value;
 					// The write sends all three bytes, including value. The read that follows
@@ -159,7 +159,7 @@ namespace QUALAFEN
 					VIA_RealTek = 1;
 
 					byte[] cmd_osd = new byte[3];
-					cmd_osd[0] = 0xe0;
+					cmd_osd[0] = CCCMD_NoKey;
 					cmd_osd[1] = 0x64;
 					cmd_osd[2] = value;
 					SetOSD(3, cmd_osd);
@@ -919,7 +919,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentSuperResolution()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x0d;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -936,7 +936,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentLowBlueLight()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x0b;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -952,7 +952,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentBlackEQ()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x02;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -970,7 +970,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentColorTemperature()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x03;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -990,7 +990,7 @@ namespace QUALAFEN
 		public byte GetCurrentGamma()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x07;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1008,7 +1008,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentColorVibrance()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x08;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1048,7 +1048,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentDyacOn()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x0a;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1064,7 +1064,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentOverDriver()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x09;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1091,7 +1091,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentCrosshair()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x37;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1118,7 +1118,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentFreeSync()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x0c;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1246,7 +1246,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentPIP_PBP_ON_OFF()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x0e;
 			UInt16 osd = GetOSD(2, bb);
 
@@ -1297,7 +1297,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentPBPSouce()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x0f;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1321,7 +1321,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentPBPDisplaySW()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x10;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1343,7 +1343,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentPBPAudioSW()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x13;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1377,7 +1377,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentPIPSize()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x14;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1392,7 +1392,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentPIPLocation()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x15;
 
 			UInt16 osd = GetOSD(2, bb);

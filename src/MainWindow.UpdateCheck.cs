@@ -892,12 +892,12 @@ namespace QUALAFEN
         }
 
          // Profile use
-        public void Profile_Input_a_node(string node_name)
+        public void Profile_Input_File(string file_name)
         {
             try
             {
                 XmlDocument doc2 = new XmlDocument();
-                doc2.Load(System.IO.Path.Combine(System.Environment.CurrentDirectory, node_name));
+                doc2.Load(System.IO.Path.Combine(System.Environment.CurrentDirectory, file_name));
 
                 XmlNode rootNode = doc2.DocumentElement;
 
@@ -935,7 +935,7 @@ namespace QUALAFEN
                     if (picker.SelectedFiles != "")
                     {
                         string Path = picker.SelectFolder + "\\" + picker.SelectedFiles;
-                        Profile_Input_a_node(Path);
+                        Profile_Input_File(Path);
                     }
                 }
             }

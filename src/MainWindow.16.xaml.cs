@@ -183,7 +183,7 @@ namespace QUALAFEN
 
 
         /// <summary>
-        /// The button caption is the state: "Stop" halts timer99 and "Start" starts it. Each start
+        /// The button caption is the state: "Stop" halts timerKVMStatus and "Start" starts it. Each start
         /// first removes the Get_KVM_Status handler it adds, so each tick calls it once.
         /// </summary>
         private void kvm_start_Click(object sender, RoutedEventArgs e)
@@ -193,7 +193,7 @@ namespace QUALAFEN
 
             if (data == "Stop")
             {
-                timer99.Stop();
+                timerKVMStatus.Stop();
                 kvm_start.Content = "Start";
             }
             if (data == "Start")
@@ -205,10 +205,10 @@ namespace QUALAFEN
                     // A value that does not parse starts nothing and leaves the caption "Start".
                     short kvm_sec_int = short.Parse(kvm_sec_get);
 
-                    timer99.Tick -= new EventHandler(Get_KVM_Status);
-                    timer99.Tick += new EventHandler(Get_KVM_Status);
-                    timer99.Interval = TimeSpan.FromMilliseconds(kvm_sec_int);
-                    timer99.Start();
+                    timerKVMStatus.Tick -= new EventHandler(Get_KVM_Status);
+                    timerKVMStatus.Tick += new EventHandler(Get_KVM_Status);
+                    timerKVMStatus.Interval = TimeSpan.FromMilliseconds(kvm_sec_int);
+                    timerKVMStatus.Start();
                 }
                 catch
                 {

@@ -136,7 +136,7 @@ namespace QUALAFEN
         public int program_start_flag;
         public string CurrentPath = Environment.CurrentDirectory + "\\";
         public DispatcherTimer timerK = new DispatcherTimer();
-        public DispatcherTimer timer99 = new DispatcherTimer();
+        public DispatcherTimer timerKVMStatus = new DispatcherTimer();
         public KVMWindow kvm_w;
         public int kvm_w_active;
         public int kvm_e;

@@ -33,19 +33,19 @@ namespace QUALAFEN
         // The readings and switches are set after the constructor, so they are shown here.
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            Show(CPU_temp_chk, "CPU temperature", CPU_temp, "°C", CPU_temp_sel);
-            Show(CPU_usage_chk, "CPU usage", CPU_usage, "%", CPU_usage_sel);
-            Show(CPU_freq_chk, "CPU frequency", CPU_freq, "MHz", CPU_freq_sel);
-            Show(CPU_fan_chk, "CPU fan", CPU_fan, "RPM", CPU_fan_sel);
-            Show(GPU_temp_chk, "GPU temperature", GPU_temp, "°C", GPU_temp_sel);
-            Show(GPU_usage_chk, "GPU usage", GPU_usage, "%", GPU_usage_sel);
-            Show(GPU_freq_chk, "GPU frequency", GPU_freq, "MHz", GPU_freq_sel);
-            Show(GPU_fan_chk, "GPU fan", GPU_fan, "RPM", GPU_fan_sel);
+            ShowReading(CPU_temp_chk, "CPU temperature", CPU_temp, "°C", CPU_temp_sel);
+            ShowReading(CPU_usage_chk, "CPU usage", CPU_usage, "%", CPU_usage_sel);
+            ShowReading(CPU_freq_chk, "CPU frequency", CPU_freq, "MHz", CPU_freq_sel);
+            ShowReading(CPU_fan_chk, "CPU fan", CPU_fan, "RPM", CPU_fan_sel);
+            ShowReading(GPU_temp_chk, "GPU temperature", GPU_temp, "°C", GPU_temp_sel);
+            ShowReading(GPU_usage_chk, "GPU usage", GPU_usage, "%", GPU_usage_sel);
+            ShowReading(GPU_freq_chk, "GPU frequency", GPU_freq, "MHz", GPU_freq_sel);
+            ShowReading(GPU_fan_chk, "GPU fan", GPU_fan, "RPM", GPU_fan_sel);
             Mouse_DPI_chk.IsChecked = Mouse_DPI_sel == 1;
         }
 
         // "-1" (or nothing) is the dashboard's "no reading".
-        private static void Show(CheckBox box, string title, string reading, string unit, int sel)
+        private static void ShowReading(CheckBox box, string title, string reading, string unit, int sel)
         {
             bool none = string.IsNullOrEmpty(reading) || reading == "-1";
             box.Content = title + ":  " + (none ? "-" : reading + " " + unit);

@@ -1131,12 +1131,12 @@ namespace QUALAFEN
             menu.MenuItems.Add(Open);
             menu.MenuItems.Add(Exit);
             trayIcon.ContextMenu = menu;
-			trayIcon.MouseClick += new System.Windows.Forms.MouseEventHandler(trayIcon_MouseDown);
+			trayIcon.MouseClick += new System.Windows.Forms.MouseEventHandler(trayIcon_MouseClick);
 
 
         }
 
-		private void trayIcon_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		private void trayIcon_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 
             if (e.Button == System.Windows.Forms.MouseButtons.Left)

@@ -240,29 +240,29 @@ namespace QUALAFEN
 		public string GetSocModel_VIA(IntPtr via_dev)
 		{
 			dev = via_dev;
-			byte[] Genesys_BUF_out = new byte[36];
-			byte[] Genesys_BUF_in = new byte[36];
-			Array.Clear(Genesys_BUF_out, 0, 36);
-			Array.Clear(Genesys_BUF_in, 0, 36);
-			Genesys_BUF_out[0] = 0x6e;
-			Genesys_BUF_out[1] = 0x51;
-			Genesys_BUF_out[2] = 0x83;
-			Genesys_BUF_out[3] = 0x01;
-			Genesys_BUF_out[4] = 0xe0;
-			Genesys_BUF_out[5] = 0x5e;
+			byte[] VIA_BUF_out = new byte[36];
+			byte[] VIA_BUF_in = new byte[36];
+			Array.Clear(VIA_BUF_out, 0, 36);
+			Array.Clear(VIA_BUF_in, 0, 36);
+			VIA_BUF_out[0] = 0x6e;
+			VIA_BUF_out[1] = 0x51;
+			VIA_BUF_out[2] = 0x83;
+			VIA_BUF_out[3] = 0x01;
+			VIA_BUF_out[4] = 0xe0;
+			VIA_BUF_out[5] = 0x5e;
 
-			int bufsize = Marshal.SizeOf(Genesys_BUF_out[0]) * Genesys_BUF_out.Length;
+			int bufsize = Marshal.SizeOf(VIA_BUF_out[0]) * VIA_BUF_out.Length;
 			IntPtr buffer1 = Marshal.AllocHGlobal(bufsize);
 			try
 			{
-				Marshal.Copy(Genesys_BUF_out, 0, buffer1, 6);
+				Marshal.Copy(VIA_BUF_out, 0, buffer1, 6);
 				// This is a vendor out-transfer (0x40) with request 0xB2. It is followed by a
 				// vendor in-transfer (0xC0) with request 0xA2 that reads the reply.
 				G_usb_control_msg(dev, 0x40, 0xB2, 0, 0, buffer1, 6, 1000);
 				Thread.Sleep(80);
 
-				Array.Clear(Genesys_BUF_out, 0, 36);
-				Marshal.Copy(Genesys_BUF_out, 0, buffer1, Genesys_BUF_out.Length);
+				Array.Clear(VIA_BUF_out, 0, 36);
+				Marshal.Copy(VIA_BUF_out, 0, buffer1, VIA_BUF_out.Length);
 
 				byte[] reply = new byte[36];
 

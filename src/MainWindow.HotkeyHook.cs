@@ -712,17 +712,17 @@ namespace QUALAFEN
                                 // cmd_osd[2] at 0, so the cycle restarts at 0.
                                 switch (states)
                                 {
-                                    case (byte)0x00:
+                                    case 0x00:
                                         {
                                             cmd_osd[2] = 0x01;
                                         }
                                         break;
-                                    case (byte)0x01:
+                                    case 0x01:
                                         {
                                             cmd_osd[2] = 0x02;
                                         }
                                         break;
-                                    case (byte)0x02:
+                                    case 0x02:
                                         {
                                             cmd_osd[2] = 0x00;
                                         }
@@ -745,17 +745,17 @@ namespace QUALAFEN
                                 // Input cycles 0 → 1 → 2 → 0. An unknown reading sends 0.
                                 switch (states)
                                 {
-                                    case (byte)0x00:
+                                    case 0x00:
                                         {
                                             cmd_osd[2] = 0x01;
                                         }
                                         break;
-                                    case (byte)0x01:
+                                    case 0x01:
                                         {
                                             cmd_osd[2] = 0x02;
                                         }
                                         break;
-                                    case (byte)0x02:
+                                    case 0x02:
                                         {
                                             cmd_osd[2] = 0x00;
                                         }

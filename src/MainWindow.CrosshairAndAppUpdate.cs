@@ -28,7 +28,7 @@ namespace QUALAFEN {
 
             Button b1 = sender as Button;
             // 取得事件的名稱
-            string buttonName = b1.Name.ToString();
+            string buttonName = b1.Name;
 
             cross_hair_select = buttonName;
             switch (buttonName)

@@ -391,11 +391,11 @@ namespace QUALAFEN
 				unsafe
 				{
 					dllexp_InitialMouseDPI();
-					Boolean full = false;
+					Boolean supported = false;
 					// A pointer to a local variable is passed, so this call needs an unsafe
-					// context. The native side writes the result into full.
-					dllexp_SupportMouseDPI(&full);
-					if (full == true)
+					// context. The native side writes the result into supported.
+					dllexp_SupportMouseDPI(&supported);
+					if (supported == true)
 					{
 						Mouse_DPI_Support = 1;
 					}

@@ -601,11 +601,7 @@ namespace QUALAFEN
 			Int32 i;
 			UInt16 OSD16_data = 0;
 			byte[] Hid_in = new byte[36];
-			byte[] Hid_out;
 			Array.Clear(Hid_in, 0, 36);
-
-			Hid_out = new byte[36];
-			Array.Clear(Hid_out, 0, 36);
 
 			if (VIA_RealTek == 1)
 			{

@@ -600,8 +600,8 @@ namespace QUALAFEN
 		{
 			Int32 i;
 			UInt16 OSD16_data = 0;
-			byte[] Hid_in = new byte[36];
-			Array.Clear(Hid_in, 0, 36);
+			byte[] Hid_out = new byte[36];
+			Array.Clear(Hid_out, 0, 36);
 
 			if (VIA_RealTek == 1)
 			{
@@ -615,23 +615,23 @@ namespace QUALAFEN
 					// reply arrives.
 					while (flag == 1)
 					{
-						Hid_in[0] = 0x51;
+						Hid_out[0] = 0x51;
 						// The length byte is 0x80 plus one plus the payload length. For example, a
 						// two-byte request gives 0x80 + 1 + 2 = 0x83.
-						Hid_in[1] = (Byte)(0x80 + 0x01 + count);
-						Hid_in[2] = 0x01;
+						Hid_out[1] = (Byte)(0x80 + 0x01 + count);
+						Hid_out[2] = 0x01;
 						for (i = 0; i < count; i++)
-							Hid_in[3 + i] = ary[i];
+							Hid_out[3 + i] = ary[i];
 
 						// After the loop i equals count, so the checksum lands right after the
 						// payload. It covers the first 3 + count bytes, which are the header and
 						// the payload.
-						Hid_in[3 + i] = Calculate_XOR_CheckSum(Hid_in, Convert.ToUInt32(3 + count));
+						Hid_out[3 + i] = Calculate_XOR_CheckSum(Hid_out, Convert.ToUInt32(3 + count));
 
-						int realtek_bufsize = Marshal.SizeOf(Hid_in[0]) * Hid_in.Length;
+						int realtek_bufsize = Marshal.SizeOf(Hid_out[0]) * Hid_out.Length;
 						IntPtr realtek_buffer1 = Marshal.AllocHGlobal(realtek_bufsize);
 
-						Marshal.Copy(Hid_in, 0, realtek_buffer1, realtek_bufsize);
+						Marshal.Copy(Hid_out, 0, realtek_buffer1, realtek_bufsize);
 
 						// Contact slave and write
 						int ret = HID_i2cwrite(realtek_buffer1, Convert.ToByte(realtek_bufsize), 0x6E, 0x00);
@@ -670,20 +670,20 @@ namespace QUALAFEN
 				// This frame has an extra leading 0x6e byte that the Realtek frame does not have.
 				// Because of it, the payload starts at index 4, the checksum covers 4 + count
 				// bytes, and the value is read one byte later than in the Realtek path.
-				Hid_in[0] = 0x6e;
-				Hid_in[1] = 0x51;
-				Hid_in[2] = (Byte)(0x80 + 0x01 + count);
-				Hid_in[3] = 0x01;
+				Hid_out[0] = 0x6e;
+				Hid_out[1] = 0x51;
+				Hid_out[2] = (Byte)(0x80 + 0x01 + count);
+				Hid_out[3] = 0x01;
 				for (i = 0; i < count; i++)
-					Hid_in[4 + i] = ary[i];
+					Hid_out[4 + i] = ary[i];
 
-				Hid_in[4 + i] = Calculate_XOR_CheckSum(Hid_in, Convert.ToUInt32(4 + count));
+				Hid_out[4 + i] = Calculate_XOR_CheckSum(Hid_out, Convert.ToUInt32(4 + count));
 
-				int bufsize = Marshal.SizeOf(Hid_in[0]) * Hid_in.Length;
+				int bufsize = Marshal.SizeOf(Hid_out[0]) * Hid_out.Length;
 				IntPtr buffer1 = Marshal.AllocHGlobal(bufsize);
 				// Only the header, the payload and the checksum are copied to native memory, which
 				// is count + 4 bytes. The remaining bytes of the native buffer are not set here.
-				Marshal.Copy(Hid_in, 0, buffer1, count + 4);
+				Marshal.Copy(Hid_out, 0, buffer1, count + 4);
 
 				byte[] reply = new byte[12];
 
@@ -696,11 +696,11 @@ namespace QUALAFEN
 					G_usb_control_msg(dev, 0x40, 0xB2, 0, 0, buffer1, count + 4, 1000);
 					Thread.Sleep(50);
 
-					Array.Clear(Hid_in, 0, 36);
+					Array.Clear(Hid_out, 0, 36);
 
 					// The native buffer is zeroed before the read so that old request bytes are
 					// not taken as reply bytes.
-					Marshal.Copy(Hid_in, 0, buffer1, 12);
+					Marshal.Copy(Hid_out, 0, buffer1, 12);
 
 					G_usb_control_msg(dev, 0xC0, 0xA2, 0, 0x6f, buffer1, 12, 1000);
 					Thread.Sleep(150);

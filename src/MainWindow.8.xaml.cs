@@ -822,17 +822,17 @@ namespace QUALAFEN
                 flash_time.Visibility = Visibility.Hidden;
                 warnning.Visibility = Visibility.Hidden;
             }
-            flash_time.Text = m + " : " + String.Format("{0:00}", Convert.ToInt32(s));
+            flash_time.Text = flash_min + " : " + String.Format("{0:00}", Convert.ToInt32(flash_sec));
 
-            s++;
-            if (s > 59)
+            flash_sec++;
+            if (flash_sec > 59)
             {
-                s = 0;
+                flash_sec = 0;
 
-                m++;
-                if (m > 59)
+                flash_min++;
+                if (flash_min > 59)
                 {
-                    m = 0;
+                    flash_min = 0;
 
                 }
             }

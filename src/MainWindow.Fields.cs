@@ -242,8 +242,8 @@ namespace QUALAFEN
         public int ISP_finish;
         public int result;
         public int sec;
-        public int m;
-        public int s;
+        public int flash_min;
+        public int flash_sec;
         public string nove_isp_file_name;
         // EDID blocks of the Realtek path (8 rows of 16 bytes); the reference tables are not in
         // the tree and nothing calls the EDID check or flash methods.

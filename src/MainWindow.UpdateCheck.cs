@@ -251,7 +251,6 @@ namespace QUALAFEN
         {
             string FolderPath = Path.GetTempPath() + "OSDSidekick";
             string VerPath = FolderPath + "\\" + "ver.ini";
-            string webfwPath = FolderPath + "\\" + "UpdPack.exe";
 
             DateTime dt = DateTime.Now;
 
@@ -497,10 +496,6 @@ namespace QUALAFEN
         }
         private void timerFWUpd_Tick(object sender, EventArgs e)
         {
-            string FolderPath = Path.GetTempPath() + "OSDSidekick";
-            string VerPath = FolderPath + "\\" + "ver.ini";
-            string webfwPath = FolderPath + "\\" + "UpdPack.exe";
-
             string strMsg = "";
             string strYes = "";
             string strNo = "";

@@ -123,7 +123,7 @@ namespace QUALAFEN
 
                                 // The minutes and seconds are sent together as one 4-byte command,
                                 // for example 5 min 30 s gives E0 26 05 1E.
-                                cmd_osd[1] = 0x26;
+                                cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimerMin;
                                 cmd_osd[2] = min;
                                 cmd_osd[3] = sec;
 
@@ -142,7 +142,7 @@ namespace QUALAFEN
                                     up_label.Foreground = Col_Sel.Foreground;
                                     down_label.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
 
-                                    cmd_osd[1] = 0x23;
+                                    cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimer_onoff;
                                     cmd_osd[2] = 0x01;
                                     SetOSD(3, cmd_osd);
                                 }
@@ -152,13 +152,13 @@ namespace QUALAFEN
                                     // matches when the same brush object was assigned to both.
                                     if (CountUp.Background == Col_Sel.Foreground)
                                     {
-                                        cmd_osd[1] = 0x23;
+                                        cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimer_onoff;
                                         cmd_osd[2] = 0x01;
                                         SetOSD(3, cmd_osd);
                                     }
                                     else
                                     {
-                                        cmd_osd[1] = 0x23;
+                                        cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimer_onoff;
                                         cmd_osd[2] = 0x02;
                                         SetOSD(3, cmd_osd);
                                     }
@@ -166,7 +166,7 @@ namespace QUALAFEN
 
                                 // 0x27 = 1 is sent after the time and the direction are set, so
                                 // the timer starts with those values.
-                                cmd_osd[1] = 0x27;
+                                cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimer_start;
                                 cmd_osd[2] = 0x01;
 
                                 SetOSD(3, cmd_osd);
@@ -186,7 +186,7 @@ namespace QUALAFEN
                             else
                                 states = 0;
 
-                            cmd_osd[1] = 0x27;
+                            cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimer_start;
                             cmd_osd[2] = (byte)states;
 
                             SetOSD(3, cmd_osd);
@@ -202,11 +202,11 @@ namespace QUALAFEN
                             GameTimer_On_off.Background = Col_Sel.Foreground;
                             GameTimer_On_on.Background = Col_Sel.Background;
                             timer_label.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
-                            cmd_osd[1] = 0x26;
+                            cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimerMin;
                             cmd_osd[2] = 0x0;
                             cmd_osd[3] = 0x0;
                             SetOSD(4, cmd_osd);
-                            cmd_osd[1] = 0x23;
+                            cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimer_onoff;
                             cmd_osd[2] = 0x0;
                             SetOSD(3, cmd_osd);
 

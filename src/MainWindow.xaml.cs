@@ -134,15 +134,15 @@ namespace QUALAFEN
 					dev = A_MonitorDev.via_dev_handle;
 					VIA_RealTek = 0;
 
-					byte[] buffer51 = new byte[3];
-					buffer51[0] = 0xe0;
-					buffer51[1] = 0x64;
-					buffer51[2] = value;
+					byte[] cmd_osd = new byte[3];
+					cmd_osd[0] = CCCMD_NoKey;
+					cmd_osd[1] = 0x64;
+					cmd_osd[2] = value;
 					// The write sends all three bytes, including value. The read that follows
 					// sends only the first two bytes, which form the setting code.
-					SetOSD(3, buffer51);
+					SetOSD(3, cmd_osd);
 
-					UInt16 num = GetOSD(2, buffer51);
+					UInt16 num = GetOSD(2, cmd_osd);
 					A_MonitorDev.Soc_num = num;
 				}
 			}
@@ -158,13 +158,13 @@ namespace QUALAFEN
 
 					VIA_RealTek = 1;
 
-					byte[] buffer51 = new byte[3];
-					buffer51[0] = 0xe0;
-					buffer51[1] = 0x64;
-					buffer51[2] = value;
-					SetOSD(3, buffer51);
+					byte[] cmd_osd = new byte[3];
+					cmd_osd[0] = CCCMD_NoKey;
+					cmd_osd[1] = 0x64;
+					cmd_osd[2] = value;
+					SetOSD(3, cmd_osd);
 
-					UInt16 num = GetOSD(2, buffer51);
+					UInt16 num = GetOSD(2, cmd_osd);
 					A_MonitorDev.Soc_num = num;
 				}
 			}
@@ -195,7 +195,7 @@ namespace QUALAFEN
 			IntPtr buffer1 = Marshal.AllocHGlobal(bufsize);
 			IntPtr buffer1IN = Marshal.AllocHGlobal(36);
 
-			byte[] data51 = new byte[36];
+			byte[] reply = new byte[36];
 			try
 			{
 				Marshal.Copy(Genesys_BUF_out, 0, buffer1, Genesys_BUF_out.Length);
@@ -207,22 +207,22 @@ namespace QUALAFEN
 				Gen_GetOSD(iHandle, buffer1, 6, buffer1IN, 36);
 				Thread.Sleep(150);
 
-				Marshal.Copy(buffer1IN, data51, 0, 36);
+				Marshal.Copy(buffer1IN, reply, 0, 36);
 
-				byte[] DATAAA = new byte[50];
+				byte[] model_bytes = new byte[50];
 
 				int i = 0;
-				while (data51[7 + i] != 0)
+				while (reply[7 + i] != 0)
 				{
-					DATAAA[i] = data51[7 + i];
+					model_bytes[i] = reply[7 + i];
 					i++;
 				}
 
-				DATAAA[i] = 0x00;
+				model_bytes[i] = 0x00;
 
-				String str112 = System.Text.Encoding.ASCII.GetString(DATAAA, 0, i);
+				String model_name = System.Text.Encoding.ASCII.GetString(model_bytes, 0, i);
 
-				return str112;
+				return model_name;
 			}
 			catch
 			{
@@ -240,51 +240,51 @@ namespace QUALAFEN
 		public string GetSocModel_VIA(IntPtr via_dev)
 		{
 			dev = via_dev;
-			byte[] Genesys_BUF_out = new byte[36];
-			byte[] Genesys_BUF_in = new byte[36];
-			Array.Clear(Genesys_BUF_out, 0, 36);
-			Array.Clear(Genesys_BUF_in, 0, 36);
-			Genesys_BUF_out[0] = 0x6e;
-			Genesys_BUF_out[1] = 0x51;
-			Genesys_BUF_out[2] = 0x83;
-			Genesys_BUF_out[3] = 0x01;
-			Genesys_BUF_out[4] = 0xe0;
-			Genesys_BUF_out[5] = 0x5e;
+			byte[] VIA_BUF_out = new byte[36];
+			byte[] VIA_BUF_in = new byte[36];
+			Array.Clear(VIA_BUF_out, 0, 36);
+			Array.Clear(VIA_BUF_in, 0, 36);
+			VIA_BUF_out[0] = 0x6e;
+			VIA_BUF_out[1] = 0x51;
+			VIA_BUF_out[2] = 0x83;
+			VIA_BUF_out[3] = 0x01;
+			VIA_BUF_out[4] = 0xe0;
+			VIA_BUF_out[5] = 0x5e;
 
-			int bufsize = Marshal.SizeOf(Genesys_BUF_out[0]) * Genesys_BUF_out.Length;
+			int bufsize = Marshal.SizeOf(VIA_BUF_out[0]) * VIA_BUF_out.Length;
 			IntPtr buffer1 = Marshal.AllocHGlobal(bufsize);
 			try
 			{
-				Marshal.Copy(Genesys_BUF_out, 0, buffer1, 6);
+				Marshal.Copy(VIA_BUF_out, 0, buffer1, 6);
 				// This is a vendor out-transfer (0x40) with request 0xB2. It is followed by a
 				// vendor in-transfer (0xC0) with request 0xA2 that reads the reply.
 				G_usb_control_msg(dev, 0x40, 0xB2, 0, 0, buffer1, 6, 1000);
 				Thread.Sleep(80);
 
-				Array.Clear(Genesys_BUF_out, 0, 36);
-				Marshal.Copy(Genesys_BUF_out, 0, buffer1, Genesys_BUF_out.Length);
+				Array.Clear(VIA_BUF_out, 0, 36);
+				Marshal.Copy(VIA_BUF_out, 0, buffer1, VIA_BUF_out.Length);
 
-				byte[] data51 = new byte[36];
+				byte[] reply = new byte[36];
 
 				G_usb_control_msg(dev, 0xC0, 0xA2, 0, 0x6f, buffer1, 36, 1000);
 				Thread.Sleep(350);
 
-				Marshal.Copy(buffer1, data51, 0, 36);
+				Marshal.Copy(buffer1, reply, 0, 36);
 
-				byte[] DATAAA = new byte[50];
+				byte[] model_bytes = new byte[50];
 
 				int i = 0;
-				while (data51[7 + i] != 0)
+				while (reply[7 + i] != 0)
 				{
-					DATAAA[i] = data51[7 + i];
+					model_bytes[i] = reply[7 + i];
 					i++;
 				}
 
-				DATAAA[i] = 0x00;
+				model_bytes[i] = 0x00;
 
-				String str112 = System.Text.Encoding.ASCII.GetString(DATAAA, 0, i);
+				String model_name = System.Text.Encoding.ASCII.GetString(model_bytes, 0, i);
 
-				return str112;
+				return model_name;
 			}
 			catch
 			{
@@ -304,7 +304,7 @@ namespace QUALAFEN
 			Array.Clear(Realtek_BUF_out, 0, 36);
 			Array.Clear(Realtek_BUF_in, 0, 36);
 
-			byte[] data51 = new byte[36];
+			byte[] reply = new byte[36];
 
 			int flag2 = 1;
 			try
@@ -350,28 +350,28 @@ namespace QUALAFEN
 
 					Thread.Sleep(150);
 
-					Marshal.Copy(buffer1, data51, 0, 12);
+					Marshal.Copy(buffer1, reply, 0, 12);
 
-					if ((data51[3] != 0x50) && (data51[0] != 0x00))
+					if ((reply[3] != 0x50) && (reply[0] != 0x00))
 					{
 						flag2 = 0;
 					}
 				}
 
-				byte[] DATAAA = new byte[50];
+				byte[] model_bytes = new byte[50];
 
 				int i = 0;
-				while (data51[7 + i] != 0)
+				while (reply[7 + i] != 0)
 				{
-					DATAAA[i] = data51[7 + i];
+					model_bytes[i] = reply[7 + i];
 					i++;
 				}
 
-				DATAAA[i] = 0x00;
+				model_bytes[i] = 0x00;
 
-				String str112 = System.Text.Encoding.ASCII.GetString(DATAAA, 0, i);
+				String model_name = System.Text.Encoding.ASCII.GetString(model_bytes, 0, i);
 
-				return str112;
+				return model_name;
 			}
 			catch
 			{
@@ -391,11 +391,11 @@ namespace QUALAFEN
 				unsafe
 				{
 					dllexp_InitialMouseDPI();
-					Boolean full = false;
+					Boolean supported = false;
 					// A pointer to a local variable is passed, so this call needs an unsafe
-					// context. The native side writes the result into full.
-					dllexp_SupportMouseDPI(&full);
-					if (full == true)
+					// context. The native side writes the result into supported.
+					dllexp_SupportMouseDPI(&supported);
+					if (supported == true)
 					{
 						Mouse_DPI_Support = 1;
 					}
@@ -600,11 +600,7 @@ namespace QUALAFEN
 		{
 			Int32 i;
 			UInt16 OSD16_data = 0;
-			byte[] Hid_in = new byte[36];
-			byte[] Hid_out;
-			Array.Clear(Hid_in, 0, 36);
-
-			Hid_out = new byte[36];
+			byte[] Hid_out = new byte[36];
 			Array.Clear(Hid_out, 0, 36);
 
 			if (VIA_RealTek == 1)
@@ -619,23 +615,23 @@ namespace QUALAFEN
 					// reply arrives.
 					while (flag == 1)
 					{
-						Hid_in[0] = 0x51;
+						Hid_out[0] = 0x51;
 						// The length byte is 0x80 plus one plus the payload length. For example, a
 						// two-byte request gives 0x80 + 1 + 2 = 0x83.
-						Hid_in[1] = (Byte)(0x80 + 0x01 + count);
-						Hid_in[2] = 0x01;
+						Hid_out[1] = (Byte)(0x80 + 0x01 + count);
+						Hid_out[2] = 0x01;
 						for (i = 0; i < count; i++)
-							Hid_in[3 + i] = ary[i];
+							Hid_out[3 + i] = ary[i];
 
 						// After the loop i equals count, so the checksum lands right after the
 						// payload. It covers the first 3 + count bytes, which are the header and
 						// the payload.
-						Hid_in[3 + i] = Calculate_XOR_CheckSum(Hid_in, Convert.ToUInt32(3 + count));
+						Hid_out[3 + i] = Calculate_XOR_CheckSum(Hid_out, Convert.ToUInt32(3 + count));
 
-						int realtek_bufsize = Marshal.SizeOf(Hid_in[0]) * Hid_in.Length;
+						int realtek_bufsize = Marshal.SizeOf(Hid_out[0]) * Hid_out.Length;
 						IntPtr realtek_buffer1 = Marshal.AllocHGlobal(realtek_bufsize);
 
-						Marshal.Copy(Hid_in, 0, realtek_buffer1, realtek_bufsize);
+						Marshal.Copy(Hid_out, 0, realtek_buffer1, realtek_bufsize);
 
 						// Contact slave and write
 						int ret = HID_i2cwrite(realtek_buffer1, Convert.ToByte(realtek_bufsize), 0x6E, 0x00);
@@ -662,7 +658,6 @@ namespace QUALAFEN
 					}
 
 
-					String data112888 = BitConverter.ToString(realtek_read);
 					// The Realtek reply is big-endian in bytes 8 and 9. For example, 0x01 and 0x2C
 					// give 0x012C, which is 300.
 					OSD16_data = realtek_read[8];
@@ -675,22 +670,22 @@ namespace QUALAFEN
 				// This frame has an extra leading 0x6e byte that the Realtek frame does not have.
 				// Because of it, the payload starts at index 4, the checksum covers 4 + count
 				// bytes, and the value is read one byte later than in the Realtek path.
-				Hid_in[0] = 0x6e;
-				Hid_in[1] = 0x51;
-				Hid_in[2] = (Byte)(0x80 + 0x01 + count);
-				Hid_in[3] = 0x01;
+				Hid_out[0] = 0x6e;
+				Hid_out[1] = 0x51;
+				Hid_out[2] = (Byte)(0x80 + 0x01 + count);
+				Hid_out[3] = 0x01;
 				for (i = 0; i < count; i++)
-					Hid_in[4 + i] = ary[i];
+					Hid_out[4 + i] = ary[i];
 
-				Hid_in[4 + i] = Calculate_XOR_CheckSum(Hid_in, Convert.ToUInt32(4 + count));
+				Hid_out[4 + i] = Calculate_XOR_CheckSum(Hid_out, Convert.ToUInt32(4 + count));
 
-				int bufsize = Marshal.SizeOf(Hid_in[0]) * Hid_in.Length;
+				int bufsize = Marshal.SizeOf(Hid_out[0]) * Hid_out.Length;
 				IntPtr buffer1 = Marshal.AllocHGlobal(bufsize);
 				// Only the header, the payload and the checksum are copied to native memory, which
 				// is count + 4 bytes. The remaining bytes of the native buffer are not set here.
-				Marshal.Copy(Hid_in, 0, buffer1, count + 4);
+				Marshal.Copy(Hid_out, 0, buffer1, count + 4);
 
-				byte[] data51 = new byte[12];
+				byte[] reply = new byte[12];
 
 				if (VIA_RealTek == 0)
 				{
@@ -701,16 +696,16 @@ namespace QUALAFEN
 					G_usb_control_msg(dev, 0x40, 0xB2, 0, 0, buffer1, count + 4, 1000);
 					Thread.Sleep(50);
 
-					Array.Clear(Hid_in, 0, 36);
+					Array.Clear(Hid_out, 0, 36);
 
 					// The native buffer is zeroed before the read so that old request bytes are
 					// not taken as reply bytes.
-					Marshal.Copy(Hid_in, 0, buffer1, 12);
+					Marshal.Copy(Hid_out, 0, buffer1, 12);
 
 					G_usb_control_msg(dev, 0xC0, 0xA2, 0, 0x6f, buffer1, 12, 1000);
 					Thread.Sleep(150);
 
-					Marshal.Copy(buffer1, data51, 0, 12);
+					Marshal.Copy(buffer1, reply, 0, 12);
 				}
 
 				if (VIA_RealTek == 2)
@@ -721,16 +716,15 @@ namespace QUALAFEN
 
 					Gen_GetOSD(dev_genesys, buffer1, count + 4, buffer1IN, 12);
 					Thread.Sleep(80);
-					Marshal.Copy(buffer1IN, data51, 0, 12);
+					Marshal.Copy(buffer1IN, reply, 0, 12);
 				}
 
-				String data112 = BitConverter.ToString(data51);
 
 
 				// The reply value is big-endian in bytes 9 and 10.
-				OSD16_data = data51[9];
+				OSD16_data = reply[9];
 				OSD16_data <<= 8;
-				OSD16_data += data51[10];
+				OSD16_data += reply[10];
 			}
 			return OSD16_data;
 		}
@@ -868,9 +862,9 @@ namespace QUALAFEN
 			}
 
 		}
-		public void GetCurrentBrightness_show(UInt16 wd9a)
+		public void GetCurrentBrightness_show(UInt16 value)
 		{
-			Brightness_Slider.Value = wd9a;
+			Brightness_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentBrightness()
@@ -883,9 +877,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentContrast_show(UInt16 wd9a)
+		public void GetCurrentContrast_show(UInt16 value)
 		{
-			Contrast_Slider.Value = wd9a;
+			Contrast_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentContrast()
@@ -898,9 +892,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentSharpness_show(UInt16 wd9a)
+		public void GetCurrentSharpness_show(UInt16 value)
 		{
-			Sharpness_Slider.Value = wd9a;
+			Sharpness_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentSharpness()
@@ -913,15 +907,15 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentSuperResolution_show(UInt16 wd9a)
+		public void GetCurrentSuperResolution_show(UInt16 value)
 		{
-			SuperResolution_Slider.Value = wd9a;
+			SuperResolution_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentSuperResolution()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x0d;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -930,15 +924,15 @@ namespace QUALAFEN
 		}
 
 
-		public void GetCurrentLowBlueLight_show(UInt16 wd9a)
+		public void GetCurrentLowBlueLight_show(UInt16 value)
 		{
-			LowBlueLight_Slider.Value = wd9a;
+			LowBlueLight_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentLowBlueLight()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x0b;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -946,15 +940,15 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentBlackEQ_show(UInt16 wd9a)
+		public void GetCurrentBlackEQ_show(UInt16 value)
 		{
-			BlackeQ_Slider.Value = wd9a;
+			BlackeQ_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentBlackEQ()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x02;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -962,17 +956,17 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentColorTemperature_show(UInt16 wd9a)
+		public void GetCurrentColorTemperature_show(UInt16 value)
 		{
 			// The raw device value is used directly as the list index, so the list order must
 			// follow the device's value order.
-			Color_temp.SelectedIndex = wd9a;
+			Color_temp.SelectedIndex = value;
 		}
 
 		public UInt16 GetCurrentColorTemperature()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x03;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -980,9 +974,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentGamma_show(byte wd9a)
+		public void GetCurrentGamma_show(byte value)
 		{
-			Gamma.SelectedIndex = wd9a;
+			Gamma.SelectedIndex = value;
 		}
 
 		/// <summary>
@@ -992,7 +986,7 @@ namespace QUALAFEN
 		public byte GetCurrentGamma()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x07;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1002,15 +996,15 @@ namespace QUALAFEN
 			return data;
 		}
 
-		public void GetCurrentColorVibrance_show(UInt16 wd9a)
+		public void GetCurrentColorVibrance_show(UInt16 value)
 		{
-			Color_Slider.Value = wd9a;
+			Color_Slider.Value = value;
 		}
 
 		public UInt16 GetCurrentColorVibrance()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x08;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1022,9 +1016,9 @@ namespace QUALAFEN
 		/// When the setting is nonzero, the brightness slider is disabled and the aim covers are
 		/// shown.
 		/// </summary>
-		public void GetCurrentDyacOn_show(ushort wd9a)
+		public void GetCurrentDyacOn_show(ushort value)
 		{
-			if (wd9a == 0)
+			if (value == 0)
 			{
 				DyAC_OnOff_off.Background = Col_Sel.Foreground;
 				DyAC_OnOff_off.Opacity = 1;
@@ -1050,7 +1044,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentDyacOn()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x0a;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1058,15 +1052,15 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentOverDriver_show(ushort wd9a)
+		public void GetCurrentOverDriver_show(ushort value)
 		{
-			Overdriver.SelectedIndex = wd9a;
+			Overdriver.SelectedIndex = value;
 		}
 
 		public UInt16 GetCurrentOverDriver()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x09;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1074,9 +1068,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentCrosshair_show(ushort wd9a)
+		public void GetCurrentCrosshair_show(ushort value)
 		{
-			if (wd9a == 0)
+			if (value == 0)
 			{
 				Crosshair_off.Background = Col_Sel.Foreground;
 				Crosshair_on.Background = Col_Sel.Background;
@@ -1093,7 +1087,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentCrosshair()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x37;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1101,9 +1095,9 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentFreeSync_show(ushort wd9a)
+		public void GetCurrentFreeSync_show(ushort value)
 		{
-			if (wd9a == 0)
+			if (value == 0)
 			{
 				FreeSync_off.Background = Col_Sel.Foreground;
 				FreeSync_on.Background = Col_Sel.Background;
@@ -1120,7 +1114,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentFreeSync()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x0c;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1133,9 +1127,9 @@ namespace QUALAFEN
 		/// PIP and 2 selects PBP. Any other nonzero value enables the controls without selecting
 		/// either one.
 		/// </summary>
-		public void GetCurrentPIP_PBP_ON_OFF_show(ushort wd9a)
+		public void GetCurrentPIP_PBP_ON_OFF_show(ushort value)
 		{
-			if (wd9a == 0)
+			if (value == 0)
 			{
 				PIP_PBP_ON_off.Background = Col_Sel.Foreground;
 				PIP_PBP_ON_on.Background = Col_Sel.Background;
@@ -1172,13 +1166,13 @@ namespace QUALAFEN
 				DisplaySW.Opacity = 1;
 				AudioSW.Opacity = 1;
 
-				if (wd9a == 1)
+				if (value == 1)
 				{
 					PBP_OnOff.Background = Col_Sel.Background;
 					PIP_OnOff.Background = Col_Sel.Foreground;
 					PIP_OnOff.Foreground = System.Windows.Media.Brushes.White;
 				}
-				else if (wd9a == 2)
+				else if (value == 2)
 				{
 					PIP_OnOff.Background = Col_Sel.Background;
 					PBP_OnOff.Background = Col_Sel.Foreground;
@@ -1248,18 +1242,18 @@ namespace QUALAFEN
 		public UInt16 GetCurrentPIP_PBP_ON_OFF()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x0e;
 			UInt16 osd = GetOSD(2, bb);
 
 			return osd;
 		}
 
-		public void GetCurrentPBPSouce_show(ushort wd9a)
+		public void GetCurrentPBPSouce_show(ushort value)
 		{
 			if ((Monitor_Model == "GBT270C") || (Monitor_Model == "GBT270D"))
 			{
-				switch (wd9a)
+				switch (value)
 				{
 					case 0x0000:
 						PBPSource.SelectedIndex = 1;
@@ -1279,7 +1273,7 @@ namespace QUALAFEN
 			}
 			else
 			{
-				switch (wd9a)
+				switch (value)
 				{
 					case 0x0000:
 						PBPSource.SelectedIndex = 1;
@@ -1299,7 +1293,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentPBPSouce()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x0f;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1307,14 +1301,14 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentPBPDisplaySW_show(ushort wd9a)
+		public void GetCurrentPBPDisplaySW_show(ushort value)
 		{
-			if (wd9a == 0)
+			if (value == 0)
 			{
 				DisplaySW.Background = Col_Sel.Background;
 				DisplaySW.Foreground = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 125, 125, 125));
 			}
-			else if (wd9a == 1)
+			else if (value == 1)
 			{
 				DisplaySW.Background = Col_Sel.Foreground;
 				DisplaySW.Foreground = System.Windows.Media.Brushes.White;
@@ -1323,7 +1317,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentPBPDisplaySW()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x10;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1331,13 +1325,13 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentPBPAudioSW_show(ushort wd9a)
+		public void GetCurrentPBPAudioSW_show(ushort value)
 		{
-			if (wd9a == 0)
+			if (value == 0)
 			{
 				AudioSW.Background = Col_Sel.Background;
 			}
-			else if (wd9a == 1)
+			else if (value == 1)
 			{
 				AudioSW.Background = Col_Sel.Foreground;
 			}
@@ -1345,7 +1339,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentPBPAudioSW()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x13;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1353,11 +1347,11 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentPIPSize_show(ushort wd9a)
+		public void GetCurrentPIPSize_show(ushort value)
 		{
 			// The list is in reverse order from the device codes: code 0 maps to index 2 and code
 			// 2 maps to index 0.
-			switch (wd9a)
+			switch (value)
 			{
 
 				case 0x0000:     // small
@@ -1379,7 +1373,7 @@ namespace QUALAFEN
 		public UInt16 GetCurrentPIPSize()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x14;
 
 			UInt16 osd = GetOSD(2, bb);
@@ -1387,14 +1381,14 @@ namespace QUALAFEN
 			return osd;
 		}
 
-		public void GetCurrentPIPLocation_show(ushort wd9a)
+		public void GetCurrentPIPLocation_show(ushort value)
 		{
-			PIP_Location.SelectedIndex = wd9a;
+			PIP_Location.SelectedIndex = value;
 		}
 		public UInt16 GetCurrentPIPLocation()
 		{
 			byte[] bb = new byte[3];
-			bb[0] = 0xe0;
+			bb[0] = CCCMD_NoKey;
 			bb[1] = 0x15;
 
 			UInt16 osd = GetOSD(2, bb);

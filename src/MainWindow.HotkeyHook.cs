@@ -38,7 +38,7 @@ namespace QUALAFEN
             // SetOSD says how many of these bytes are sent.
             byte[] cmd_osd = new byte[4];
 
-            cmd_osd[0] = 0xE0;
+            cmd_osd[0] = CCCMD_NoKey;
 
             // A hotkey is being picked in the list, so the press is ignored and no monitor command
             // goes out.
@@ -123,7 +123,7 @@ namespace QUALAFEN
 
                                 // The minutes and seconds are sent together as one 4-byte command,
                                 // for example 5 min 30 s gives E0 26 05 1E.
-                                cmd_osd[1] = 0x26;
+                                cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimerMin;
                                 cmd_osd[2] = min;
                                 cmd_osd[3] = sec;
 
@@ -142,7 +142,7 @@ namespace QUALAFEN
                                     up_label.Foreground = Col_Sel.Foreground;
                                     down_label.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
 
-                                    cmd_osd[1] = 0x23;
+                                    cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimer_onoff;
                                     cmd_osd[2] = 0x01;
                                     SetOSD(3, cmd_osd);
                                 }
@@ -152,13 +152,13 @@ namespace QUALAFEN
                                     // matches when the same brush object was assigned to both.
                                     if (CountUp.Background == Col_Sel.Foreground)
                                     {
-                                        cmd_osd[1] = 0x23;
+                                        cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimer_onoff;
                                         cmd_osd[2] = 0x01;
                                         SetOSD(3, cmd_osd);
                                     }
                                     else
                                     {
-                                        cmd_osd[1] = 0x23;
+                                        cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimer_onoff;
                                         cmd_osd[2] = 0x02;
                                         SetOSD(3, cmd_osd);
                                     }
@@ -166,7 +166,7 @@ namespace QUALAFEN
 
                                 // 0x27 = 1 is sent after the time and the direction are set, so
                                 // the timer starts with those values.
-                                cmd_osd[1] = 0x27;
+                                cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimer_start;
                                 cmd_osd[2] = 0x01;
 
                                 SetOSD(3, cmd_osd);
@@ -186,7 +186,7 @@ namespace QUALAFEN
                             else
                                 states = 0;
 
-                            cmd_osd[1] = 0x27;
+                            cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimer_start;
                             cmd_osd[2] = (byte)states;
 
                             SetOSD(3, cmd_osd);
@@ -202,11 +202,11 @@ namespace QUALAFEN
                             GameTimer_On_off.Background = Col_Sel.Foreground;
                             GameTimer_On_on.Background = Col_Sel.Background;
                             timer_label.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
-                            cmd_osd[1] = 0x26;
+                            cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimerMin;
                             cmd_osd[2] = 0x0;
                             cmd_osd[3] = 0x0;
                             SetOSD(4, cmd_osd);
-                            cmd_osd[1] = 0x23;
+                            cmd_osd[1] = (byte)EC_Cmd_OSD.ecOSD_GameTimer_onoff;
                             cmd_osd[2] = 0x0;
                             SetOSD(3, cmd_osd);
 
@@ -712,17 +712,17 @@ namespace QUALAFEN
                                 // cmd_osd[2] at 0, so the cycle restarts at 0.
                                 switch (states)
                                 {
-                                    case (byte)0x00:
+                                    case 0x00:
                                         {
                                             cmd_osd[2] = 0x01;
                                         }
                                         break;
-                                    case (byte)0x01:
+                                    case 0x01:
                                         {
                                             cmd_osd[2] = 0x02;
                                         }
                                         break;
-                                    case (byte)0x02:
+                                    case 0x02:
                                         {
                                             cmd_osd[2] = 0x00;
                                         }
@@ -745,17 +745,17 @@ namespace QUALAFEN
                                 // Input cycles 0 → 1 → 2 → 0. An unknown reading sends 0.
                                 switch (states)
                                 {
-                                    case (byte)0x00:
+                                    case 0x00:
                                         {
                                             cmd_osd[2] = 0x01;
                                         }
                                         break;
-                                    case (byte)0x01:
+                                    case 0x01:
                                         {
                                             cmd_osd[2] = 0x02;
                                         }
                                         break;
-                                    case (byte)0x02:
+                                    case 0x02:
                                         {
                                             cmd_osd[2] = 0x00;
                                         }
@@ -942,7 +942,7 @@ namespace QUALAFEN
 
                             int count = 0;
                             Novatek_run_flag = 1;
-                            cmd_osd[0] = 0xE0;
+                            cmd_osd[0] = CCCMD_NoKey;
                             cmd_osd[1] = 0x0A;
                             states = GetCurrentDyacOn();
 
@@ -1131,12 +1131,12 @@ namespace QUALAFEN
             menu.MenuItems.Add(Open);
             menu.MenuItems.Add(Exit);
             trayIcon.ContextMenu = menu;
-			trayIcon.MouseClick += new System.Windows.Forms.MouseEventHandler(trayIcon_MouseDown);
+			trayIcon.MouseClick += new System.Windows.Forms.MouseEventHandler(trayIcon_MouseClick);
 
 
         }
 
-		private void trayIcon_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		private void trayIcon_MouseClick(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 
             if (e.Button == System.Windows.Forms.MouseButtons.Left)
@@ -1197,7 +1197,7 @@ namespace QUALAFEN
                 default:
                     byte[] cmd_osd = new byte[4];
                     lock_flag = 1;
-                    cmd_osd[0] = 0xE0;
+                    cmd_osd[0] = CCCMD_NoKey;
                     // HDR is read with lock_flag set, so the hotkey hook's state reads do not
                     // interleave with this one.
                     HDR_Flag = GetCurrentHDR();

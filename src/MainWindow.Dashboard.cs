@@ -161,11 +161,11 @@ namespace QUALAFEN
             // does not send commands.
             if (program_start_flag == 1)
             {
-                int aaa = PBPSource.SelectedIndex;
+                int index = PBPSource.SelectedIndex;
 
                 if (Monitor_Model == "GBT270C" || Monitor_Model == "GBT270D")
                 {
-                    switch (aaa)
+                    switch (index)
                     {
                         case 0: writebuffer[2] = 2; break;//DP2
                         case 1: writebuffer[2] = 0; break;  //DP1
@@ -179,7 +179,7 @@ namespace QUALAFEN
 
                 else
                 {
-                    switch (aaa)
+                    switch (index)
                     {
                         case 0: writebuffer[2] = 2; break;//DP2
                         case 1: writebuffer[2] = 0; break;  //DP1
@@ -208,10 +208,10 @@ namespace QUALAFEN
 
             if (program_start_flag == 1)
             {
-                int aaa = PIP_Size.SelectedIndex;
+                int index = PIP_Size.SelectedIndex;
                 // The list order is the reverse of the monitor's size codes: index 0 sends 2 and
                 // index 2 sends 0.
-                switch (aaa)
+                switch (index)
                 {
                     case 0: writebuffer[2] = 2; break;
                     case 1: writebuffer[2] = 1; break;
@@ -236,9 +236,9 @@ namespace QUALAFEN
             writebuffer[1] = (byte)EC_Cmd_OSD.ecOSD_SETPIP_Location;
             if (program_start_flag == 1)
             {
-                int aaa = PIP_Location.SelectedIndex;
+                int index = PIP_Location.SelectedIndex;
                 // The list index equals the monitor's position code, from 0 to 3.
-                switch (aaa)
+                switch (index)
                 {
                     case 0: writebuffer[2] = 0; break;
                     case 1: writebuffer[2] = 1; break;
@@ -328,7 +328,7 @@ namespace QUALAFEN
         /// The Tick handler is added only while timer1_is_running is 0. Otherwise, each restart
         /// would stack another Show_siv handler and poll more than once a second.
         /// </summary>
-        public void MyBackgroundTask()
+        public void StartDashboardTimer()
         {
             if (timer1_is_running == 0)
             {
@@ -382,7 +382,7 @@ namespace QUALAFEN
                 // first poll sees their results.
                 GetCurrent_Status_50();
                 GetCurrent_Status_51();
-                Dash_thread = new Thread(MyBackgroundTask);
+                Dash_thread = new Thread(StartDashboardTimer);
                 Dash_thread.IsBackground = true;
                 Dash_thread.Start();
             }
@@ -722,36 +722,36 @@ namespace QUALAFEN
                     // the last one wins.
                     for (i = 0; i < hw_siv.Count; i++)
                     {
-                        SIV adapter = new SIV();
-                        adapter = hw_siv[i];
-                        if (adapter.Title.Contains("CPU"))
+                        SIV reading = new SIV();
+                        reading = hw_siv[i];
+                        if (reading.Title.Contains("CPU"))
                         {
-                            if (adapter.Unit == "RPM")
+                            if (reading.Unit == "RPM")
                             {
-                                CPU_fan = adapter.Value;
+                                CPU_fan = reading.Value;
                             }
                             else
                             {
-                                CPU_temp = adapter.Value;
+                                CPU_temp = reading.Value;
                             }
                         }
-                        else if (adapter.Title.Contains("GPU"))
+                        else if (reading.Title.Contains("GPU"))
                         {
-                            if (adapter.Unit == "RPM")
+                            if (reading.Unit == "RPM")
                             {
-                                GPU_fan = adapter.Value;
+                                GPU_fan = reading.Value;
                             }
-                            else if (adapter.Unit == "%")
+                            else if (reading.Unit == "%")
                             {
-                                GPU_usage = adapter.Value;
+                                GPU_usage = reading.Value;
                             }
-                            else if (adapter.Unit == "MHz")
+                            else if (reading.Unit == "MHz")
                             {
-                                GPU_freq = adapter.Value;
+                                GPU_freq = reading.Value;
                             }
                             else
                             {
-                                GPU_temp = adapter.Value;
+                                GPU_temp = reading.Value;
                             }
                         }
                     }
@@ -1054,8 +1054,8 @@ namespace QUALAFEN
             SIV siv1 = new SIV();
             foreach (XmlNode node1 in nodeList)
             {
-                string imgName = node1.Name;
-                switch (imgName)
+                string nodeName = node1.Name;
+                switch (nodeName)
                 {
                     case "Type":
                         siv1.type = node1.InnerText;

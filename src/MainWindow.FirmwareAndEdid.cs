@@ -745,7 +745,7 @@ namespace QUALAFEN
                 if (dev_realtek == -1)
                 {
                     buffer = new byte[3];
-                    buffer[0] = 0xe0;
+                    buffer[0] = CCCMD_NoKey;
                     buffer[1] = 0x54;
                     buffer[2] = 0x10;
                     SetOSD(3, buffer);
@@ -844,7 +844,7 @@ namespace QUALAFEN
             if (i != -1)
             {
                 byte[] buffer = new byte[3];
-                buffer[0] = 0xe0;
+                buffer[0] = CCCMD_NoKey;
                 buffer[1] = 0x32;
                 buffer[2] = (byte)i;
                 SetOSD(3, buffer);
@@ -857,7 +857,7 @@ namespace QUALAFEN
             if (i != -1)
             {
                 byte[] buffer = new byte[3];
-                buffer[0] = 0xe0;
+                buffer[0] = CCCMD_NoKey;
                 buffer[1] = 0x35;
                 buffer[2] = (byte)i;
                 SetOSD(3, buffer);
@@ -871,7 +871,7 @@ namespace QUALAFEN
             if (i != -1)
             {
                 byte[] buffer = new byte[3];
-                buffer[0] = 0xe0;
+                buffer[0] = CCCMD_NoKey;
                 buffer[1] = 0x34;
                 buffer[2] = (byte)i;
                 SetOSD(3, buffer);
@@ -884,7 +884,7 @@ namespace QUALAFEN
             if (i != -1)
             {
                 byte[] buffer = new byte[3];
-                buffer[0] = 0xe0;
+                buffer[0] = CCCMD_NoKey;
                 buffer[1] = 0x33;
                 buffer[2] = (byte)i;
                 SetOSD(3, buffer);

@@ -37,7 +37,7 @@ namespace QUALAFEN
             }
 
             byte[] GetTimerBuf = new byte[4];
-            GetTimerBuf[0] = 0xe0;
+            GetTimerBuf[0] = CCCMD_NoKey;
             Novatek_run_flag = 1;
             // The read is retried once when it returns more than 2. Novatek_run_flag stays 1 for
             // both reads and is cleared right after them.
@@ -169,7 +169,7 @@ namespace QUALAFEN
         {
             lock_flag = 1;
             byte[] Setbuf = new byte[4];
-            Setbuf[0] = 0xe0;
+            Setbuf[0] = CCCMD_NoKey;
 
             // Commands go out only while the timer is on. When it is off, only the buttons are
             // repainted, and the mode is sent later by GameTimer_On_Click.
@@ -211,7 +211,7 @@ namespace QUALAFEN
         {
             lock_flag = 1;
             byte[] Data4 = new byte[4];
-            Data4[0] = 0xe0;
+            Data4[0] = CCCMD_NoKey;
 
             if (GameTimer_On_on.Background == Col_Sel.Foreground)
             {
@@ -298,7 +298,7 @@ namespace QUALAFEN
                     if (2 == GetCurrentGameTimer_On())
                     {
                         byte[] GetBuf = new byte[4];
-                        GetBuf[0] = 0xe0;
+                        GetBuf[0] = CCCMD_NoKey;
                         GetBuf[1] = 0x26;
                         GetBuf[2] = cmd_minute;
                         GetBuf[3] = cmd_second;
@@ -351,7 +351,7 @@ namespace QUALAFEN
                     if (2 == GetCurrentGameTimer_On())
                     {
                         byte[] GetBuf = new byte[4];
-                        GetBuf[0] = 0xe0;
+                        GetBuf[0] = CCCMD_NoKey;
                         GetBuf[1] = 0x26;
                         GetBuf[2] = cmd_minute;
                         GetBuf[3] = cmd_second;
@@ -382,7 +382,7 @@ namespace QUALAFEN
         {
             lock_flag = 1;
             byte[] GetCounterBuf = new byte[3];
-            GetCounterBuf[0] = 0xe0;
+            GetCounterBuf[0] = CCCMD_NoKey;
             GetCounterBuf[1] = 0x28;
             Novatek_run_flag = 1;
 
@@ -429,7 +429,7 @@ namespace QUALAFEN
             {
                 lock_flag = 1;
                 byte[] GetBuf = new byte[4];
-                GetBuf[0] = 0xe0;
+                GetBuf[0] = CCCMD_NoKey;
                 GetBuf[1] = 0x2B;
 
                 int index = SelteviaLocation.SelectedIndex;
@@ -886,7 +886,7 @@ namespace QUALAFEN
             DP.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
 
             byte[] GetBuf = new byte[3];
-            GetBuf[0] = 0xe0;
+            GetBuf[0] = CCCMD_NoKey;
             GetBuf[1] = 0x2D;
             // Byte 2 of 0x2D selects the input and is passed to ShowInput unchanged.
             GetBuf[2] = 0;
@@ -906,7 +906,7 @@ namespace QUALAFEN
             DP.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
 
             byte[] GetBuf = new byte[3];
-            GetBuf[0] = 0xe0;
+            GetBuf[0] = CCCMD_NoKey;
             GetBuf[1] = 0x2D;
             GetBuf[2] = 1;
             SetOSD(3, GetBuf);
@@ -925,7 +925,7 @@ namespace QUALAFEN
             hdmi1.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
 
             byte[] GetBuf = new byte[3];
-            GetBuf[0] = 0xe0;
+            GetBuf[0] = CCCMD_NoKey;
             GetBuf[1] = 0x2D;
             GetBuf[2] = 2;
             SetOSD(3, GetBuf);
@@ -945,7 +945,7 @@ namespace QUALAFEN
             auto_dt.Foreground = new SolidColorBrush(Color.FromArgb(255, 125, 125, 125));
 
             byte[] GetBuf = new byte[3];
-            GetBuf[0] = 0xe0;
+            GetBuf[0] = CCCMD_NoKey;
             GetBuf[1] = 0x2E;
             GetBuf[2] = 0;
             SetOSD(3, GetBuf);

@@ -77,7 +77,7 @@ namespace QUALAFEN
         public ushort GetCurrentDASHOn()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x18;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -99,7 +99,7 @@ namespace QUALAFEN
         public ushort GetCurrentDASHLocation()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x19;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -127,7 +127,7 @@ namespace QUALAFEN
         public ushort GetCurrentRefreshOn()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x22;
             ushort result = GetOSD(0x02, data2);
             // A reply above 1 is out of range for an on/off value, so the setting is read once
@@ -173,7 +173,7 @@ namespace QUALAFEN
         public ushort GetCurrentCounter_UP_Dwon()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x23;
             ushort result = GetOSD(0x02, data2);
             if (result > 2)    //Fixed incorrect return value when checking
@@ -238,7 +238,7 @@ namespace QUALAFEN
         public ushort GetCurrentGameTimer_On()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x23;
             ushort result = GetOSD(0x02, data2);
             if (result == 0x02)
@@ -270,7 +270,7 @@ namespace QUALAFEN
         public ushort GetCurrentCounter_OnOff()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x28;
             ushort result = GetOSD(0x02, data2);
             if (result > 1)    //Fixed incorrect return value when checking
@@ -282,7 +282,7 @@ namespace QUALAFEN
         public ushort GetCurrentCounter_value()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x29;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -315,7 +315,7 @@ namespace QUALAFEN
         public ushort GetCurrentSelteviaLocation()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x2b;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -388,7 +388,7 @@ namespace QUALAFEN
         public ushort GetCurrentAudioInput()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x2e;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -424,7 +424,7 @@ namespace QUALAFEN
         public ushort GetCurrentTrans()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x2f;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -469,7 +469,7 @@ namespace QUALAFEN
         public ushort GetCurrentLEDIndicator()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x31;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -482,7 +482,7 @@ namespace QUALAFEN
         public ushort GetCurrentQuickSWUp()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x32;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -495,7 +495,7 @@ namespace QUALAFEN
         public ushort GetCurrentQuickSWDown()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x33;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -508,7 +508,7 @@ namespace QUALAFEN
         public ushort GetCurrentQuickSWRight()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x34;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -521,7 +521,7 @@ namespace QUALAFEN
         public ushort GetCurrentQuickSWLeft()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x35;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -561,7 +561,7 @@ namespace QUALAFEN
         public ushort GetCurrentOSDDisplayTime()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x30;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -569,7 +569,7 @@ namespace QUALAFEN
         public ushort GetCurrentInput()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x2d;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -595,7 +595,7 @@ namespace QUALAFEN
         public ushort GetCurrentFirmwareVer()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x38;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -604,7 +604,7 @@ namespace QUALAFEN
         {
 
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x2c;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -613,7 +613,7 @@ namespace QUALAFEN
         {
 
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x27;
             ushort result = GetOSD(0x02, data2);
             return result;
@@ -639,7 +639,7 @@ namespace QUALAFEN
         public ushort GetCurrentGameTimer()
         {
             byte[] data2 = new byte[3];
-            data2[0x0] = 0xe0;
+            data2[0x0] = CCCMD_NoKey;
             data2[0x1] = 0x25;
             ushort result = GetOSD(0x02, data2);
             return result;

@@ -38,7 +38,7 @@ namespace QUALAFEN
             // Three-byte OSD command: byte 0 is the 0xE0 lead, byte 1 the 0x2C item, byte 2 the
             // picture mode value chosen by the case.
             Byte[] osd_DSP_data = new Byte[3];
-            osd_DSP_data[0] = 0xE0;
+            osd_DSP_data[0] = CCCMD_NoKey;
             // Cleared before every reset; cases 5 (sRGB) and 6 set it back to 1 after their
             // sequence completes.
             sRGB_select = 0;

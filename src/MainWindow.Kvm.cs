@@ -298,7 +298,7 @@ namespace QUALAFEN
         {
 
             byte[] readdata = new byte[3];
-            readdata[0] = 0xe0;
+            readdata[0] = CCCMD_NoKey;
             readdata[1] = 0x6b;
 
             ushort result = GetOSD(2, readdata);
@@ -312,7 +312,7 @@ namespace QUALAFEN
         {
 
             byte[] readdata = new byte[3];
-            readdata[0] = 0xe0;
+            readdata[0] = CCCMD_NoKey;
             readdata[1] = 0x6c;
 
             ushort result = GetOSD(2, readdata);
@@ -326,7 +326,7 @@ namespace QUALAFEN
         {
 
             byte[] fwMsg = new byte[3];
-            fwMsg[0] = 0xe0;
+            fwMsg[0] = CCCMD_NoKey;
             fwMsg[1] = 0x6b;
             fwMsg[2] = value;
 
@@ -338,7 +338,7 @@ namespace QUALAFEN
         {
 
             byte[] fwMsg = new byte[3];
-            fwMsg[0] = 0xe0;
+            fwMsg[0] = CCCMD_NoKey;
             fwMsg[1] = 0x6c;
             fwMsg[2] = value;
 
@@ -354,7 +354,7 @@ namespace QUALAFEN
         {
 
             byte[] readdata = new byte[3];
-            readdata[0] = 0xe0;
+            readdata[0] = CCCMD_NoKey;
             readdata[1] = 0x6a;
 
             ushort result = GetOSD(2, readdata);
@@ -369,7 +369,7 @@ namespace QUALAFEN
         {
 
             byte[] readdata = new byte[3];
-            readdata[0] = 0xe0;
+            readdata[0] = CCCMD_NoKey;
             readdata[1] = 0x69;
 
             ushort result = GetOSD(2, readdata);
@@ -385,7 +385,7 @@ namespace QUALAFEN
         {
 
             byte[] fwMsg = new byte[3];
-            fwMsg[0] = 0xe0;
+            fwMsg[0] = CCCMD_NoKey;
             fwMsg[1] = 0x69;
             fwMsg[2] = 0;
 
@@ -397,7 +397,7 @@ namespace QUALAFEN
         {
 
             byte[] fwMsg = new byte[3];
-            fwMsg[0] = 0xe0;
+            fwMsg[0] = CCCMD_NoKey;
             fwMsg[1] = 0x69;
             fwMsg[2] = 1;
 

@@ -397,7 +397,7 @@ namespace QUALAFEN {
 
             byte[] data = new byte[OSD_len];
 
-            data[0] = 0xE0;
+            data[0] = CCCMD_NoKey;
             data[1] = 0x5F;
             data[2] = 0x01;
             SetOSD(OSD_len, data);
@@ -409,7 +409,7 @@ namespace QUALAFEN {
 
             byte[] data = new byte[OSD_len];
 
-            data[0] = 0xE0;
+            data[0] = CCCMD_NoKey;
             data[1] = 0x60;
             data[2] = 0x01;
 
@@ -422,7 +422,7 @@ namespace QUALAFEN {
 
             byte[] data = new byte[OSD_len];
 
-            data[0] = 0xE0;
+            data[0] = CCCMD_NoKey;
             data[1] = 0x61;
             data[2] = 0x01;
 
@@ -435,7 +435,7 @@ namespace QUALAFEN {
 
             byte[] data = new byte[OSD_len];
 
-            data[0] = 0xE0;
+            data[0] = CCCMD_NoKey;
             data[1] = 0x63;
             data[2] = 0x01;
 
@@ -448,7 +448,7 @@ namespace QUALAFEN {
 
             byte[] data = new byte[OSD_len];
 
-            data[0] = 0xE0;
+            data[0] = CCCMD_NoKey;
             data[1] = 0x62;
             data[2] = 0x01;
 

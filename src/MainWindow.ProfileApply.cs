@@ -321,7 +321,7 @@ namespace QUALAFEN
             lock_flag = 1;
 
             byte[] command = new byte[3];
-            command[0] = 0xE0;
+            command[0] = CCCMD_NoKey;
             command[1] = 0x2C;
             command[2] = 0x08;
 
@@ -446,7 +446,7 @@ namespace QUALAFEN
             Second.SelectedIndex = current_Second_num;
 
             byte[] command = new byte[4];
-            command[0] = 0xE0;
+            command[0] = CCCMD_NoKey;
 
             // Indexes below 6 are the built-in picture modes kept in XHDList. Higher indexes are
             // user profiles handled elsewhere.

@@ -256,7 +256,7 @@ namespace QUALAFEN
                 return;
             // Every command is three bytes: 0xE0, the control code 0x2C, and the mode value.
             byte[] buffer = new byte[3];
-            buffer[0] = 0xE0;
+            buffer[0] = CCCMD_NoKey;
             // sRGB_select is reset on every call and set to 1 only for index 5, so it always
             // reflects the last mode sent.
             sRGB_select = 0;
@@ -409,7 +409,7 @@ namespace QUALAFEN
             // monitor can apply it before other commands are sent.
             lock_flag = 1;
             byte[] buffer = new byte[3];
-            buffer[0] = 0xE0;
+            buffer[0] = CCCMD_NoKey;
             buffer[1] = 0x4C;
             buffer[2] = 0x01;
             SetOSD(3, buffer);
@@ -871,7 +871,7 @@ namespace QUALAFEN
             switch (img_name)
             {
                 case "Cross4":
-                    buffer[0] = 0xE0;
+                    buffer[0] = CCCMD_NoKey;
                     buffer[1] = 0x37;
                     buffer[2] = 0x01;
                     SetOSD(3, buffer);

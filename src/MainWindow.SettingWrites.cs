@@ -50,7 +50,7 @@ namespace QUALAFEN
                 {
                     // Commands whose first byte is not 0xe0 are sent as 0x51, 0x84, 0x03 followed
                     // by three bytes, then an XOR checksum over the six bytes before it.
-                    if (ary[0] != 0xe0)
+                    if (ary[0] != CCCMD_NoKey)
                     {
                         Draw_buff[0] = 0x51;
                         Draw_buff[1] = 0x84;
@@ -274,7 +274,7 @@ namespace QUALAFEN
 
                 // Commands that start with 0xe0 go through the 0x85 path when sent over HID, which
                 // inserts a zero before the value.
-                ary_DC[0] = 0xe0; ary_DC[1] = 0x0d; ary_DC[2] = (byte)sliderValue;
+                ary_DC[0] = CCCMD_NoKey; ary_DC[1] = 0x0d; ary_DC[2] = (byte)sliderValue;
 
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
@@ -311,7 +311,7 @@ namespace QUALAFEN
                 double sliderValue = slider.Value;
 
                 byte[] ary_BL = new byte[3];
-                ary_BL[0] = 0xe0; ary_BL[1] = 0x0b; ary_BL[2] = (byte)sliderValue;
+                ary_BL[0] = CCCMD_NoKey; ary_BL[1] = 0x0b; ary_BL[2] = (byte)sliderValue;
 
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
@@ -385,7 +385,7 @@ namespace QUALAFEN
 
                 byte[] ary_blk = new byte[3];
 
-                ary_blk[0] = 0xe0; ary_blk[1] = 0x02; ary_blk[2] = (byte)sliderValue;
+                ary_blk[0] = CCCMD_NoKey; ary_blk[1] = 0x02; ary_blk[2] = (byte)sliderValue;
 
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
@@ -422,7 +422,7 @@ namespace QUALAFEN
 
                 byte[] ary_CLR = new byte[3];
 
-                ary_CLR[0] = 0xe0; ary_CLR[1] = 0x08; ary_CLR[2] = (byte)sliderValue;
+                ary_CLR[0] = CCCMD_NoKey; ary_CLR[1] = 0x08; ary_CLR[2] = (byte)sliderValue;
 
                 OSDSet_Struct XML2Save_temp = new OSDSet_Struct();
 
@@ -452,7 +452,7 @@ namespace QUALAFEN
 
             byte[] ary_GMMA = new byte[3];
 
-            ary_GMMA[0] = 0xe0; ary_GMMA[1] = 0x07;
+            ary_GMMA[0] = CCCMD_NoKey; ary_GMMA[1] = 0x07;
 
             if (program_start_flag == 1)
             {
@@ -541,7 +541,7 @@ namespace QUALAFEN
             {
                 byte[] ary_CT = new byte[3];
 
-                ary_CT[0] = 0xe0; ary_CT[1] = 0x03;
+                ary_CT[0] = CCCMD_NoKey; ary_CT[1] = 0x03;
 
                 int ct_temp = Color_temp.SelectedIndex;
 
@@ -593,7 +593,7 @@ namespace QUALAFEN
 
             byte[] ary_OD = new byte[3];
 
-            ary_OD[0] = 0xe0; ary_OD[1] = 0x09;
+            ary_OD[0] = CCCMD_NoKey; ary_OD[1] = 0x09;
 
             if (program_start_flag == 1)
             {
@@ -641,7 +641,7 @@ namespace QUALAFEN
             {
                 byte[] ary_DASH = new byte[3];
 
-                ary_DASH[0] = 0xe0; ary_DASH[1] = 0x19;
+                ary_DASH[0] = CCCMD_NoKey; ary_DASH[1] = 0x19;
 
                 if (program_start_flag == 1)
                 {
@@ -687,7 +687,7 @@ namespace QUALAFEN
         {
             byte[] ary_freesync = new byte[3];
 
-            ary_freesync[0] = 0xe0; ary_freesync[1] = 0x0c;
+            ary_freesync[0] = CCCMD_NoKey; ary_freesync[1] = 0x0c;
 
             if (FreeSync_on.Background == Col_Sel.Foreground)
             {
@@ -771,7 +771,7 @@ namespace QUALAFEN
 
             byte[] Dyac_tmp = new byte[3];
 
-            Dyac_tmp[0] = 0xe0; Dyac_tmp[1] = 0x0a;
+            Dyac_tmp[0] = CCCMD_NoKey; Dyac_tmp[1] = 0x0a;
 
             // The flag is raised around the DyAC read and cleared right after it. SetOSD also
             // clears this flag when it finishes.
@@ -905,7 +905,7 @@ namespace QUALAFEN
         {
             byte[] ary_crosshair = new byte[3];
 
-            ary_crosshair[0] = 0xe0; ary_crosshair[1] = 0x37;
+            ary_crosshair[0] = CCCMD_NoKey; ary_crosshair[1] = 0x37;
 
             if (Crosshair_off.Background == Col_Sel.Foreground)
             {
@@ -989,7 +989,7 @@ namespace QUALAFEN
                 return;
             
             byte[] ary_pip_pbp = new byte[3];
-            ary_pip_pbp[0] = 0xe0; ary_pip_pbp[1] = 0x0e;
+            ary_pip_pbp[0] = CCCMD_NoKey; ary_pip_pbp[1] = 0x0e;
 
             if (PIP_PBP_ON_on.Background == Col_Sel.Foreground)
             {
@@ -1100,7 +1100,7 @@ namespace QUALAFEN
             {
                 byte[] ary_pip_pbp = new byte[3];
 
-                ary_pip_pbp[0] = 0xe0; ary_pip_pbp[1] = 0x0e;
+                ary_pip_pbp[0] = CCCMD_NoKey; ary_pip_pbp[1] = 0x0e;
 
 
                 // Switching PBP off sends value 0 on subcommand 0x0e and keeps "0" in the page.

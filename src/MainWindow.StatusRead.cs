@@ -363,7 +363,7 @@ namespace QUALAFEN
         public ushort GetCurrentHDR()
         {
             byte[] value = new byte[3];
-            value[0] = 0xe0;
+            value[0] = CCCMD_NoKey;
             value[1] = 0x53;
             ushort status = GetOSD(2, value);
             return status;
@@ -371,7 +371,7 @@ namespace QUALAFEN
         public ushort GetCurrentTypeBC()
         {
             byte[] value = new byte[3];
-            value[0] = 0xe0;
+            value[0] = CCCMD_NoKey;
             value[1] = 0x69;  //get typeBC
             ushort status = GetOSD(2, value);
             return status;
@@ -385,7 +385,7 @@ namespace QUALAFEN
         public ushort GetKVM_BC()
         {
             byte[] value = new byte[3];
-            value[0] = 0xe0;
+            value[0] = CCCMD_NoKey;
             value[1] = 0x69;  //get KVM_BC
 
             ushort status = GetOSD(2, value);
@@ -413,13 +413,13 @@ namespace QUALAFEN
                 LogWriter.LogWrite("start");
 
                 byte[] set_value = new byte[4];
-                set_value[0] = 0xe0;
+                set_value[0] = CCCMD_NoKey;
                 set_value[1] = 0x52;
                 set_value[2] = 0x01;
                 SetOSD(3, set_value);
 
                 byte[] set_value_module_ver = new byte[4];
-                set_value_module_ver[0] = 0xe0;
+                set_value_module_ver[0] = CCCMD_NoKey;
                 set_value_module_ver[1] = 0x49;
                 set_value_module_ver[2] = 0x00;
                 SetOSD(3, set_value_module_ver);
@@ -471,7 +471,7 @@ namespace QUALAFEN
                 {
                     LogWriter.LogWrite("enter  game timer ");
                     byte[] set_value1 = new byte[4];
-                    set_value1[0] = 0xe0;
+                    set_value1[0] = CCCMD_NoKey;
 
 
                     set_value1[1] = 0x27;
@@ -500,7 +500,7 @@ namespace QUALAFEN
 
 
                     byte[] set_value1 = new byte[4];
-                    set_value1[0] = 0xe0;
+                    set_value1[0] = CCCMD_NoKey;
 
                     set_value1[1] = 0x27;  //timer off
                     set_value1[2] = 0x00;

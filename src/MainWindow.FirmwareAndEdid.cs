@@ -60,7 +60,7 @@ namespace QUALAFEN
 		private void AfterISPWork(object sender, RunWorkerCompletedEventArgs e)
 		{
 			String str = null;
-			string caption = Lang_Obj.Get_Lang_Resource("OK");
+			string sOK = Lang_Obj.Get_Lang_Resource("OK");
 			string sCancel = Lang_Obj.Get_Lang_Resource("Cancel");
 			if (ISP_finish == 1)
 			{
@@ -77,7 +77,7 @@ namespace QUALAFEN
 					if (Monitor_Model == "ixtelio240c")
 					{
 						str = Lang_Obj.Get_Lang_Resource("Success");
-						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 						if (ret == true)
 						{
 							this.Close();
@@ -87,7 +87,7 @@ namespace QUALAFEN
 					//default
 					str = Lang_Obj.Get_Lang_Resource("command_finish");
 					{
-						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 						if (ret == true)
 						{
 							if (VIA_RealTek == 2)
@@ -101,14 +101,14 @@ namespace QUALAFEN
 				case 1:
 					str = Lang_Obj.Get_Lang_Resource("Cannot_find_device");
 					{
-						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 						if (ret == true)
 						{
 							GetCurrent_Status_50();
 							if (GetUIValue.CurrentFirmwareVer == 0x00)
 							{
 								str = Lang_Obj.Get_Lang_Resource("please_update_firmware");
-								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 								if (ret == true)
 								{
 									this.Close();
@@ -125,14 +125,14 @@ namespace QUALAFEN
 				case 2:
 					str = Lang_Obj.Get_Lang_Resource("Open_FW_File_Error");
 					{
-						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 						if (ret == true)
 						{
 							GetCurrent_Status_50();
 							if (GetUIValue.CurrentFirmwareVer == 0x00)
 							{
 								str = Lang_Obj.Get_Lang_Resource("please_update_firmware");
-								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 								if (ret == true)
 								{
 									this.Close();
@@ -149,14 +149,14 @@ namespace QUALAFEN
 				case 3:
 					str = Lang_Obj.Get_Lang_Resource("Enter_ISP_Fail");
 					{
-						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 						if (ret == true)
 						{
 							GetCurrent_Status_50();
 							if (GetUIValue.CurrentFirmwareVer == 0x00)
 							{
 								str = Lang_Obj.Get_Lang_Resource("please_update_firmware");
-								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 								if (ret == true)
 								{
 									if (VIA_RealTek == 2)
@@ -177,14 +177,14 @@ namespace QUALAFEN
 				case 4:
 					str = Lang_Obj.Get_Lang_Resource("Whole_Chip_Erase_Fail");
 					{
-						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 						if (ret == true)
 						{
 							GetCurrent_Status_50();
 							if (GetUIValue.CurrentFirmwareVer == 0x00)
 							{
 								str = Lang_Obj.Get_Lang_Resource("please_update_firmware");
-								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 								if (ret == true)
 								{
 									if (VIA_RealTek == 2)
@@ -205,14 +205,14 @@ namespace QUALAFEN
 				case 5:
 					str = Lang_Obj.Get_Lang_Resource("Set_Bank_Fail");
 					{
-						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 						if (ret == true)
 						{
 							GetCurrent_Status_50();
 							if (GetUIValue.CurrentFirmwareVer == 0x00)
 							{
 								str = Lang_Obj.Get_Lang_Resource("please_update_firmware");
-								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 								if (ret == true)
 								{
 									if (VIA_RealTek == 2)
@@ -233,14 +233,14 @@ namespace QUALAFEN
 				case 6:
 					str = Lang_Obj.Get_Lang_Resource("FW_Downlad_Fail");
 					{
-						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 						if (ret == true)
 						{
 							GetCurrent_Status_50();
 							if (GetUIValue.CurrentFirmwareVer == 0x00)
 							{
 								str = Lang_Obj.Get_Lang_Resource("please_update_firmware");
-								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 								if (ret == true)
 								{
 									if (VIA_RealTek == 2)
@@ -261,7 +261,7 @@ namespace QUALAFEN
 				case 7:
 					str = Lang_Obj.Get_Lang_Resource("Success");
 					{
-						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 						if (ret == true)
 						{
 							GetCurrent_Status_50();
@@ -276,14 +276,14 @@ namespace QUALAFEN
 				case 99:
 					str = Lang_Obj.Get_Lang_Resource("The_devie_is_not_ready");
 					{
-						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+						bool ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 						if (ret == true)
 						{
 							GetCurrent_Status_50();
 							if (GetUIValue.CurrentFirmwareVer == 0x00)
 							{
 								str = Lang_Obj.Get_Lang_Resource("please_update_firmware");
-								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, caption, sCancel);
+								ret = CusMsgBox(str, IconType.WARNING, BtnType.BTN_OK, sOK, sCancel);
 								if (ret == true)
 								{
 									if (VIA_RealTek == 2)
